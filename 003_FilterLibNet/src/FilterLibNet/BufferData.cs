@@ -1,0 +1,70 @@
+using tisgx.D3D11;
+using System.Runtime.InteropServices;
+using std;
+using brarerix.filter;
+using brarerix.filter.d3d11;
+
+namespace FilterLibNet {
+    public partial class BufferData : System.IDisposable {
+        /// <summary>
+        /// The native buffer and the data pointer taken from it are handed back together through
+        /// Module1.dmq.
+        /// </summary>
+        private unsafe brarerix.filter.buffer* _buffer;
+        private unsafe byte* _ptr;
+        private int _width;
+        private int _height;
+        private int _stride;
+
+        private unsafe void ReleaseData() {
+            Module1.dmq(_buffer, (void*)_ptr);
+        }
+
+        private void FinalizeData() {
+        }
+
+        /// <summary>
+        /// Raw pointer into native pixel memory, valid only until Dispose. Rows are Stride bytes
+        /// apart.
+        /// </summary>
+        public unsafe byte* Ptr {
+            get {
+                return _ptr;
+            }
+        }
+
+        public int Width {
+            get {
+                return _width;
+            }
+        }
+
+        public int Height {
+            get {
+                return _height;
+            }
+        }
+
+        public int Stride {
+            get {
+                return _stride;
+            }
+        }
+
+        /// <summary>
+        /// Data is handed back only on an explicit Dispose; the false path releases nothing, so
+        /// callers must dispose.
+        /// </summary>
+        [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions()]
+        protected virtual unsafe void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool A_0) {
+            if (A_0) {
+                Module1.dmq(_buffer, (void*)_ptr);
+            }
+        }
+
+        public void Dispose() {
+            this.Dispose(true);
+            System.GC.SuppressFinalize(this);
+        }
+    }
+}

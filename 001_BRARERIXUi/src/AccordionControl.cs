@@ -167,7 +167,7 @@ namespace BRARERIX.Ui
             };
             // An expanded last page ends in ControlLightLight content, the same colour as the
             // bottom panel, so the separator is dropped. In the example, top becomes 226.
-            if (this.Pages[this.Pages.Count -1].IsExpanded)
+            if (this.Pages.Count > 0 && this.Pages[this.Pages.Count -1].IsExpanded)
             {
                 top = top - 1;
             }

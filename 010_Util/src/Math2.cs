@@ -1,0 +1,18 @@
+using System;
+
+namespace Util
+{
+    /// <summary>Trigonometry in degrees.</summary>
+    public static class Math2
+    {
+        public static float Sin(float degrees)
+        {
+            return (float)Math.Sin(degrees * Math.PI / 180.0);
+        }
+
+        public static float Cos(float degrees)
+        {
+            return (float)Math.Cos(degrees * Math.PI / 180.0);
+        }
+    }
+}

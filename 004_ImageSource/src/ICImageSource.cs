@@ -192,7 +192,7 @@ namespace ImageSource
         private void UpdateBayerFormat(BRARERIXDriverInfoPropertySet driverInfo, ICameraInformation camInfo)
         {
 
-            if (camInfo.DeviceType == DeviceType.MONO)
+            if (camInfo.DeviceType == CameraInfo.DeviceType.MONO)
             {
                 BayerFormat = BayerFormat.MONO;
             }
@@ -674,7 +674,6 @@ namespace ImageSource
 
                 // This stops the COM thread, freeing resources.
                 GC.Collect();
-                GC.WaitForFullGCComplete();
                 GC.WaitForPendingFinalizers();
             }
             _disposed = true;
@@ -757,16 +756,16 @@ namespace ImageSource
         };
 
 		public ICPropertyElement(ICProperty property, BRARERIX.Imaging.VCDPropertyElement element)
-			: base(property, PropertyElementUtility.ElementTable[element.ElementGUID], element.ElementGUID)
+			: base(property, ICPropertyFactory.ElementIDs[element.ElementGUID], element.ElementGUID)
 		{
             Name = GetElementName(ID.ToString());
 			var itfs = new List<ICPropertyInterface>();
 
 			// Some properties (e.g. whitebalance) have no elements, but instead have
 			// interfaces directly attaced to them.			
-			if (element.InterfaceIDs.Length <= 0)
+			if (element.InterfaceIDs.Length > 0)
 			{
-				foreach (var keyValue in ICPropertyFactory.InterfaceMap)
+				foreach (var keyValue in ICPropertyFactory.InterfaceIDs)
 				{
 					if (element.FindInterface(keyValue.Key) == null)
 						continue;

@@ -279,7 +279,7 @@ namespace ImageSource
                     // pattern is set. A Bayer source delivering raw mono data is still treated as
                     // color.
                     if (li.Value.Contains("Y16") || li.Value.Contains("Y800") )
-                        if (s.BayerFormat == BayerPatterns.None)
+                        if (s.BayerFormat == BayerFormat.MONO)
                             return false;
                 }
                 return true;

@@ -126,11 +126,23 @@ namespace ImageSource
 
     public class DeviceListChangedEventArgs : EventArgs
     {
+        public DeviceListChangedEventArgs()
+        {
+        }
+
+        public DeviceListChangedEventArgs(string[] names)
+        {
+            Names = names;
+            DeviceList = new List<string>(names);
+        }
+
         public List<string> DeviceList
         {
             get;
             set;
         }
+
+        public string[] Names { get; private set; }
     }
 
     public class BinningSkippingDesc
@@ -183,20 +195,6 @@ namespace ImageSource
                 fmt_str += Vertical + "x Vertical " + Horizontal + "x Horizontal";
             return fmt_str;
         }
-    }
-
-    public class VideoFormat
-    {
-        public int Width;
-        public int Height;
-        public int vBinning;
-        public int hBinning;
-
-        public int vSkipping;
-        public int hSkipping;
-        public String PixelFormat;
-        public int BitsPerPixel;
-        public string Name;
     }
 
     public static class PropertyIDExtensions

@@ -34,14 +34,6 @@ namespace ImageSource
         void OnPropertyChanged(PropertyUpdateEventArgs e);
     }
 
-    public class DeviceListChangedEventArgs : EventArgs
-    {
-        public string[] Names { get; private set; }
-        public DeviceListChangedEventArgs(string[] names)
-        {
-            Names = names;
-        }
-    }
 
     
 }

@@ -2,12 +2,6 @@ using System.Collections.Generic;
 
 namespace ImageSource
 {
-    public interface VideoFormatProperty
-    {
-        IEnumerable<VideoFormat> Formats { get; set; }
-    }
-    
-
     /// <summary>
     /// Describes a single video format; Name is the text shown in the list.
     /// </summary>
@@ -21,5 +15,10 @@ namespace ImageSource
         public int Width { get; set; }
 
         public int BitsPerPixel { get; set; }
+
+        public int vBinning { get; set; }
+        public int hBinning { get; set; }
+        public int vSkipping { get; set; }
+        public int hSkipping { get; set; }
     }
 }

@@ -5,7 +5,6 @@ using BRARERIX.Image;
 
 using BRARERIX.Imaging;
 using static ImageSource.COM.KsPropertySet;
-using static ImageSource.Util;
 
 using Util;
 

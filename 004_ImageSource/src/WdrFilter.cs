@@ -377,7 +377,7 @@ namespace ImageSource
                         // stays shorter than the reference.
                         var maxE = ImageInfos[otherID].exposure.Value * 0.75;
                         if (exposure > maxE)
-                            exposure = maxE;
+                            exposure = (int)maxE;
                         if (exposure != ImageInfos[srcID].exposure.Value)
                             ImageInfos[srcID].exposure.Value = exposure;
                     }
@@ -391,7 +391,7 @@ namespace ImageSource
                         // capped at one frame period.
                         var maxE = Math.Min(maxExp, ImageInfos[otherID].exposure.Value * 2);
                         if (exposure < maxE)
-                            exposure = maxE;
+                            exposure = (int)maxE;
                         if (exposure != ImageInfos[srcID].exposure.Value)
                             ImageInfos[srcID].exposure.Value = exposure;
                     }

@@ -1,0 +1,287 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using BRARERIX.Image;
+using ImageSource;
+using Xunit;
+
+namespace ImageSourceTests
+{
+    /// <summary>The host side of a source: keeps the size, type and mean level of each frame.</summary>
+    class Host : ImageSourceEventContext
+    {
+        public readonly List<Tuple<int, int, ImageType, double>> Frames = new List<Tuple<int, int, ImageType, double>>();
+        public readonly List<string> Events = new List<string>();
+        public readonly ManualResetEventSlim Lost = new ManualResetEventSlim();
+
+        public unsafe void OnImageReady(ImageReadyEventArgs e)
+        {
+            var d = e.ImageDescriptor;
+            double sum = 0;
+            int n = 0;
+            using (var data = d.GetImageData(ImageLockMode.ReadOnly, false))
+            {
+                int bpp = data.Type == ImageType.BGRA32 ? 4 : (data.Type == ImageType.BW8 ? 1 : 2);
+                for (int y = 0; y < data.Height; y += 7)
+                    for (int x = 0; x < data.Width; x += 5, n++)
+                    {
+                        byte* p = data.BytePtr + y * data.Stride + x * bpp;
+                        sum += bpp == 2 ? *(ushort*)p / 65535.0 : p[bpp == 4 ? 1 : 0] / 255.0;
+                    }
+            }
+            lock (Frames) Frames.Add(Tuple.Create(d.Width, d.Height, d.Type, sum / Math.Max(1, n)));
+        }
+
+        public void OnDeviceLost(DeviceLostEventArgs e) { Lost.Set(); }
+        public void OnDevicePrepare() { }
+        public void OnDevicePrepared() { }
+        public void OnLiveStart() { }
+        public void OnLiveStarted() { }
+        public void OnLiveStop() { }
+        public void OnPropertyInvalid(PropertyUpdateEventArgs e) { }
+        public void OnPropertyBeforeChange(PropertyUpdateEventArgs e) { }
+        public void OnPropertyChanging(PropertyUpdateEventArgs e) { }
+        public void OnPropertyChanged(PropertyUpdateEventArgs e) { lock (Events) Events.Add(e.PropertyID + "." + e.ElementID); }
+
+        public void Clear() { lock (Frames) Frames.Clear(); }
+
+        /// <summary>Waits for count frames that arrived after the call and returns the last one.</summary>
+        public Tuple<int, int, ImageType, double> Next(int count = 2)
+        {
+            Clear();
+            var watch = Stopwatch.StartNew();
+            while (watch.ElapsedMilliseconds < 10000)
+            {
+                lock (Frames)
+                    if (Frames.Count >= count)
+                        return Frames.Last();
+                Thread.Sleep(10);
+            }
+            throw new TimeoutException("no frames");
+        }
+    }
+
+    public class ImageSourceTests
+    {
+        const string MonoCamera = "SimCam X250 Mono";
+
+        static T Itf<T>(ImageSource.ImageSource s, PropertyID p, PropertyElementID e, PropertyInterfaceID i) where T : class
+        {
+            return s.Properties.First(x => x.ID == p).Elements.First(x => x.ID == e).Interfaces.First(x => x.ID == i) as T;
+        }
+
+        [Fact]
+        public void CameraDeliversFramesInTheChosenFormatAndFollowsExposure()
+        {
+            var host = new Host();
+            var factory = new ICImageSourceFactory();
+            Assert.Contains(MonoCamera, factory.Sources);
+            using (var source = (ICImageSource)factory.CreateSource(MonoCamera, host))
+            {
+                Assert.Equal(BayerFormat.MONO, source.BayerFormat);   // read from the driver's camera information
+                var format = Itf<ListValueInterface>(source, PropertyID.VideoFormat, PropertyElementID.Value, PropertyInterfaceID.MapStrings);
+                Assert.Contains("Y16 (1280x1024)", format.Values);
+                format.Value = "Y16 (1280x1024)";
+                source.StartLive();
+                var frame = host.Next();
+                Assert.Equal(Tuple.Create(1280, 1024, ImageType.Y16), Tuple.Create(frame.Item1, frame.Item2, frame.Item3));
+
+                var exposure = Itf<AbsoluetValueInterface>(source, PropertyID.Exposure, PropertyElementID.Value, PropertyInterfaceID.AbsoluteValue);
+                exposure.Value = 0.004;
+                var bright = host.Next().Item4;
+                exposure.Value = 0.001;
+                var dark = host.Next().Item4;
+                var device = (BRARERIX.Imaging.VCDAbsoluteValueProperty)source.IC.VCDPropertyItems.FindInterface(
+                    BRARERIX.Imaging.VCDIDs.VCDID_Exposure, BRARERIX.Imaging.VCDIDs.VCDElement_Value, BRARERIX.Imaging.VCDIDs.VCDInterface_AbsoluteValue);
+                Assert.Equal(0.001, device.Value, 6);
+                Assert.InRange(dark / bright, 0.2, 0.35);
+                source.StopLive();
+            }
+        }
+
+        [Fact]
+        public void BinningSwitchesTheVideoFormatSize()
+        {
+            var host = new Host();
+            using (var source = (ICImageSource)new ICImageSourceFactory().CreateSource(MonoCamera, host))
+            {
+                var binning = Itf<ListValueInterface>(source, PropertyID.BinningSkipping, PropertyElementID.Value, PropertyInterfaceID.MapStrings);
+                Assert.True(binning.Available);
+                binning.Value = binning.Values.First(v => v.Contains("Binning 2x"));
+                var format = Itf<ListValueInterface>(source, PropertyID.VideoFormat, PropertyElementID.Value, PropertyInterfaceID.MapStrings);
+                Assert.Equal("Y800 (640x512)", format.Value);
+                source.StartLive();
+                Assert.Equal(640, host.Next().Item1);
+                source.StopLive();
+            }
+        }
+
+        [Fact]
+        public void AutoWdrStacksTheMultiFrameOutputIntoY16()
+        {
+            var host = new Host();
+            using (var source = (ICImageSource)new ICImageSourceFactory().CreateSource(MonoCamera, host))
+            {
+                source.AutoWDR = true;
+                source.StartLive();
+                var frame = host.Next(4);
+                Assert.Equal(ImageType.Y16, frame.Item3);
+                Assert.InRange(frame.Item4, 0.05, 0.95);
+                source.StopLive();
+                source.AutoWDR = false;
+            }
+        }
+
+        [Fact]
+        public void AvailabilityFollowsMultiFrameOutputAndToneMapping()
+        {
+            var host = new Host();
+            using (var source = (ICImageSource)new ICImageSourceFactory().CreateSource(MonoCamera, host))
+            {
+                var exposure = Itf<AbsoluetValueInterface>(source, PropertyID.Exposure, PropertyElementID.Value, PropertyInterfaceID.AbsoluteValue);
+                var mfo = Itf<SwitchInterface>(source, PropertyID.MultiFrameOutputMode, PropertyElementID.Value, PropertyInterfaceID.Switch);
+                var mfoAuto = Itf<SwitchInterface>(source, PropertyID.MultiFrameOutputMode, PropertyElementID.Auto, PropertyInterfaceID.Switch);
+                var exposure0 = Itf<AbsoluetValueInterface>(source, PropertyID.MultiFrameOutputMode, PropertyElementID.Exposure0, PropertyInterfaceID.AbsoluteValue);
+
+                Assert.True(exposure.Available);
+                Assert.False(mfoAuto.Available);
+                Assert.False(exposure0.Available);   // the MFO Auto switch is not offered while MFO is off
+
+                mfo.Switch = true;
+                Assert.False(exposure.Available);
+                Assert.True(exposure0.Available);
+                mfoAuto.Switch = true;
+                Assert.False(exposure0.Available);
+                mfoAuto.Switch = false;
+                mfo.Switch = false;
+                Assert.True(exposure.Available);
+            }
+        }
+
+        [Fact]
+        public void UnpluggedCameraReportsDeviceLost()
+        {
+            var host = new Host();
+            var name = "SimCam X264 Color (26400042)";
+            using (var source = (ICImageSource)new ICImageSourceFactory().CreateSource(name, host))
+            {
+                Assert.Equal("26400042", source.SerialNumber);
+                source.StartLive();
+                host.Next();
+                BRARERIX.Imaging.SimulatedCameras.Unplug(name);
+                try
+                {
+                    Assert.True(host.Lost.Wait(5000));
+                    Assert.DoesNotContain(name, new ICImageSourceFactory().Sources);
+                }
+                finally
+                {
+                    BRARERIX.Imaging.SimulatedCameras.Plug(name);
+                }
+            }
+        }
+
+        [Fact]
+        public void ImageFileOpensAsSourceWithItsSize()
+        {
+            var path = Path.Combine(Path.GetTempPath(), "imagesource-test-" + Guid.NewGuid() + ".png");
+            using (var bmp = new Bitmap(64, 48))
+                bmp.Save(path, ImageFormat.Png);
+            try
+            {
+                var host = new Host();
+                using (var source = (BitmapImageSource)new BitmapImageSourceFactory().CreateSource(path, host))
+                {
+                    Assert.Equal(new Size(64, 48), source.Size);
+                    source.StartLive();
+                    Assert.Equal(64, host.Next(1).Item1);
+                    source.StopLive();
+                }
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
+        [Fact]
+        public void VideoFilePlays()
+        {
+            var path = Path.Combine(Path.GetTempPath(), "imagesource-test-" + Guid.NewGuid() + ".avi");
+            var ffmpeg = Process.Start(new ProcessStartInfo("ffmpeg", "-v error -y -f lavfi -i testsrc=size=160x120:rate=25 -t 1 -c:v mpeg4 \"" + path + "\"") { UseShellExecute = false });
+            ffmpeg.WaitForExit();
+            try
+            {
+                var host = new Host();
+                using (var source = (VideoImageSource)new VideoImageSourceFactory().CreateSource(path, host))
+                {
+                    Assert.True(source.DeviceValid);
+                    Assert.Equal("RGB32 (160x120)", Itf<ListValueInterface>(source, PropertyID.VideoFormat, PropertyElementID.Value, PropertyInterfaceID.MapStrings).Value);
+                    source.StartLive();
+                    var frame = host.Next(30);   // more than the file holds: playback loops
+                    Assert.Equal(Tuple.Create(160, 120), Tuple.Create(frame.Item1, frame.Item2));
+                    Assert.InRange(frame.Item4, 0.05, 0.95);
+                    source.StopLive();
+                }
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
+        /// <summary>Writes the file the way the raw recorder of the AVI capture plugin does.</summary>
+        [Fact]
+        public unsafe void RawRecordingReadsBack()
+        {
+            var path = Path.Combine(Path.GetTempPath(), "imagesource-test-" + Guid.NewGuid() + ".avi");
+            var header = new BRARERIX.Image.Video.Header
+            {
+                Guid = Guid.Parse("{809d6b26-65d2-4048-ad50-dc67c08cce30}"), Width = 32, Height = 8, BytesPerPixel = 2,
+                ByerFormat = (int)BayerFormat.GRBG, Framerate = 50
+            };
+            ImageDescriptor desc = null;
+            ImageDescriptor.Create(32, 8, ImageType.Y16, ref desc, true);
+            using (var data = desc.GetImageData(ImageLockMode.WriteOnly, false))
+                for (int i = 0; i < 32 * 8; i++)
+                    ((ushort*)data.BytePtr)[i] = (ushort)(i * 256);
+            byte[] buffer = null;
+            using (var stream = File.Create(path))
+            {
+                var bytes = BRARERIX.Image.Util.GetBytes(header);
+                stream.Write(bytes, 0, bytes.Length);
+                for (int frame = 0; frame < 3; frame++)
+                {
+                    BRARERIX.Image.Util.Compress16BitTo12Bit(desc, ref buffer);
+                    stream.WriteByte(1);
+                    stream.Write(BitConverter.GetBytes(frame), 0, 4);
+                    stream.Write(BitConverter.GetBytes(buffer.Length), 0, 4);
+                    stream.Write(buffer, 0, buffer.Length);
+                }
+            }
+            try
+            {
+                var reader = new CustomVideoFileReader();
+                reader.Open(path);
+                Assert.True(reader.IsOpen);
+                Assert.Equal(3, reader.FrameCount);
+                Assert.Equal(BayerFormat.GRBG, reader.Format);
+                ImageDescriptor read = null;
+                reader.ReadVideoFrame(ref read);
+                using (var data = read.GetImageData(ImageLockMode.ReadOnly, false))
+                    for (int i = 0; i < 32 * 8; i++)
+                        Assert.Equal((i * 256) >> 4, ((ushort*)data.BytePtr)[i] >> 4);
+                reader.Close();
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+    }
+}

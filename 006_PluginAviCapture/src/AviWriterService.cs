@@ -102,16 +102,9 @@ namespace PluginAviCapture
             header.Guid = Guid.Parse("{809d6b26-65d2-4048-ad50-dc67c08cce30}");
             header.Width = device.VideoFormatCurrrent.Width;
             header.Height = device.VideoFormatCurrrent.Height;
-            // Any video format whose name contains "Y16" is marked as 2 bytes per pixel, and all
-            // others as 1.
-            if (device.VideoFormat.Contains("Y16"))
-            {
-                header.BytesPerPixel = 2;
-            }
-            else
-            {
-                header.BytesPerPixel = 1;
-            }
+            // Every frame is written as 16-bit samples packed to 12 bit (8-bit frames are widened),
+            // which the reader expects of 2 bytes per pixel.
+            header.BytesPerPixel = 2;
             header.ByerFormat = (int)device.BayerFormat;
             // Commas become dots so a value such as "29,97" parses as 29.97 under the invariant
             // culture, whatever the user's locale.

@@ -110,7 +110,7 @@ namespace PluginAviCapture
                             }
                             catch (Exception ex)
                             {
-                                Util.Log.WriteException(ex);
+                                global::Util.Log.WriteException(ex);
                             }
                             finally
                             {
@@ -128,7 +128,7 @@ namespace PluginAviCapture
                 }
                 catch (Exception ex)
                 {
-                    Util.Log.WriteException(ex);
+                    global::Util.Log.WriteException(ex);
                 }
                 finally
                 {
@@ -166,7 +166,7 @@ namespace PluginAviCapture
             }
             catch (Exception ex)
             {
-                Util.Log.WriteException(ex);
+                global::Util.Log.WriteException(ex);
             }
         }
 
@@ -175,8 +175,8 @@ namespace PluginAviCapture
         ///
         public override void SetLanguage(string lang)
         {
-            Util.LocalizationManager.Resource = Localization.ResourceManager;
-            Util.LocalizationManager.UpdateFields(this.GetType().Name, this);
+            global::Util.LocalizationManager.Resource = Localization.ResourceManager;
+            global::Util.LocalizationManager.UpdateFields(this.GetType().Name, this);
             UpdateInfo();
         }
 
@@ -593,7 +593,7 @@ namespace PluginAviCapture
             }
             catch (Exception ex)
             {
-                Util.Log.WriteException(ex);
+                global::Util.Log.WriteException(ex);
             }
         }
     }

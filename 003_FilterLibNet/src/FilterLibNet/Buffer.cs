@@ -9,7 +9,7 @@ namespace FilterLibNet {
     /// Managed handle to a native buffer obtained from a FilterPipeline, which takes the buffer
     /// back on release.
     /// </summary>
-    public class Buffer : System.IDisposable {
+    public partial class Buffer : System.IDisposable {
         private unsafe brarerix.filter.buffer* _buffer;
         private FilterPipeline _filterPipeline;
         private long _timestamp;

@@ -424,6 +424,7 @@ namespace PluginMeasurement
 
         private void Device_ImageReady(object sender, ImageReadyEventArgs e)
         {
+            UpdateSnapToEdgeImage(e.ImageDescriptor);
         }
 
         private void Measurement_UndoRedoStackChanged(object sender, EventArgs e)
@@ -557,20 +558,14 @@ namespace PluginMeasurement
         {
             switch (e.PropertyID)
             {
-                case PropertyID.FrameRate:
+                case PropertyID.Framerate:
                     break;
-                case PropertyID.OffsetX:
+                case PropertyID.PartialScanOffset:
                     break;
-                case PropertyID.OffsetY:
-                    break;
-                // Objects are stored relative to the frame before the overlay position changes
+                // Objects are stored relative to the frame before the video format changes
                 // (Device_PropertyChange) and restored after it (here).
-                case PropertyID.OverlayBitmapPosition:
+                case PropertyID.VideoFormat:
                     OnRestoreFromRelativeLocation();
-                    break;
-                case PropertyID.OverlayBitmapPositionX:
-                    break;
-                case PropertyID.OverlayBitmapPositionY:
                     break;
             }
         }
@@ -578,18 +573,12 @@ namespace PluginMeasurement
         {
             switch (e.PropertyID)
             {
-                case PropertyID.FrameRate:
+                case PropertyID.Framerate:
                     break;
-                case PropertyID.OffsetX:
+                case PropertyID.PartialScanOffset:
                     break;
-                case PropertyID.OffsetY:
-                    break;
-                case PropertyID.OverlayBitmapPosition:
+                case PropertyID.VideoFormat:
                     OnStoreRelavicePositions();
-                    break;
-                case PropertyID.OverlayBitmapPositionX:
-                    break;
-                case PropertyID.OverlayBitmapPositionY:
                     break;
                 default:
                     break;
@@ -618,11 +607,11 @@ namespace PluginMeasurement
             _multiSelectEnabled = e.Control;
             _snapToEdgeEnabled = e.Shift;
             // Ctrl+Z undoes and Ctrl+Y redoes.
-            if (_multiSelectEnabled && e.KeyValue == (int)'Z')
+            if (_multiSelectEnabled && e.KeyCode == Keys.Z)
             {
                 Undo();
             }
-            else if (_multiSelectEnabled && e.KeyValue == (int)'Y')
+            else if (_multiSelectEnabled && e.KeyCode == Keys.Y)
             {
                 Redo();
             }
@@ -886,7 +875,7 @@ namespace PluginMeasurement
                             // skipped here and added back only when Ctrl is held.
                             if (vertexObjects != null && (vertexObjects.Vertices.Any(vtx =>
                             {
-                                return selection.IntersectsWith(MousePointFromDataPoint(vtx));
+                                return selection.Contains(MousePointFromDataPoint(vtx).Round());
                             }) && Measurement.SelectedObjects.Contains(m) == false))
                             {
                                 selections.Add(m);
@@ -1535,13 +1524,13 @@ namespace PluginMeasurement
         }
         public bool AnnotationsVisible
         {
-            set;
-            get;
+            set { _annotationsVisible = value; }
+            get { return _annotationsVisible; }
         }
         public bool ScalingVisible
         {
-            set;
-            get;
+            set { _scalingVisible = value; }
+            get { return _scalingVisible; }
         }
         public ContentAlignment ScalingAlignment
         {
@@ -1901,11 +1890,11 @@ namespace PluginMeasurement
             _calibrationInfotext.BorderColor = Color.FromArgb(150, 225, 225, 225);
             _calibrationInfotext.BorderWidth = 1.0f;
             _calibrationInfotext.AutoSize = true;
-            _calibrationInfotext.Font = new Font("Arial", 14.0f * DPI.ScalingFactor, FontStyle.Bold);
+            _calibrationInfotext.Font = new Font("Arial", 14.0f * BRARERIX.ScrollZoomWindow.DPI.ScalingFactor, FontStyle.Bold);
             _calibrationInfotext.TextAlign = ContentAlignment.MiddleCenter;
             _calibrationInfotext.Alpha = 1.0f;
             _calibrationInfotext.Padding = new Padding(3);
-            _calibrationInfotext.Size = new Size((int)(431 * DPI.ScalingFactor), (int)(81 * DPI.ScalingFactor));
+            _calibrationInfotext.Size = new Size((int)(431 * BRARERIX.ScrollZoomWindow.DPI.ScalingFactor), (int)(81 * BRARERIX.ScrollZoomWindow.DPI.ScalingFactor));
             _calibrationInfotext.Location = new Point(Context.LiveView.Width / 2 - (int)_calibrationInfotext.Size.Width / 2, 16);
             _calibrationInfotext.Parent = _infoPanel;
         }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using Rendering;
+using static PluginDrawing.PluginDrawing;
 
 namespace PluginDrawing
 {

@@ -1,5 +1,6 @@
 using System.Drawing;
 using Rendering;
+using static PluginDrawing.PluginDrawing;
 
 namespace PluginDrawing
 {

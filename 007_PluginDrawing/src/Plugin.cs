@@ -410,11 +410,10 @@ namespace PluginDrawing
                 Context.SetCapture(null);
 
             mouseDown = false;
-            // Middle uses mask 3, which on release also clears the left bit; on press it sets both
-            // bits 1 and 2.
+            // Middle uses bit 4, the bit MouseDown(3) tests.
             if (e.Button == MouseButtons.Left) BaseScriptModule._MouseDown &= ~(1);
             else if (e.Button == MouseButtons.Right) BaseScriptModule._MouseDown &= ~(2);
-            else if (e.Button == MouseButtons.Middle) BaseScriptModule._MouseDown &= ~(3);
+            else if (e.Button == MouseButtons.Middle) BaseScriptModule._MouseDown &= ~(4);
         }
 
         private void Context_LiveViewMouseDown(object sender, MouseEventArgs e)
@@ -433,7 +432,7 @@ namespace PluginDrawing
 
             if (e.Button == MouseButtons.Left) BaseScriptModule._MouseDown |= (1);
             else if (e.Button == MouseButtons.Right) BaseScriptModule._MouseDown |= (2);
-            else if (e.Button == MouseButtons.Middle) BaseScriptModule._MouseDown |= (3);
+            else if (e.Button == MouseButtons.Middle) BaseScriptModule._MouseDown |= (4);
         }
 
         private void Context_LiveViewRenderOverlay(object sender, RenderOverlayEventArgs e)
@@ -479,7 +478,7 @@ namespace PluginDrawing
             mouseLastX = mouseX;
             mouseLastY = mouseY;
             mouseWasDown = mouseDown;
-            var dpi = (float)Context.GetExternalValue("PluginMeasurement.CurrentDPI");
+            var dpi = Context.GetExternalValue("PluginMeasurement.CurrentDPI") as float?;
 
             lock (_overlayRenderLock)
             {
@@ -614,7 +613,7 @@ namespace PluginDrawing
             MENU.Tab = Localization.PluginDrawing__tab;
 
             _cmdEditScrits = Context.AddMenuButton(MENU.Tab, MENU.GroupEdit, "Edit Scripts");
-            _cmdEditScrits.ButtonImagePosition = ImagePosition.Above;
+            _cmdEditScrits.ButtonImagePosition = ImagePosition.Top;
             _cmdEditScrits.Image = new Bitmap(this.GetType(), "images.lua.png");
             _cmdEditScrits.Click += new EventHandler(_cmdShowEditor_Click);
 
@@ -623,6 +622,8 @@ namespace PluginDrawing
             _cboScripts.ItemClick += new EventHandler(_cboScripts_ItemClick);
             _cboScripts.AutoCheckOnClick = true;
             _cboScripts.MultiSelectEnabled = true;
+            Context.AddMenuButton(MENU.Tab, MENU.GroupEdit, "Import Image").Click += _cmdPaste_Click;
+            Context.AddMenuButton(MENU.Tab, MENU.GroupEdit, "Image Properties").Click += _cmdProperties_Click;
 
         } 
         #endregion

@@ -107,6 +107,7 @@ namespace PluginDrawing
         public override void OnLoad()
         {
             Context.LiveViewRenderOverlay += Context_LiveViewRenderOverlay;
+            Context.DeviceChange += Context_DeviceChange;
             Context.DeviceChanged += Context_DeviceChanged;
             LiveViewMouseDown += Context_LiveViewMouseDown;
             LiveViewMouseUp += Context_LiveViewMouseUp;

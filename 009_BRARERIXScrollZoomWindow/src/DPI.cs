@@ -16,11 +16,10 @@ namespace BRARERIX.ScrollZoomWindow
 		/// </summary>
 		static DPI()
 		{
-			using(Graphics g = Graphics.FromHwnd(System.IntPtr.Zero))
+			using(System.Drawing.Graphics g = System.Drawing.Graphics.FromHwnd(System.IntPtr.Zero))
 			{
-				System.IntPtr desktop = g.GetHdc();
-				int dpiX = NativeMethods.GetDeviceCaps(desktop, (int)DeviceCap.LOGPIXELSX);
-				int dpiY = NativeMethods.GetDeviceCaps(desktop, (int)DeviceCap.LOGPIXELSY);
+				int dpiX = (int)g.DpiX;
+				int dpiY = (int)g.DpiY;
 				DpiX = dpiX;
 				DpiY = dpiY;
 				// Only the horizontal DPI sets the factor: 96 dpi gives 1.0 and 144 dpi gives 1.5.

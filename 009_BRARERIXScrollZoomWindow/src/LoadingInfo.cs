@@ -2,7 +2,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.Drawing.Design;
 using GraphicsGui;
-using BRARERIX.ScrollZoomWindow.Rendering;
+using Rendering;
 using Util;
 
 namespace BRARERIX.ScrollZoomWindow

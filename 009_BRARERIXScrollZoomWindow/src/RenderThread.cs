@@ -49,6 +49,7 @@ namespace BRARERIX.ScrollZoomWindow
 					if(OnRender != null)
 						OnRender(this, null);
 				}
+				_OnClose();
 			}
 			catch (OperationCanceledException)
 			{

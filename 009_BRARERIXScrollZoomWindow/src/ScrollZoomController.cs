@@ -1,7 +1,7 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using BRARERIX.ScrollZoomWindow.Rendering;
+using Rendering;
 
 namespace BRARERIX.ScrollZoomWindow
 {

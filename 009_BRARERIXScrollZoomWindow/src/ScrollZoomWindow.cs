@@ -5,13 +5,14 @@ using System.Text;
 using System.Windows.Forms;
 using BRARERIX.ScrollZoomWindow.Properties;
 using Rendering;
-using Image = BRARERIX.Image.ImageDescriptor;
 using BRARERIX.Graphics;
 using FilterLibNet;
 using Buffer = FilterLibNet.Buffer;
 
 namespace BRARERIX.ScrollZoomWindow
 {
+    using Image = BRARERIX.Image.ImageDescriptor;
+
     /// <summary>
     /// Displays camera frames through a GPU renderer that a dedicated render thread drives. Frames
     /// come in two ways: a Buffer goes to SmoothMotion, and an Image goes into a ring buffer. A
@@ -77,6 +78,7 @@ namespace BRARERIX.ScrollZoomWindow
             // is shown.
             _controller.ImageSize = new System.Drawing.Size(256, 256);
             _controller.DisplayPramsChanged += _controller_DisplayPramsChanged;
+            Disposed += ScrollZoomWindow_Disposed;
             _SmoothMotion = new SmoothMotion(s => OnReleaseBuffer(s), s => UpdateImageSize(s));
 
             InitializeComponent();

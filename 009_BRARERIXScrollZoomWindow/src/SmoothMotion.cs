@@ -10,6 +10,7 @@ using PointF = System.Drawing.PointF;
 using Rectangle = System.Drawing.Rectangle;
 using RectangleF = System.Drawing.RectangleF;
 using Size = System.Drawing.Size;
+using Buffer = FilterLibNet.Buffer;
 
 namespace BRARERIX.ScrollZoomWindow
 {

@@ -3,7 +3,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.Collections.Generic;
 using BRARERIX.Image;
-using BRARERIX.ScrollZoomWindow.Rendering;
+using Rendering;
 
 namespace BRARERIX.ScrollZoomWindow
 {

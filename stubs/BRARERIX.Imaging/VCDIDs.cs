@@ -35,6 +35,9 @@ namespace BRARERIX.Imaging
         public const string VCDID_VCRCompatibilityMode = "{aee244e0-6460-4703-9e6b-193bab389f41}";
         public const string VCDID_WhiteBalance = "{7bb1deba-b7bf-4273-8861-019507c82f41}";
         public const string VCDID_Zoom = "{60f0b4bd-6b49-4d62-82f3-623f68f9b022}";
+        // the multi frame output item of the cameras that have it, and its frame count element
+        public const string VCDID_MultiFrameOutput = "{49fc0326-2042-44a9-9712-cb390aeb2b50}";
+        public const string VCDElement_MultiFrameOutputFrameCount = "{311cd3f1-8df8-4566-95c9-a6f3a47c7678}";
         public const string VCDElement_Auto = "{a5d9a1be-6b5e-42cc-bc3d-eab5d48d598c}";
         public const string VCDElement_AutoMaxValue = "{a8ddb3f0-dfac-4199-92ed-db955805c66d}";
         public const string VCDElement_AutoMaxValueAuto = "{821a139d-7e4b-49b7-a683-d4be66f47f4f}";

@@ -7,10 +7,8 @@ using System.Linq;
 using System.Windows.Forms;
 using BRARERIX.Ui.Controls;
 
-using BRARERIX.Ui.Internals;
 
 using WinFormsUtil = BRARERIX.Ui.WinnFormsUtil;
-using Util.LocalizationReplace;
 using System.Text.RegularExpressions;
 
 namespace PropertyDialogDesign
@@ -441,8 +439,8 @@ namespace PropertyDialogDesign
             var categoryCnt = 0;
             foreach (var catItem in Categories)
             {
-                // Only top-level nodes are matched by Name. A category missing from the tree still
-                // uses up its index, so [A, missing, B] puts A at 0 and B at 2.
+                // Only top-level nodes are matched by Name. A category missing from the tree uses
+                // up no index, so [A, missing, B] puts A at 0 and B at 1.
                 var node = treeView1.Nodes.OfType<TreeNode>().FirstOrDefault(n => n.Name == catItem.Name);
                 if (node != null)
                 {
@@ -456,7 +454,7 @@ namespace PropertyDialogDesign
                         var pageCnt = 0;
                         foreach (var pageItem in catItem.Pages)
                         {
-                            // Pages not found are skipped without using up an index, unlike
+                            // Pages not found are skipped without using up an index, like
                             // categories. Pages are only collapsed here, never expanded.
                             var ap = ((BRARERIX.Ui.AccordionControl)node.Tag).Pages.OfType<BRARERIX.Ui.AccordionPage>().FirstOrDefault(p => p.Name == pageItem.Name);
 
@@ -471,9 +469,9 @@ namespace PropertyDialogDesign
                             }
                         }
                     }
-                }
 
-                categoryCnt += 1;
+                    categoryCnt += 1;
+                }
             }
 
             WinFormsUtil.ResumeDrawing(treeView1);

@@ -377,8 +377,9 @@ namespace PropertyDialogDesign
                     var lbl = layout.GetControlFromPosition(0, item.RowIndex) as PropertyLabel;
                     var ctrlInt = layout.GetControlFromPosition(1, item.RowIndex);
                     // Pages are collected only when a row's visibility actually changes, and each
-                    // page is laid out once after the loop.
-                    if (visible != lbl.Visible)
+                    // page is laid out once after the loop. The row's own flag is compared, since
+                    // Visible is false for every row of a category that is not shown.
+                    if (visible != lbl.Visible2)
                     {
                         lbl.Visible2 = visible;
                         ctrlInt.Visible = visible;
@@ -592,7 +593,7 @@ namespace PropertyDialogDesign
             if (ignore != null)
                 ignoreList.AddRange(ignore.ToArray());
 
-            var onOff = item.Elements.FirstOrDefault((e) => { return (e.ID == PropertyElementID.OnOff); });
+            var onOff = item.Elements.FirstOrDefault((e) => { return (e.ID == PropertyElementID.Unknown); });
             if (onOff != null)
             {
                 ignoreList.Add(onOff.ID);
@@ -617,16 +618,16 @@ namespace PropertyDialogDesign
         {
             var elements = item.Elements;
 
-            var autoUpper = ignoreList.Contains(PropertyElementID.AutoUpperLimit) ? null : elements.FirstOrDefault((e) => { return (e.ID == PropertyElementID.AutoUpperLimit); });
-            var autoLower = ignoreList.Contains(PropertyElementID.AutoLowerLimit) ? null : elements.FirstOrDefault((e) => { return (e.ID == PropertyElementID.AutoLowerLimit); });
+            var autoUpper = ignoreList.Contains(PropertyElementID.AutoMaxValue) ? null : elements.FirstOrDefault((e) => { return (e.ID == PropertyElementID.AutoMaxValue); });
+            var autoLower = ignoreList.Contains(PropertyElementID.AutoMinValue) ? null : elements.FirstOrDefault((e) => { return (e.ID == PropertyElementID.AutoMinValue); });
             // The limits are placed lower-then-upper only when both exist; otherwise any single
             // limit is added in element order.
             if (autoUpper != null && autoLower != null)
             {
                 AddElement(autoLower, category, page);
                 AddElement(autoUpper, category, page);
-                ignoreList.Add(PropertyElementID.AutoUpperLimit);
-                ignoreList.Add(PropertyElementID.AutoLowerLimit);
+                ignoreList.Add(PropertyElementID.AutoMaxValue);
+                ignoreList.Add(PropertyElementID.AutoMinValue);
             }
             foreach (var elem in elements)
             {
@@ -656,7 +657,7 @@ namespace PropertyDialogDesign
             if (string.IsNullOrEmpty(page))
                 page = GetPageName(element);
             var name = GetElementName(element);
-            var absItf = element.Interfaces.FirstOrDefault((i) => { return i.ID == PropertyInterfaceID.GuiAbsoluteValue; }) as AbsoluetValueInterface;
+            var absItf = element.Interfaces.FirstOrDefault((i) => { return i.ID == PropertyInterfaceID.AbsoluteValue; }) as AbsoluetValueInterface;
             if (absItf != null)
             {
                 // The control is enabled only if both the interface and the available expression
@@ -664,25 +665,25 @@ namespace PropertyDialogDesign
                 View.AddAbsValueCtrl(category, page, name, absItf, absItf.Available & avaiable, visible);
                 return;
             }
-            var rangeValue = element.Interfaces.FirstOrDefault((i) => { return i.ID == PropertyInterfaceID.GuiRange; }) as RangeInterface;
+            var rangeValue = element.Interfaces.FirstOrDefault((i) => { return i.ID == PropertyInterfaceID.Range; }) as RangeInterface;
             if (rangeValue != null)
             {
                 View.AddRangeCtrl(category, page, name, rangeValue, rangeValue.Available & avaiable, visible);
                 return;
             }
-            var mapString = element.Interfaces.FirstOrDefault((i) => { return i.ID == PropertyInterfaceID.GuiList; }) as ListValueInterface;
+            var mapString = element.Interfaces.FirstOrDefault((i) => { return i.ID == PropertyInterfaceID.MapStrings; }) as ListValueInterface;
             if (mapString != null)
             {
                 View.AddMapStringCtrl(category, page, name, mapString, mapString.Available & avaiable, visible);
                 return;
             }
-            var button = element.Interfaces.FirstOrDefault((i) => { return i.ID == PropertyInterfaceID.GuiSwitch; }) as SwitchInterface;
+            var button = element.Interfaces.FirstOrDefault((i) => { return i.ID == PropertyInterfaceID.Switch; }) as SwitchInterface;
             if (button != null)
             {
                 View.AddSwitchCtrl(category, page, name, button, button.Available & avaiable, visible);
                 return;
             }
-            var buttonItf = element.Interfaces.FirstOrDefault((i) => { return i.ID == PropertyInterfaceID.GuiButton; }) as ButtonInterface;
+            var buttonItf = element.Interfaces.FirstOrDefault((i) => { return i.ID == PropertyInterfaceID.Button; }) as ButtonInterface;
             if (buttonItf != null)
             {
                 View.AddButtonCtrl(category, page, name, buttonItf, buttonItf.Available & avaiable, visible);
@@ -781,9 +782,9 @@ namespace PropertyDialogDesign
         {
             var prop = elment.Property;
             var page = prop.ID.ToString();
-            if (prop.ID != PropertyID.AOI && (prop.Elements.Count() == 1))
+            if (prop.ID != PropertyID.PartialScanOffset && (prop.Elements.Count() == 1))
                 page = "Miscellaneous";
-            else if (prop.ID == PropertyID.Baudrate)
+            else if (prop.ID == PropertyID.FilterPipelineProperty)
                 page = prop.Name;
             var id = "{" + prop.Guid.ToString().ToUpper() + "}";
             var propDesc = Description.Description.FirstOrDefault((c) => { return c.ID == id; });

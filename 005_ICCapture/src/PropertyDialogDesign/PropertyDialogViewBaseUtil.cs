@@ -164,7 +164,7 @@ namespace PropertyDialogDesign
 
             if (page == null)
             {
-                page = new AccordionPage(headerVisible: true, expandable: expandable);
+                page = new AccordionPage(showHeader: true, expandable: expandable);
                 accordionCtrl.Pages.Add(page);
             }
 
@@ -199,7 +199,7 @@ namespace PropertyDialogDesign
                 table.CellPaint += (object s, TableLayoutCellPaintEventArgs e) =>
                 {
 
-                    if(Appearance_.Instance.TableBorderStyle != TableBorderStyle.None)
+                    if(Appearance_.Instance.TableBorderStyle != BorderStyle.None)
                     {
                         var grap = e.Graphics;
                         var rect = e.CellBounds;
@@ -361,7 +361,7 @@ namespace PropertyDialogDesign
             // uses the base control.
             AbsValueCtrl absValCtrl = null;
 
-            if(absItf.Element.Property.ID == PropertyID.Exposure_Time)
+            if(absItf.Element.Property.ID == PropertyID.Exposure)
             {
                 absValCtrl = new AbsoluteValueControlExposureCtrl();
             }
@@ -374,7 +374,7 @@ namespace PropertyDialogDesign
             absValCtrl.Tag = absItf;
             absValCtrl.Unit = absItf.Unit.ToString();
 
-            absValCtrl.DimFunction = absItf.DimFunction == AbsoluteValueDimFunction.Logarithmic ? AbsDimFunction.Logarithmic : AbsDimFunction.Linear;
+            absValCtrl.DimFunction = absItf.DimFunction == AbsoluteValueDimFunction.Log ? AbsDimFunction.Logarithmic : AbsDimFunction.Linear;
             // Minimum and Maximum are set before Value so the value is checked against the
             // property's own range rather than the control defaults.
             absValCtrl.Minimum = absItf.Minimum;

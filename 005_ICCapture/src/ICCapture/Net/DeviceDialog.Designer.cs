@@ -195,7 +195,7 @@ namespace ICCapture.Net
         {
             get
             {
-                ImageSource.Property p = _device.Properties.FirstOrDefault(fmt => fmt.ID == ImageSource.PropertyID.VIDEOFORMAT);
+                ImageSource.Property p = _device.Properties.FirstOrDefault(fmt => fmt.ID == ImageSource.PropertyID.VideoFormat);
                 if (p != null && p is ImageSource.ICVideoformatProperty)
                 {
                     ImageSource.ICVideoformatProperty icFmt = (ImageSource.ICVideoformatProperty)p;

@@ -24,6 +24,11 @@ namespace ICCapture.Net
         const float PARAM_CONTAINER_WIDTH = 420f;
         private Dictionary<string, MenuPropertyPageButton> _categories;
         private MainViewController MainViewController;
+        /// <summary>
+        /// Labels are measured on this form, which is never shown: placing them on the shown main
+        /// form makes Mono's X11 backend fail.
+        /// </summary>
+        private Form _measureForm = new Form();
         
         /// <summary>
         /// This flag is set by BeginUpdate and cleared by EndUpdate. Control handlers check it, so
@@ -48,6 +53,18 @@ namespace ICCapture.Net
         private PropertyID[] _items;
         private PropertyElementID[] _elements;
 
+        public GenericPropertyMenuView(VideoCaptureDevice device, MainViewController controller, string tab, string ribbonGroup,
+            PropertyID[] items, PropertyElementID[] elements, Dictionary<PropertyID, string> customGroups)
+        {
+            MainViewController = controller;
+            _ribbonTab = tab;
+            _ribbonGroup = ribbonGroup;
+            _items = items;
+            _elements = elements;
+            _customGroups = customGroups;
+            _categories = new Dictionary<string, MenuPropertyPageButton>();
+        }
+
         protected void OnPropertyChanged(Control ctrl, PropertyInterface itf)
         {
             if (PropertyValueChanged != null)
@@ -61,7 +78,7 @@ namespace ICCapture.Net
             }
         }
 
-        protected void OnLoadItems(List<Property> items)
+        protected void OnLoadItems(List<ImageSource.Property> items)
         {
             if (LoadItems != null)
             {
@@ -82,11 +99,11 @@ namespace ICCapture.Net
         #region PROPERTIES
         public PropertyDialogController Controller { get; set; }
         public string SelectedCategory { get; set; }
-        List<Property> Items
+        List<ImageSource.Property> Items
         {
             get
             {
-                var ret = new List<Property>();
+                var ret = new List<ImageSource.Property>();
                 foreach (PropertyID i in _items)
                 {
                     // Property IDs with no matching device property are skipped, so the list can
@@ -195,7 +212,7 @@ namespace ICCapture.Net
         /// The category is chosen in order of priority: the custom group first, then the
         /// description entry, then the property's own category, and "Unknown" when that is empty.
         /// </summary>
-        private string GetKey(Property item)
+        private string GetKey(ImageSource.Property item)
         {
             //get category
             var category = item.Category;
@@ -245,7 +262,7 @@ namespace ICCapture.Net
                     OnPropertyChanged(itfCtrl, (PropertyInterface)itfCtrl.Tag);
                 };
 
-                PropertyDialogViewBaseUtil.AddCtrlToTable(this.MainViewController.View, accordionCtrl, accordionPage, itfCtrl, name, available, visible);
+                PropertyDialogViewBaseUtil.AddCtrlToTable(_measureForm, accordionCtrl, accordionPage, itfCtrl, name, available, visible);
             }
         }
 
@@ -271,7 +288,7 @@ namespace ICCapture.Net
                     OnPropertyChanged(itfCtrl, (RangeInterface)itfCtrl.Tag);
                 };
 
-                PropertyDialogViewBaseUtil.AddCtrlToTable(this.MainViewController.View, accordionCtrl, accordionPage, itfCtrl, name, available, visible);
+                PropertyDialogViewBaseUtil.AddCtrlToTable(_measureForm, accordionCtrl, accordionPage, itfCtrl, name, available, visible);
             }
         }
 
@@ -297,7 +314,7 @@ namespace ICCapture.Net
                     OnPropertyChanged(itfCtrl, (PropertyInterface)itfCtrl.Tag);
                 };
 
-                PropertyDialogViewBaseUtil.AddCtrlToTable(this.MainViewController.View, accordionCtrl, accordionPage, itfCtrl, name, available, visible);
+                PropertyDialogViewBaseUtil.AddCtrlToTable(_measureForm, accordionCtrl, accordionPage, itfCtrl, name, available, visible);
             }
         }
 
@@ -327,7 +344,7 @@ namespace ICCapture.Net
                     catch { }
                 };
 
-                PropertyDialogViewBaseUtil.AddCtrlToTable(this.MainViewController.View, accordionCtrl, accordionPage, itfCtrl, name, available, visible);
+                PropertyDialogViewBaseUtil.AddCtrlToTable(_measureForm, accordionCtrl, accordionPage, itfCtrl, name, available, visible);
             }
         }
 
@@ -376,7 +393,7 @@ namespace ICCapture.Net
                     updateTimer.Change(1000, Timeout.Infinite);
                 };
 
-                PropertyDialogViewBaseUtil.AddCtrlToTable(this.MainViewController.View, accordionCtrl, accordionPage, itfCtrl, name, available, visible);
+                PropertyDialogViewBaseUtil.AddCtrlToTable(_measureForm, accordionCtrl, accordionPage, itfCtrl, name, available, visible);
             }
         }
         #endregion
@@ -424,7 +441,7 @@ namespace ICCapture.Net
             var ctrl = MainViewController.View.GetMenuControl<MenuPropertyPageButton>(_ribbonTab, _ribbonGroup, name);
             if (ctrl != null)
             {
-                ctrl.Image = MainViewUtil.TryGetImage(this.MainViewController.View, name);
+                ctrl.Image = MainViewUtil.TryGetImage((Form)this.MainViewController.View, name);
                 ctrl.Text = text + " <expand/>";
                 // The node is cached before its handler is attached, so a later call with the same
                 // key returns it without adding a second handler.
@@ -472,7 +489,7 @@ namespace ICCapture.Net
 
         public void UpdateTableLayout(AccordionPage page)
         {
-            PropertyDialogViewBaseUtil.UpdateTableLayout(page, this.MainViewController.View);
+            PropertyDialogViewBaseUtil.UpdateTableLayout(page, _measureForm);
         }
 
         private int updateCount;

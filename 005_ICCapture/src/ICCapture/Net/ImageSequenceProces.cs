@@ -94,6 +94,7 @@ namespace ICCapture.Net
 				_snapEvent.Reset();
 				_timeToNextImageTimer = (int)Millisecs;
 				_isRunning = true;
+				_timeOutCancel = false;
 				if (_settings.EndAfterIntervallEnabled)
 				{
 					// One-shot end timer: it cancels a snap in progress, then wakes SnapThread so
@@ -107,7 +108,6 @@ namespace ICCapture.Net
 						_timeOutCancel = true;
 						_snapEvent.Set();
 					});
-					_timeOutCancel = false;
 					_endTimer.Change(Runtime, -1);
 				}
 				
@@ -163,6 +163,9 @@ namespace ICCapture.Net
 			try
 			{
 				_isRunning = false;
+				// Wakes SnapThread so that it ends instead of waiting for a snap that never comes.
+				_timeOutCancel = true;
+				_snapEvent.Set();
 				if (_timer != null)
 				{
 					_timer.Dispose();

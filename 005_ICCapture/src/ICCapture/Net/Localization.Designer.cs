@@ -1811,7 +1811,7 @@ namespace ICCapture.Net {
         /// </summary>
         internal static string SequenceSettingsDialo_lblIntervalInfo2 {
             get {
-                return ResourceManager.GetString("SequenceSettingsDialo_lblIntervalInfo2", resourceCulture);
+                return ResourceManager.GetString("SequenceSettingsDialog_lblIntervalInfo2", resourceCulture);
             }
         }
         

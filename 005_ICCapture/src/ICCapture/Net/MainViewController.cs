@@ -7,11 +7,7 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using DevComponents.DotNetBar;
-using DevComponents.DotNetBar.Controls;
 using FilterLibNet;
-using FilterLibNet.FrameFilter;
-using FilterLibNet.FrameFilter.ImageOperation;
-using FilterLibNet.FrameFilter.Variable;
 using ImageSource;
 using PluginInterface;
 using BRARERIX.Image;
@@ -293,7 +289,7 @@ namespace ICCapture.Net
 					}
 					else
 					{
-						var bmpTransformed = Util.ImageUtil.TransformBitmap(
+						var bmpTransformed = ImageUtil.TransformBitmap(
 							bmp, View.Transform.Angle, View.Transform.VFlip, View.Transform.HFlip);
 						Model.SaveImage(bmpTransformed, filename, true);
 					}
@@ -415,16 +411,16 @@ namespace ICCapture.Net
 		{
 			// Properties that rebuild the video mode, and the per frame elements of multi frame
 			// exposure, are not forwarded to the property dialog.
-			if (e.PropertyID != PropertyID.BINNING_SKIPPING &&
-				e.PropertyID != PropertyID.FRAMERATE &&
-				e.PropertyID != PropertyID.VIDEOFORMAT &&
-				e.PropertyID != PropertyID.VIDEOSTANDARD)
+			if (e.PropertyID != PropertyID.BinningSkipping &&
+				e.PropertyID != PropertyID.Framerate &&
+				e.PropertyID != PropertyID.VideoFormat &&
+				e.PropertyID != PropertyID.VideoNorm)
 			{
-				if (e.PropertyID != PropertyID.MULTIFRAMEEXPOSURE ||
-					(e.ElementID != PropertyElementID.FRAME_1 &&
-					e.ElementID != PropertyElementID.FRAME_2 &&
-					e.ElementID != PropertyElementID.FRAME_3 &&
-					e.ElementID != PropertyElementID.FRAME_4))
+				if (e.PropertyID != PropertyID.MultiFrameOutputMode ||
+					(e.ElementID != PropertyElementID.Exposure0 &&
+					e.ElementID != PropertyElementID.Exposure1 &&
+					e.ElementID != PropertyElementID.Exposure2 &&
+					e.ElementID != PropertyElementID.Exposure3))
 				{
 					var prop = Model.Device.FindInterface(e.PropertyID, e.ElementID, e.InterfaceID);
 					if (prop != null)
@@ -434,9 +430,9 @@ namespace ICCapture.Net
 				}
 			}
 
-			if (e.PropertyID == PropertyID.TONE_MAPPING)
+			if (e.PropertyID == PropertyID.ToneMapping)
 			{
-				var prop = Model.Device.FindInterface<SwitchInterface>(PropertyID.TONE_MAPPING, PropertyElementID.SWITCH);
+				var prop = Model.Device.FindInterface<SwitchInterface>(PropertyID.ToneMapping, PropertyElementID.Value);
 				if (prop != null)
 				{
 					View.SmoothMotionEnabled = prop.Switch;
@@ -445,27 +441,27 @@ namespace ICCapture.Net
 
 			// A new format or frame rate changes the image stream, so the live view and the
 			// profiler are reset.
-			if (e.PropertyID == PropertyID.FRAMERATE || e.PropertyID == PropertyID.VIDEOFORMAT)
+			if (e.PropertyID == PropertyID.Framerate || e.PropertyID == PropertyID.VideoFormat)
 			{
 				View.ResetLiveView();
 			}
 
-			if (e.PropertyID == PropertyID.VIDEOFORMAT || e.PropertyID == PropertyID.FRAMERATE)
+			if (e.PropertyID == PropertyID.VideoFormat || e.PropertyID == PropertyID.Framerate)
 			{
 				View.ResetProfiler();
 			}
-			else if (e.PropertyID == PropertyID.DEBUG_OVERLAY)
+			else if (e.PropertyID == PropertyID.DebugOverlay)
 			{
-				var prop = Model.Device.FindInterface<SwitchInterface>(PropertyID.DEBUG_OVERLAY, PropertyElementID.SWITCH);
+				var prop = Model.Device.FindInterface<SwitchInterface>(PropertyID.DebugOverlay, PropertyElementID.Value);
 				if (prop != null)
 				{
 					View.DebugOverlayEnabled = prop.Switch;
 				}
 			}
-			else if (e.PropertyID == PropertyID.FILTEROPTIONS && e.ElementID == PropertyElementID.ALLOW_FLOAT_DEB)
+			else if (e.PropertyID == PropertyID.ToneMapping && e.ElementID == PropertyElementID.ToneMapping16Bit)
 			{
 				var prop = Model.Device.FindInterface<SwitchInterface>(
-					PropertyID.FILTEROPTIONS, PropertyElementID.ALLOW_FLOAT_DEB);
+					PropertyID.ToneMapping, PropertyElementID.ToneMapping16Bit);
 				if (prop != null)
 				{
 					_16bitIsEnabled = prop.Switch;
@@ -646,7 +642,7 @@ namespace ICCapture.Net
 					{
 						SetVideoformatFromSize(Model.Device.VideoFormatCurrrent.ToString());
 					}
-					if (!Model.Device.Properties.Any(p => p.ID == PropertyID.TONE_MAPPING))
+					if (!Model.Device.Properties.Any(p => p.ID == PropertyID.ToneMapping))
 					{
 						View.SmoothMotionEnabled = false;
 					}
@@ -655,7 +651,7 @@ namespace ICCapture.Net
 					Model.ResetImageSequence();
 
 					var prop = Model.Device.FindInterface<SwitchInterface>(
-						PropertyID.TRIGGER_MODE, PropertyElementID.SWITCH);
+						PropertyID.TriggerMode, PropertyElementID.Value);
 					if ((prop != null) && prop.Switch)
 					{
 						// Trigger mode is on:
@@ -728,8 +724,8 @@ namespace ICCapture.Net
 			View.SnapButtonEnabled = false;
 			View.DeviceSettingsButtonEnabled = false;
 
-			View.SetMenuItemEnabled(PropertyID.VIDEOFORMAT.ToString(), false);
-			View.SetMenuItemEnabled(PropertyID.FRAMERATE.ToString(), false);
+			View.SetMenuItemEnabled(PropertyID.VideoFormat.ToString(), false);
+			View.SetMenuItemEnabled(PropertyID.Framerate.ToString(), false);
 			View.ClearMenu(MenuIDs.Tab_Device, MenuIDs.Group_Properties);
 
 			String errMsg = Localization.String_FailedToStartLive;
@@ -787,8 +783,8 @@ namespace ICCapture.Net
 			// reaches Model.Device.Properties.
 			bool haveProperties = (enabled && Model.Device.Properties.Count() > 0);
 
-			View.SetMenuItemEnabled(PropertyID.VIDEOFORMAT.ToString(), enabled);
-			View.SetMenuItemEnabled(PropertyID.FRAMERATE.ToString(), enabled);
+			View.SetMenuItemEnabled(PropertyID.VideoFormat.ToString(), enabled);
+			View.SetMenuItemEnabled(PropertyID.Framerate.ToString(), enabled);
 			View.UpdateDevice(enabled ? Model.Device.UniqueName.ToString() : string.Empty);
 			View.SnapButtonEnabled = enabled;
 			View.DeviceSettingsButtonEnabled = haveProperties;
@@ -838,7 +834,7 @@ namespace ICCapture.Net
 				}
 				else
 				{
-					devName = Model.Device.ToString() + " " + (Model.Device.SerialNumber ?? " (" + Model.Device.SerialNumber + ")");
+					devName = Model.Device.ToString() + (Model.Device.SerialNumber == null ? string.Empty : " (" + Model.Device.SerialNumber + ")");
 					format = Model.Device.VideoFormatsAvailable ? Model.Device.VideoFormat : "N/A";
 					// Shows Y16 and Y800 as 16Bit and 8Bit in the device info text.
 					format = format.Replace("Y16", "16Bit");
@@ -851,7 +847,7 @@ namespace ICCapture.Net
 
 		void UpdateInputChannelMenu()
 		{
-			var name = PropertyID.INPUTCHANNELS.ToFriendlyString();
+			var name = PropertyID.InputChannel.ToFriendlyString();
 
 			if (DeviceValid && Model.Device.InputChannelAvailable)
 			{
@@ -865,7 +861,7 @@ namespace ICCapture.Net
 					var ctrl = View.AddMenuButtonList(MenuIDs.Tab_Device, MenuIDs.Group_Settings, name);
 					if (ctrl != null)
 					{
-						ctrl.Image = MainViewUtil.TryGetImage((Control)View, PropertyID.INPUTCHANNELS.ToString());
+						ctrl.Image = MainViewUtil.TryGetImage((Control)View, PropertyID.InputChannel.ToString());
 						ctrl.Items.AddRange(Model.Device.InputChannels.ToArray());
 						ctrl.SelectedItem = Model.Device.InputChannel;
 						ctrl.SelectedIndexChanged += (s, e) =>
@@ -897,12 +893,12 @@ namespace ICCapture.Net
 		{
 			var focusButton = View.AddMenuButton(MenuIDs.Tab_Device, MenuIDs.Group_Settings, "test") as ButtonItem;
 			focusButton.SplitButton = true;
-			focusButton.Image = MainViewUtil.TryGetImage((Control)View, PropertyID.VIDEOSTANDARD.ToString());
+			focusButton.Image = MainViewUtil.TryGetImage((Control)View, PropertyID.VideoNorm.ToString());
 		}
 
 		void UpdateVideonormMenu()
 		{
-			var name = PropertyID.VIDEOSTANDARD.ToFriendlyString();
+			var name = PropertyID.VideoNorm.ToFriendlyString();
 
 			if (DeviceValid && Model.Device.VideoNormAvailable)
 			{
@@ -916,7 +912,7 @@ namespace ICCapture.Net
 					var ctrl = View.AddMenuButtonList(MenuIDs.Tab_Device, MenuIDs.Group_Settings, name);
 					if (ctrl != null)
 					{
-						ctrl.Image = MainViewUtil.TryGetImage((Control)View, PropertyID.VIDEOSTANDARD.ToString());
+						ctrl.Image = MainViewUtil.TryGetImage((Control)View, PropertyID.VideoNorm.ToString());
 						ctrl.Items.AddRange(Model.Device.VideoNorms.ToArray());
 						ctrl.SelectedItem = Model.Device.VideoNorm;
 						ctrl.SelectedIndexChanged += (s, e) =>
@@ -1060,7 +1056,7 @@ namespace ICCapture.Net
 			get
 			{
 				var prop = Model.Device.Properties.FirstOrDefault(
-						p => p.ID == PropertyID.VIDEOFORMAT);
+						p => p.ID == PropertyID.VideoFormat);
 				if (prop is ICVideoformatProperty)
 				{
 					var pFmt = prop as ICVideoformatProperty;
@@ -1131,7 +1127,7 @@ namespace ICCapture.Net
 
 		public void UpdateVideoformatMenu()
 		{
-			var name = PropertyID.VIDEOFORMAT.ToFriendlyString();
+			var name = PropertyID.VideoFormat.ToFriendlyString();
 
 			if (DeviceValid && Model.Device.VideoFormatsAvailable)
 			{
@@ -1146,7 +1142,7 @@ namespace ICCapture.Net
 					_cmdVideoformat = ctrl;
 					if (ctrl != null)
 					{
-						ctrl.Image = MainViewUtil.TryGetImage((Control)View, PropertyID.VIDEOFORMAT.ToString());
+						ctrl.Image = MainViewUtil.TryGetImage((Control)View, PropertyID.VideoFormat.ToString());
 						ctrl.Items.AddRange(VideoformatSizeStrings.ToArray());
 						// Selects the current size, then SetVideoformatFromSize may switch to the
 						// automatic pixel format for that size.
@@ -1193,7 +1189,7 @@ namespace ICCapture.Net
 			{
 
 				var prop = Model.Device.Properties.FirstOrDefault(
-						p => p.ID == PropertyID.VIDEOFORMAT);
+						p => p.ID == PropertyID.VideoFormat);
 				if (prop is ICVideoformatProperty)
 				{
 					var fmt = (prop as ICVideoformatProperty).FormatFromString(format);
@@ -1219,7 +1215,7 @@ namespace ICCapture.Net
 
 		public void UpdateBinningSkippingMenu()
 		{
-			var name = PropertyID.BINNING_SKIPPING.ToFriendlyString();
+			var name = PropertyID.BinningSkipping.ToFriendlyString();
 
 			if (DeviceValid && Model.Device.BinningSkippingModeAvailable)
 			{
@@ -1233,7 +1229,7 @@ namespace ICCapture.Net
 					if (ctrl != null)
 					{
 
-						ctrl.Image = MainViewUtil.TryGetImage((Control)View, PropertyID.BINNING_SKIPPING.ToString());
+						ctrl.Image = MainViewUtil.TryGetImage((Control)View, PropertyID.BinningSkipping.ToString());
 						ctrl.Items.AddRange(Model.Device.BinningSkippingModes.ToArray());
 						ctrl.SelectedItem = Model.Device.BinningSkipping;
 						ctrl.SelectedIndexChanged += (s, e) =>
@@ -1270,7 +1266,7 @@ namespace ICCapture.Net
 
 		public void UpdateFramerateMenu()
 		{
-			string name = PropertyID.FRAMERATE.ToFriendlyString();
+			string name = PropertyID.Framerate.ToFriendlyString();
 
 			if (DeviceValid && Model.Device.FramerateAvailable)
 			{
@@ -1285,7 +1281,7 @@ namespace ICCapture.Net
 					_cmdFramerates = ctrl;
 					if (ctrl != null)
 					{
-						ctrl.Image = MainViewUtil.TryGetImage((Control)View, PropertyID.FRAMERATE.ToString());
+						ctrl.Image = MainViewUtil.TryGetImage((Control)View, PropertyID.Framerate.ToString());
 						// Offered rates are rounded to two decimals for display, so they no longer
 						// match the device strings exactly; the selection handler maps them back
 						// to the nearest device rate.
@@ -1371,9 +1367,30 @@ namespace ICCapture.Net
 			return null;
 		}
 
+		/// <summary>
+		/// Rebuilds the properties group of the device tab for the current device.
+		/// </summary>
+		void UpdatePropertiesMenu()
+		{
+			View.ClearMenu(MenuIDs.Tab_Device, MenuIDs.Group_Properties);
+			if (!DeviceValid || !PropertyMenuControlsEnabled)
+				return;
+			// One button per category for the everyday properties, showing only their main
+			// elements; the generic menu also loads the property description the buttons use.
+			AddGenericPropertyMenu(MenuIDs.Tab_Device, MenuIDs.Group_Properties,
+				new[] { PropertyID.Exposure, PropertyID.Gain, PropertyID.WhiteBalance, PropertyID.Focus },
+				new[] { PropertyElementID.Value, PropertyElementID.Auto, PropertyElementID.OnePush,
+					PropertyElementID.WhiteBalanceRed, PropertyElementID.WhiteBalanceGreen, PropertyElementID.WhiteBalanceBlue },
+				null);
+			// The whole special category (trigger, test pattern, multi frame output) on one page.
+			AddGeneicPropertyButton("Special", null, PropertyID.TriggerMode, PropertyID.TestPattern, PropertyID.MultiFrameOutputMode);
+			UpdateWdrMenu();
+			AddAutoFocusButton();
+		}
+
 		public void UpdateWdrMenu()
 		{
-			var wdrProp = Model.Device.Properties.FirstOrDefault(p => p.ID == PropertyID.MULTIFRAMEEXPOSURE);
+			var wdrProp = Model.Device.Properties.FirstOrDefault(p => p.ID == PropertyID.MultiFrameOutputMode);
 			if (wdrProp != null)
 			{
 				var Name = Localization.ResourceManager.GetString("String_MultiFrameOutput");
@@ -1421,7 +1438,7 @@ namespace ICCapture.Net
 		void StartAutoFocus()
 		{
 			ButtonInterface pushFocusButton = Model.Device.FindInterface<ButtonInterface>(
-				PropertyID.FOCUS, PropertyElementID.PUSH_AUTO);
+				PropertyID.Focus, PropertyElementID.OnePush);
 			pushFocusButton?.Push();
 		}
 
@@ -1435,17 +1452,17 @@ namespace ICCapture.Net
 			// still runs.
 			try
 			{
-				var roiSwitch = Model.Device.FindInterface<SwitchInterface>(PropertyID.FOCUS, PropertyElementID.ROI_SWITCH);
+				var roiSwitch = Model.Device.FindInterface<SwitchInterface>(PropertyID.Focus, PropertyElementID.AutoRoiEnable);
 				if (roiSwitch != null)
 				{
 					var roiLeftProperty = Model.Device.FindInterface<RangeInterface>(
-						PropertyID.FOCUS, PropertyElementID.ROI_LEFT);
+						PropertyID.Focus, PropertyElementID.AutoRoiLeft);
 					var roiTopProperty = Model.Device.FindInterface<RangeInterface>(
-						PropertyID.FOCUS, PropertyElementID.ROI_TOP);
+						PropertyID.Focus, PropertyElementID.AutoRoiTop);
 					var roiRightProperty = Model.Device.FindInterface<RangeInterface>(
-						PropertyID.FOCUS, PropertyElementID.ROI_RIGHT);
+						PropertyID.Focus, PropertyElementID.AutoRoiRight);
 					var roiBottomProperty = Model.Device.FindInterface<RangeInterface>(
-						PropertyID.FOCUS, PropertyElementID.ROI_BOTTOM);
+						PropertyID.Focus, PropertyElementID.AutoRoiBottom);
 
 					if (roiLeftProperty != null && roiTopProperty != null && roiRightProperty != null && roiBottomProperty != null)
 					{
@@ -1516,7 +1533,7 @@ namespace ICCapture.Net
 
 		void AddAutoFocusButton()
 		{
-			var p1 = Model.Device.FindInterface(PropertyID.FOCUS, PropertyElementID.PUSH_AUTO, PropertyInterfaceID.PUSHBUTTON);
+			var p1 = Model.Device.FindInterface(PropertyID.Focus, PropertyElementID.OnePush, PropertyInterfaceID.Button);
 			if (p1 != null)
 			{
 				_focusButton = View.AddMenuButton(
@@ -1548,7 +1565,7 @@ namespace ICCapture.Net
 		{
 			// The view and the controller refer to each other, so the controller is assigned to
 			// the view after both are created and before Reset.
-			IPropertyMenuView view = new GenericPropertyMenuView(Model.Device, this, tab, ribbonGroup, propertyIDs, elementIDs, customGroups);
+			PropertyDialogDesign.PropertyDialogView view = new GenericPropertyMenuView(Model.Device, this, tab, ribbonGroup, propertyIDs, elementIDs, customGroups);
 			var controller = new PropertyDialogDesign.PropertyDialogController(view, Model.Device);
 			((GenericPropertyMenuView)view).Controller = controller;
 			// Do not show the description.

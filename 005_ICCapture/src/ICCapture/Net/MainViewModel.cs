@@ -168,7 +168,7 @@ namespace ICCapture.Net
         {
             get;
             set;
-        }
+        } = new Transform();
 
         public bool WdrEnabled
         {
@@ -327,7 +327,7 @@ namespace ICCapture.Net
                         using ( var bmp = Device.SnapImage(true) ) {
                             if ( bmp != null ) {
                                 var transform = MainViewController.Instance.View.Transform;
-                                var rotated = Util.ImageUtil.TransformBitmap(bmp, transform.Angle, transform.VFlip, transform.HFlip);
+                                var rotated = ImageUtil.TransformBitmap(bmp, transform.Angle, transform.VFlip, transform.HFlip);
                                 SaveImage(rotated, e.Filename, true);
                                 success = true;
                             }
@@ -456,7 +456,7 @@ namespace ICCapture.Net
                 // failures before Start reach OnError.
                 new Thread(new ThreadStart(() => {
                     using ( var imgdata = desc.GetImageData(ImageLockMode.ReadOnly, false) ) {
-                        info.Ptr = imgdata.Ptr;
+                        info.Ptr = (void*)imgdata.Ptr;
                         info.Width = imgdata.Width;
                         info.Height = imgdata.Height;
                         info.Type = (int)imgdata.Type;
@@ -508,7 +508,7 @@ namespace ICCapture.Net
                             }
                             catch ( UnknownImageFormatException e ) {
                                 Log.WriteException(e);
-                                OnError(ErrorID.Unknown, e);
+                                OnError(ErrorID.UnknownImageFormat, e);
                             }
                             catch ( Exception e ) {
                                 Log.WriteException(e);
@@ -569,7 +569,7 @@ namespace ICCapture.Net
         public void SetCameraWdrEnable(bool enable)
         {
             if ( Device != null && Device.DeviceValid ) {
-                var switchp = Device.FindInterface(PropertyID.WDRMode, PropertyElementID.Value, PropertyInterfaceID.Switch) as SwitchInterface;
+                var switchp = Device.FindInterface(PropertyID.WDR, PropertyElementID.Value, PropertyInterfaceID.Switch) as SwitchInterface;
 
                 if ( switchp != null ) {
                     switchp.Switch = enable;
@@ -580,7 +580,7 @@ namespace ICCapture.Net
         public void SetToneMappingEnable(bool enable)
         {
             if ( Device != null && Device.DeviceValid ) {
-                var switchp = Device.FindInterface(PropertyID.ToneMappingMode, PropertyElementID.Value, PropertyInterfaceID.Switch) as SwitchInterface;
+                var switchp = Device.FindInterface(PropertyID.ToneMapping, PropertyElementID.Value, PropertyInterfaceID.Switch) as SwitchInterface;
 
                 if ( switchp != null ) {
                     switchp.Switch = enable;
@@ -848,8 +848,8 @@ namespace ICCapture.Net
             // application config
             try {
 
-                // If config.xml fails to load, the transform stays null, and SaveConfiguration
-                // would then fail inside its catch-all.
+                // If config.xml fails to load, the transform keeps its default (no rotation or
+                // flip).
                 var config = Serialization.DeserializeFromXML(typeof(AppConfig), Path.Combine(ProgramPath, _configFilename)) as AppConfig;
                 DeviceName = config.DeviceName;
                 ImageTransform = new Transform {
@@ -889,12 +889,11 @@ namespace ICCapture.Net
             Serialization.SerializeToXML(SequenceSettings.GetType(), SequenceSettings, Path.Combine(ProgramPath, "sequence.xml"));
 
             try {
-                // Nothing is written to config.xml while no device with a unique name is open, so
-                // the previous file is kept.
-                if ( Device != null && !string.IsNullOrEmpty(Device.UniqueName) ) {
+                // With no device open, the device name read from config.xml is written back.
+                {
                     var config = new AppConfig();
 
-                    config.DeviceName = Device.UniqueName;
+                    config.DeviceName = Device != null && !string.IsNullOrEmpty(Device.UniqueName) ? Device.UniqueName : DeviceName;
                     config.LiveViewAngle = (int)ImageTransform.Angle;
                     config.LiveViewHFlip = ImageTransform.HFlip;
                     config.LiveViewVFlip = ImageTransform.VFlip;

@@ -5,13 +5,10 @@ using System.Text;
 using System.Windows.Forms;
 using System.Drawing.Imaging;
 using System.Reflection;
-using AccordionControl;
-using DevComponents.Accordion;
 using System.Xml.Linq;
 using System.Linq;
 using DevComponents.DotNetBar;
 using Util;
-using RendererBase;
 using BRARERIX.Image;
 using System.IO;
 
@@ -136,6 +133,12 @@ namespace ICCapture.Net
         {
             InvokeIntoUiThreadIfValid(delegate ()
             {
+                // One interface stands for the property: the dialog refreshes every element of it.
+                var device = MainViewModel.Instance.Device;
+                var itf = device == null ? null : device.Properties.Where(p => p.ID == id)
+                    .SelectMany(p => p.Elements).SelectMany(e => e.Interfaces).FirstOrDefault();
+                if (itf != null)
+                    UpdatePropertyDialog(itf);
             });
         }
 

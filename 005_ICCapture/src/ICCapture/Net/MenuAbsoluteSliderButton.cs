@@ -60,7 +60,7 @@ namespace ICCapture.Net
             this.AutoExpandOnClick = true;
             this.CanCustomize = false;
             this.ButtonStyle = eButtonStyle.ImageAndText;
-            this.ButtonImagePosition = ImagePosition.Top;
+            this.ButtonImagePosition = PluginInterface.ImagePosition.Top;
             this.RibbonWordWrap = false;
             // The container is a sub item but is not drawn as a list; it only appears as the popup
             // body when the button expands.

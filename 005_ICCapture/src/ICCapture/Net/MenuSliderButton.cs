@@ -308,7 +308,7 @@ namespace ICCapture.Net
             AutoExpandOnClick = true;
             CanCustomize = false;
             ButtonStyle = eButtonStyle.ImageAndText;
-            ButtonImagePosition = ImagePosition.Left;
+            ButtonImagePosition = PluginInterface.ImagePosition.Left;
             RibbonWordWrap = false;
             ShowSubItems = false;
             SubItemsExpandWidth = 14;

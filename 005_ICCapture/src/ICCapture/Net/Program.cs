@@ -6,7 +6,7 @@ using System.Runtime.InteropServices;
 using System.Xml.Serialization;
 using System.Reflection;
 using Util;
-using ScrollZoomWindow;
+using BRARERIX.ScrollZoomWindow;
 
 
 namespace ICCapture.Net

@@ -67,7 +67,7 @@ namespace ICCapture.Net
                     Control ctrl = null;
                     if (attribute.Editable)
                     {
-                        if (attribute.Contenttype == AttibuteContentType.Number)
+                        if (attribute.Contenttype == AttibuteContentType.IntegerValue)
                         {
                             TextBox t = new TextBox();
 

@@ -26,6 +26,7 @@ public class DPI
                 (int)DeviceCap.LOGPIXELSX);
             DpiX = LogicalScreenWidth;
             DpiY = LogicalScreenHeight;
+            screen.ReleaseHdc(desktop);
             // Scaling uses the horizontal DPI only, with 96 as 1.0; for example 144 DPI gives 1.5.
             ScalingFactor = LogicalScreenWidth / 96f;
         }
@@ -136,7 +137,6 @@ public static class ImageUtil
             // are centred with y pointing up.
             Matrix m = new Matrix(1, 0, 0, -1, 0, 0);
             m.Translate(canvas.Width / 2, canvas.Height / 2, MatrixOrder.Append);
-            g.Transform = m;
 
             float sx = vFlip ? -1f : 1f;
             float sy = hFlip ? -1f : 1f;
@@ -160,9 +160,11 @@ public static class ImageUtil
             System.Drawing.Drawing2D.GraphicsPath p = new System.Drawing.Drawing2D.GraphicsPath();
             // DrawImage maps the image's upper-left, upper-right and lower-left corners to these
             // three points. They are given in y-up order so that they match the flipped axis in
-            // g.Transform.
+            // m.
             p.AddPolygon(new Point[] { new Point(0, img.Height), new Point(img.Width, img.Height), new Point(0, 0 ) });
             p.Transform(m1);
+            // m is applied to the points, not set as g.Transform: Mono's DrawImage(Image, PointF[]) ignores the latter.
+            p.Transform(m);
 
             var dp = p.PathPoints;
 

@@ -1,0 +1,407 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using System.Windows.Forms;
+using BRARERIX.ScrollZoomWindow;
+using ICCapture.Net;
+using Xunit;
+
+namespace ICCapture.Tests
+{
+	/// <summary>
+	/// Snapshots, DNG, image sequences, the histogram and the view transform, each reached through the
+	/// main window's buttons and dialogs (new MainView(), as Program starts it) on the simulated cameras.
+	/// </summary>
+	public class CaptureTests
+	{
+		const string Color = "SimCam X264 Color (26400042)";
+		static readonly string Root = Path.Combine(Path.GetTempPath(), "ICCaptureCapture", Guid.NewGuid().ToString("N"));
+		static readonly string Config = Path.Combine(Root, "config");
+		readonly string _out = Path.Combine(Root, Guid.NewGuid().ToString("N"));
+
+		static CaptureTests()
+		{
+			// config.xml and sequence.xml of this test process go here (the program keeps the folder per process).
+			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Config);
+		}
+
+		public CaptureTests()
+		{
+			Directory.CreateDirectory(_out);
+			if (Directory.Exists(Config))
+				foreach (var f in Directory.GetFiles(Config, "*.xml", SearchOption.AllDirectories))
+					File.Delete(f);
+		}
+
+		[Fact]
+		public void SnapImageSavesTheRotatedLiveImage()
+		{
+			OnUiThread(() =>
+			{
+				var form = Start(Color);
+				Click(form, "cmdRotateRight");
+				var file = Path.Combine(_out, "snap.png");
+				AnswerFileDialog(file);
+				Click(form, "cmdSnapImage");
+				Assert.True(WaitFor(() => Readable(file)));
+				using (var saved = new Bitmap(file))
+				using (var live = MainViewModel.Instance.Device.SnapImage(true))
+				{
+					Assert.Equal(new Size(768, 1024), saved.Size);
+					live.RotateFlip(RotateFlipType.Rotate90FlipNone);
+					Assert.True(Difference(saved, live) < 8);
+				}
+				form.Close();
+			});
+		}
+
+		[Fact]
+		public void UnknownExtensionTellsItsOwnMessage()
+		{
+			OnUiThread(() =>
+			{
+				var form = Start(Color);
+				string message = null;
+				// Mono's message box draws its text; it keeps it in msgbox_text.
+				Answer(f => f.GetType().Name == "MessageBoxForm", f => { message = (string)f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f); f.Close(); });
+				AnswerFileDialog(Path.Combine(_out, "snap.xyz"));
+				Click(form, "cmdSnapImage");
+				WaitFor(() => message != null);
+				Assert.Equal("Unknown file format.", message);
+				form.Close();
+			});
+		}
+
+		[Fact]
+		public void DngOfTheBayerCameraHasTheCfaAndCameraTags()
+		{
+			OnUiThread(() =>
+			{
+				var form = Start(Color);
+				var file = Path.Combine(_out, "raw.dng");
+				AnswerFileDialog(file);
+				Click(form, "cmdSnapImage");
+				var size = 1024 * 768 * 2;
+				Assert.True(WaitFor(() => File.Exists(file) && new FileInfo(file).Length > size));
+				Pump(300);
+				var tags = ReadTiff(File.ReadAllBytes(file));
+				Assert.Equal(new long[] { 1, 4, 0, 0 }, tags[50706]);       // DNGVersion
+				Assert.Equal(new long[] { 32803 }, tags[262]);               // PhotometricInterpretation: CFA
+				Assert.Equal(new long[] { 0, 1, 1, 2 }, tags[33422]);        // CFAPattern RGGB
+				Assert.Equal(new long[] { 1024 }, tags[256]);
+				Assert.Equal(new long[] { 768 }, tags[257]);
+				Assert.Equal(new long[] { 16 }, tags[258]);
+				Assert.Equal(new long[] { size }, tags[279]);
+				Assert.Equal(Color, Text(tags[272]));
+				Assert.Equal("Contoso Camera Works", Text(tags[271]));
+				Assert.Equal("26400042", Text(tags[50735]));
+				Assert.True(tags.ContainsKey(33434) && tags.ContainsKey(34855));   // exposure time and ISO (Exif IFD)
+
+				MainViewModel.Instance.Device.VideoFormat = "Y800 (1024x768)";
+				Pump(500);
+				file = Path.Combine(_out, "raw8.dng");
+				AnswerFileDialog(file);
+				Click(form, "cmdSnapImage");
+				Assert.True(WaitFor(() => File.Exists(file) && new FileInfo(file).Length > size / 2));
+				Pump(300);
+				tags = ReadTiff(File.ReadAllBytes(file));
+				Assert.Equal(new long[] { 8 }, tags[258]);
+				Assert.Equal(new long[] { 255 }, tags[50717]);               // WhiteLevel
+				form.Close();
+			});
+		}
+
+		[Fact]
+		public void SequenceSnapsByButtonAndHotKeyAreNamedByTheSettings()
+		{
+			OnUiThread(() =>
+			{
+				var form = Start(Color);
+				MainViewModel.Instance.SequenceSettings.TargetDir = _out;   // what the folder browser sets
+				Answer(f => f is SequenceSettingsDialog, f =>
+				{
+					All(f).OfType<TextBox>().First(t => t.Name == "txtPrefix").Text = "Seq";
+					All(f).OfType<CheckBox>().First(c => c.Name == "chkIndex").Checked = true;
+					var type = All(f).OfType<ComboBox>().First(c => c.Name == "cboImageType");
+					type.SelectedItem = type.Items.OfType<System.Drawing.Imaging.ImageFormat>().First(i => i.Guid == System.Drawing.Imaging.ImageFormat.Jpeg.Guid);
+					All(f).OfType<Button>().First(b => b.Name == "cmdOK").PerformClick();
+				});
+				Click(form, "cmdSequenceSettings");
+				Click(form, "cmdSaveToSequence");
+				KeyDown(form, MainViewModel.Instance.SequenceSettings.HotKey);
+				Click(form, "cmdSaveToSequence");
+				var names = new[] { "Seq_1.jpg", "Seq_2.jpg", "Seq_3.jpg" };
+				Assert.True(WaitFor(() => names.All(n => Readable(Path.Combine(_out, n)))));
+				Assert.Equal(names, Directory.GetFiles(_out).Select(Path.GetFileName).OrderBy(n => n));
+				form.Close();
+				var xml = File.ReadAllText(Directory.GetFiles(Config, "sequence.xml", SearchOption.AllDirectories).Single());
+				Assert.Contains("<FilenamePrefix>Seq</FilenamePrefix>", xml);
+				Assert.Contains("<ImageFormatString>Jpeg</ImageFormatString>", xml);
+			});
+		}
+
+		[Fact]
+		public void SequenceTimerEndsAfterItsFrames()
+		{
+			OnUiThread(() =>
+			{
+				var form = Start(Color);
+				var settings = MainViewModel.Instance.SequenceSettings;
+				settings.TargetDir = _out;
+				settings.Attributes[0].Enabled = true;
+				settings.IntervallSeconds = 1;
+				settings.EndAfterFramesEnabled = true;
+				settings.EndAfterFrames = 2;
+				Click(form, "cmdSequenceTimer");
+				var dialog = Application.OpenForms.OfType<SequenceTimerDialog>().Single();
+				All(dialog).OfType<Button>().First(b => b.Name == "cmdStart").PerformClick();
+				Assert.True(WaitFor(() => !MainViewModel.Instance.ImageSequenceProces.IsRunning));
+				Assert.True(WaitFor(() => Readable(Path.Combine(_out, "Image_2.png"))));
+				Assert.Equal(2, Directory.GetFiles(_out).Length);
+				Assert.True(All(dialog).OfType<Button>().First(b => b.Name == "cmdStart").Enabled);
+
+				// Once more: it warns of the files it overwrites, and runs again.
+				var last = File.GetLastWriteTimeUtc(Path.Combine(_out, "Image_2.png"));
+				Thread.Sleep(1000);
+				Answer(f => f.GetType().Name == "MessageBoxForm", f => f.DialogResult = DialogResult.Yes);
+				All(dialog).OfType<Button>().First(b => b.Name == "cmdStart").PerformClick();
+				Assert.True(WaitFor(() => File.GetLastWriteTimeUtc(Path.Combine(_out, "Image_2.png")) > last));
+				form.Close();
+			});
+		}
+
+		[Fact]
+		public void HistogramOfAKnownImage()
+		{
+			// Half red, half blue: the R, G and B samples average 255 / 3.
+			var image = Path.Combine(_out, "known.png");
+			using (var bmp = new Bitmap(64, 32))
+			{
+				using (var g = Graphics.FromImage(bmp))
+				{
+					g.Clear(System.Drawing.Color.FromArgb(0, 0, 255));
+					g.FillRectangle(Brushes.Red, 0, 0, 32, 32);
+				}
+				bmp.Save(image);
+			}
+			OnUiThread(() =>
+			{
+				AnswerFileDialog(image);
+				var form = Start("Import Image");
+				Click(form, "cmdShowHistogram");
+				var dialog = Application.OpenForms.OfType<HistogramDialog>().Single();
+				Func<string, string> label = name => All(dialog).OfType<Label>().First(l => l.Name == name).Text;
+				Assert.True(WaitFor(() => label("lblMeanTxt") == "Mean: 85"));
+				Assert.Equal("Minimum: 0", label("lblMinTxt"));
+				Assert.Equal("Maximum: 255", label("lblMaxTxt"));
+				Assert.Equal("Deviation: 113.3333", label("lblDeviationTxt").Substring(0, 19));
+				form.Close();
+			});
+		}
+
+		[Fact]
+		public void TransformIsSavedAndRestoredEvenWithoutADevice()
+		{
+			OnUiThread(() =>
+			{
+				var form = Start(null);
+				Click(form, "cmdRotateLeft");
+				Click(form, "cmdHFlip");
+				form.Close();
+				Pump(200);
+				Assert.Contains("<LiveViewAngle>270</LiveViewAngle>", File.ReadAllText(Directory.GetFiles(Config, "config.xml", SearchOption.AllDirectories).Single()));
+
+				form = Start(null);
+				var transform = ((IMainView)form).Transform;
+				Assert.Equal(270, transform.Angle);
+				Assert.True(transform.HFlip);
+				Assert.False(transform.VFlip);
+				form.Close();
+			});
+		}
+
+		#region helpers
+
+		static readonly List<Func<bool>> Answers = new List<Func<bool>>();
+
+		/// <summary>Answers the next open form that matches (modal dialogs run their own loop, a timer answers them).</summary>
+		static void Answer(Func<Form, bool> match, Action<Form> answer)
+		{
+			Answers.Add(() =>
+			{
+				var dlg = Application.OpenForms.OfType<Form>().FirstOrDefault(f => f.Visible && match(f));
+				if (dlg == null)
+					return false;
+				answer(dlg);
+				return true;
+			});
+		}
+
+		/// <summary>Types the file name into the open or save dialog and presses its button.</summary>
+		static void AnswerFileDialog(string path)
+		{
+			Func<Button, bool> ok = b => b.Text.Replace("&", "") == "Save" || b.Text.Replace("&", "") == "Open";
+			Answer(f => All(f).OfType<Button>().Any(ok), f =>
+			{
+				All(f).OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
+				All(f).OfType<Button>().First(ok).PerformClick();
+			});
+		}
+
+		/// <summary>Opens the main window; it asks for a device, and gets device (or Cancel for null).</summary>
+		static Form Start(string device)
+		{
+			Answer(f => f is SelectDeviceDialog && (device == null || All(f).OfType<ListBox>().First().Items.Contains(device)), f =>
+			{
+				if (device != null)
+					All(f).OfType<ListBox>().First().SelectedItem = device;
+				All(f).OfType<Button>().First(b => b.Name == (device == null ? "cmdCancel" : "cmdOK")).PerformClick();
+			});
+			var form = new MainView();
+			form.Show();
+			Pump(500);
+			if (device != null)
+				Assert.True(WaitFor(() => ((ScrollZoomWindow)((IMainView)form).LiveView).ImageSize.Width > 0));
+			return form;
+		}
+
+		/// <summary>A ribbon button's click, as the user gives it.</summary>
+		static void Click(Form form, string button)
+		{
+			var b = All(form).OfType<Button>().First(c => c.Name == button);
+			typeof(Button).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(b, new object[] { EventArgs.Empty });
+			Pump(300);
+		}
+
+		static void KeyDown(Form form, Keys key)
+		{
+			typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { new KeyEventArgs(key) });
+			Pump(300);
+		}
+
+		static bool Readable(string file)
+		{
+			try
+			{
+				using (new Bitmap(file))
+					return true;
+			}
+			catch
+			{
+				return false;
+			}
+		}
+
+		/// <summary>Mean absolute channel difference over a coarse grid.</summary>
+		static double Difference(Bitmap a, Bitmap b)
+		{
+			double sum = 0;
+			int n = 0;
+			for (int y = 8; y < a.Height; y += 32)
+				for (int x = 8; x < a.Width; x += 32, n++)
+				{
+					Color p = a.GetPixel(x, y), q = b.GetPixel(x, y);
+					sum += (Math.Abs(p.R - q.R) + Math.Abs(p.G - q.G) + Math.Abs(p.B - q.B)) / 3.0;
+				}
+			return sum / n;
+		}
+
+		/// <summary>The tags of a little-endian TIFF's IFD 0 and Exif IFD; numbers as longs, ASCII as bytes.</summary>
+		static Dictionary<int, long[]> ReadTiff(byte[] d)
+		{
+			Assert.Equal("II*\0", Encoding.ASCII.GetString(d, 0, 4));
+			var tags = new Dictionary<int, long[]>();
+			var ifds = new Queue<int>(new[] { BitConverter.ToInt32(d, 4) });
+			while (ifds.Count > 0)
+			{
+				int ifd = ifds.Dequeue();
+				for (int i = 0, n = BitConverter.ToUInt16(d, ifd); i < n; i++)
+				{
+					int e = ifd + 2 + i * 12, tag = BitConverter.ToUInt16(d, e), type = BitConverter.ToUInt16(d, e + 2), count = BitConverter.ToInt32(d, e + 4);
+					int size = type == 3 ? 2 : type == 4 ? 4 : type == 5 || type == 10 ? 8 : 1;
+					int at = size * count <= 4 ? e + 8 : BitConverter.ToInt32(d, e + 8);
+					tags[tag] = Enumerable.Range(0, size == 8 ? count * 2 : count).Select(k =>
+						size == 2 ? BitConverter.ToUInt16(d, at + k * 2) : size >= 4 ? (long)BitConverter.ToInt32(d, at + k * 4) : d[at + k]).ToArray();
+					if (tag == 34665)
+						ifds.Enqueue((int)tags[tag][0]);
+				}
+			}
+			return tags;
+		}
+
+		static string Text(long[] ascii)
+		{
+			return new string(ascii.TakeWhile(c => c != 0).Select(c => (char)c).ToArray());
+		}
+
+		static IEnumerable<Control> All(Control parent)
+		{
+			foreach (Control c in parent.Controls)
+			{
+				yield return c;
+				foreach (var inner in All(c))
+					yield return inner;
+			}
+		}
+
+		static void Pump(int ms)
+		{
+			var sw = Stopwatch.StartNew();
+			while (sw.ElapsedMilliseconds < ms)
+			{
+				Application.DoEvents();
+				Thread.Sleep(10);
+			}
+		}
+
+		static bool WaitFor(Func<bool> condition)
+		{
+			var sw = Stopwatch.StartNew();
+			while (!condition())
+			{
+				if (sw.ElapsedMilliseconds > 10000)
+					return false;
+				Pump(50);
+			}
+			return true;
+		}
+
+		static void OnUiThread(Action test)
+		{
+			Exception error = null;
+			var thread = new Thread(() =>
+			{
+				var timer = new System.Windows.Forms.Timer { Interval = 100 };
+				timer.Tick += (s, e) =>
+				{
+					foreach (var answer in Answers.ToList())
+						if (answer())
+							Answers.Remove(answer);
+				};
+				timer.Start();
+				try { test(); }
+				catch (Exception ex) { error = ex; }
+				finally
+				{
+					foreach (var f in Application.OpenForms.OfType<Form>().ToList())
+						f.Close();
+					timer.Stop();
+					Answers.Clear();
+				}
+			});
+			thread.SetApartmentState(ApartmentState.STA);
+			thread.Start();
+			thread.Join();
+			if (error != null)
+				throw new Exception(error.Message, error);
+		}
+
+		#endregion
+	}
+}

@@ -1,0 +1,193 @@
+using System;
+using System.Diagnostics;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using BRARERIX.ScrollZoomWindow;
+using ICCapture.Net;
+using ImageSource;
+using Xunit;
+
+namespace ICCapture.Tests
+{
+	/// <summary>
+	/// The main window as Program starts it (new MainView(): model, controller, view), driven through
+	/// its ribbon and dialogs on the simulated cameras.
+	/// </summary>
+	public class MainViewTests
+	{
+		const string Mono = "SimCam X250 Mono";
+		const string Color = "SimCam X264 Color (26400042)";
+
+		static MainViewTests()
+		{
+			// The program keeps its settings folder for the whole process: one fresh folder for all tests.
+			var dir = Path.Combine(Path.GetTempPath(), "ICCaptureTests", Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(dir);
+			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", dir);
+		}
+
+		public MainViewTests()
+		{
+			// Each test starts as a first start: no config.xml.
+			if (MainViewModel.Instance != null)
+				File.Delete(Path.Combine(MainViewModel.Instance.ProgramPath, "config.xml"));
+		}
+
+		[Fact]
+		public void FirstStartAsksForADeviceAndShowsItsFrames()
+		{
+			OnUiThread(() =>
+			{
+				bool asked = false;
+				var form = Start(Mono, () => asked = true);
+				Assert.True(asked);
+				Assert.Equal(Mono, MainViewModel.Instance.Device.Name);
+				Assert.True(WaitFor(() => LiveView(form).ImageSize == new Size(1280, 1024)));
+				form.Close();
+			});
+		}
+
+		[Fact]
+		public void VideoFormatMenuChangesTheFormat()
+		{
+			OnUiThread(() =>
+			{
+				var form = Start(Mono, null);
+				Assert.True(WaitFor(() => LiveView(form).ImageSize == new Size(1280, 1024)));
+				ChooseFromMenu(form, PropertyID.VideoFormat.ToFriendlyString(), "640x480");
+				Assert.Contains("(640x480)", MainViewModel.Instance.Device.VideoFormat);
+				Assert.True(WaitFor(() => LiveView(form).ImageSize == new Size(640, 480)));
+				form.Close();
+			});
+		}
+
+		[Fact]
+		public void DeviceMenuOpensAnotherDevice()
+		{
+			OnUiThread(() =>
+			{
+				var form = Start(Mono, null);
+				ChooseFromMenu(form, "cmdDevice", Color);
+				Assert.Equal(Color, MainViewModel.Instance.Device.Name);
+				Assert.True(WaitFor(() => LiveView(form).ImageSize == new Size(1024, 768)));
+				form.Close();
+			});
+		}
+
+		[Fact]
+		public void RestartRestoresTheLastDevice()
+		{
+			OnUiThread(() =>
+			{
+				var form = Start(Color, null);
+				Assert.Equal(Color, MainViewModel.Instance.Device.Name);
+				form.Close();
+				Pump(200);
+
+				bool asked = false;
+				form = Start(Mono, () => asked = true);
+				Assert.False(asked);
+				Assert.Equal(Color, MainViewModel.Instance.Device.Name);
+				form.Close();
+			});
+		}
+
+		/// <summary>
+		/// Opens the main window; if it asks for a device (SelectDeviceDialog), answers with device.
+		/// </summary>
+		static Form Start(string device, Action asked)
+		{
+			var timer = new System.Windows.Forms.Timer { Interval = 100 };
+			timer.Tick += (s, e) =>
+			{
+				var dlg = Application.OpenForms.OfType<SelectDeviceDialog>().FirstOrDefault();
+				if (dlg == null)
+					return;
+				var list = All(dlg).OfType<ListBox>().First();
+				if (!list.Items.Contains(device))
+					return;
+				asked?.Invoke();
+				list.SelectedItem = device;
+				All(dlg).OfType<Button>().First(b => b.Name == "cmdOK").PerformClick();
+			};
+			timer.Start();
+			var form = new MainView();
+			form.Show();
+			Pump(300);
+			timer.Stop();
+			return form;
+		}
+
+		/// <summary>Clicks the ribbon button named button and then the drop-down entry item.</summary>
+		static void ChooseFromMenu(Form form, string button, string item)
+		{
+			var ribbonButton = All(form).OfType<Button>().First(b => b.Name == button);
+			ribbonButton.PerformClick();
+			Pump(100);
+			var entry = ribbonButton.ContextMenuStrip.Items.OfType<ToolStripMenuItem>().First(i => i.Text == item);
+			entry.PerformClick();
+			ribbonButton.ContextMenuStrip.Close();
+			Pump(300);
+		}
+
+		static ScrollZoomWindow LiveView(Form form)
+		{
+			return (ScrollZoomWindow)((IMainView)form).LiveView;
+		}
+
+		static System.Collections.Generic.IEnumerable<Control> All(Control parent)
+		{
+			foreach (Control c in parent.Controls)
+			{
+				yield return c;
+				foreach (var inner in All(c))
+					yield return inner;
+			}
+		}
+
+		static void Pump(int ms)
+		{
+			var sw = Stopwatch.StartNew();
+			while (sw.ElapsedMilliseconds < ms)
+			{
+				Application.DoEvents();
+				Thread.Sleep(10);
+			}
+		}
+
+		static bool WaitFor(Func<bool> condition)
+		{
+			var sw = Stopwatch.StartNew();
+			while (!condition())
+			{
+				if (sw.ElapsedMilliseconds > 10000)
+					return false;
+				Pump(50);
+			}
+			return true;
+		}
+
+		static void OnUiThread(Action test)
+		{
+			Exception error = null;
+			var thread = new Thread(() =>
+			{
+				try { test(); }
+				catch (Exception ex) { error = ex; }
+				finally
+				{
+					foreach (var f in Application.OpenForms.OfType<Form>().ToList())
+						f.Close();
+				}
+			});
+			thread.SetApartmentState(ApartmentState.STA);
+			thread.Start();
+			thread.Join();
+			if (error != null)
+				throw new Exception(error.Message, error);
+		}
+	}
+}

@@ -1,0 +1,234 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using BRARERIX.ScrollZoomWindow;
+using BRARERIX.Ui.Controls;
+using DevComponents.DotNetBar;
+using ICCapture.Net;
+using ImageSource;
+using PropertyDialogDesign;
+using Xunit;
+
+namespace ICCapture.Tests
+{
+	/// <summary>
+	/// The property dialog and the ribbon property menus, reached from the main window (new MainView(),
+	/// as Program starts it) on the simulated cameras. Only the rule test opens the mono camera: the rules
+	/// keep the interface they read per serial number, for the whole process.
+	/// </summary>
+	public class PropertyDialogTests
+	{
+		const string Mono = "SimCam X250 Mono";
+		const string Color = "SimCam X264 Color (26400042)";
+		static readonly string Config = Path.Combine(Path.GetTempPath(), "ICCapturePropertyDialog", Guid.NewGuid().ToString("N"));
+
+		static PropertyDialogTests()
+		{
+			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Config);
+		}
+
+		[Fact]
+		public void DialogSwitchChangesTheDevice()
+		{
+			OnUiThread(() =>
+			{
+				var dlg = OpenDialog(Start(Color));
+				var ctrl = View<SwitchControl>(dlg, PropertyID.Exposure, PropertyElementID.Auto);
+				bool wanted = !ctrl.Checked;
+				ctrl.Checked = wanted;
+				Assert.Equal(wanted, Itf<SwitchInterface>(PropertyID.Exposure, PropertyElementID.Auto).Switch);
+				// The help text of the element comes from the property description.
+				Assert.Equal("Automatic exposure", All(dlg).OfType<Label>().First(l => l.Name == "lblDescHeader").Text);
+			});
+		}
+
+		[Fact]
+		public void RibbonMenuChangesTheDeviceAndTheDialogFollows()
+		{
+			OnUiThread(() =>
+			{
+				var form = Start(Color);
+				var dlg = OpenDialog(form);
+				var ctrl = View<SwitchControl>(MenuPage(form, "Exposure").PanelContainer, PropertyID.Gain, PropertyElementID.Auto);
+				bool wanted = !ctrl.Checked;
+				ctrl.Checked = wanted;
+				Assert.Equal(wanted, Itf<SwitchInterface>(PropertyID.Gain, PropertyElementID.Auto).Switch);
+				Assert.True(WaitFor(() => View<SwitchControl>(dlg, PropertyID.Gain, PropertyElementID.Auto).Checked == wanted));
+			});
+		}
+
+		[Fact]
+		public void CategoryPageChangesTheDevice()
+		{
+			OnUiThread(() =>
+			{
+				var form = Start(Color);
+				View<MapCtrl>(MenuPage(form, "Special").PanelContainer, PropertyID.TestPattern, PropertyElementID.Value).Value = "Checkerboard";
+				Assert.Equal("Checkerboard", Itf<ListValueInterface>(PropertyID.TestPattern, PropertyElementID.Value).Value);
+			});
+		}
+
+		[Fact]
+		public void FrameCountShowsAndHidesTheLastFrames()
+		{
+			OnUiThread(() =>
+			{
+				var dlg = OpenDialog(Start(Mono));
+				var count = View<MapCtrl>(dlg, PropertyID.MultiFrameOutputMode, PropertyElementID.FrameCount);
+				count.Value = "4 Frames";
+				Assert.True(Label(View<Control>(dlg, PropertyID.MultiFrameOutputMode, PropertyElementID.Exposure3)).Visible2);
+				count.Value = "2 Frames";
+				Assert.False(Label(View<Control>(dlg, PropertyID.MultiFrameOutputMode, PropertyElementID.Exposure3)).Visible2);
+				Assert.True(Label(View<Control>(dlg, PropertyID.MultiFrameOutputMode, PropertyElementID.Exposure1)).Visible2);
+			});
+		}
+
+		[Fact]
+		public void DefaultResetsTheDeviceAndTheDialog()
+		{
+			OnUiThread(() =>
+			{
+				var form = Start(Color);
+				var focus = Itf<RangeInterface>(PropertyID.Focus, PropertyElementID.Value);
+				focus.Value = 100;
+				var dlg = OpenDialog(form);
+				All(dlg).OfType<Button>().First(b => b.Name == "cmdDefault").PerformClick();
+				// Resetting the video format opens the properties again.
+				Assert.True(WaitFor(() => Itf<RangeInterface>(PropertyID.Focus, PropertyElementID.Value).Value == 400));
+				Assert.Equal(400f, View<RangeCtrl>(dlg, PropertyID.Focus, PropertyElementID.Value).Value);
+			});
+		}
+
+		[Fact]
+		public void DeviceStateComesBackWithTheDevice()
+		{
+			OnUiThread(() =>
+			{
+				var form = Start(Color);
+				View<RangeCtrl>(OpenDialog(form), PropertyID.Focus, PropertyElementID.Value).Value = 123;
+				form.Close();
+				Pump(300);
+				// The camera opens with its power-on settings; the saved state brings the focus back.
+				Start(Color, keepConfig: true);
+				Assert.Equal(123, Itf<RangeInterface>(PropertyID.Focus, PropertyElementID.Value).Value);
+			});
+		}
+
+		#region helpers
+
+		static T Itf<T>(PropertyID id, PropertyElementID element) where T : class, PropertyInterface
+		{
+			return MainViewModel.Instance.Device.FindInterface<T>(id, element);
+		}
+
+		/// <summary>The latest control of the element: the dialog keeps the pages it had before a Default, hidden.</summary>
+		static T View<T>(Control parent, PropertyID id, PropertyElementID element) where T : Control
+		{
+			return All(parent).OfType<T>().Last(c => c.Tag is PropertyInterface itf && itf.Element.Property.ID == id && itf.Element.ID == element);
+		}
+
+		static PropertyLabel Label(Control view)
+		{
+			var table = (TableLayoutPanel)view.Parent;
+			return (PropertyLabel)table.GetControlFromPosition(0, table.GetPositionFromControl(view).Row);
+		}
+
+		static MenuPropertyPageButton MenuPage(Form form, string name)
+		{
+			return All(form).OfType<RibbonBar>().First(b => b.Name == "ribbonBarDeviceProperties")
+				.Items.OfType<MenuPropertyPageButton>().First(b => b.Name == name);
+		}
+
+		static PropertyDialog2 OpenDialog(Form form)
+		{
+			var b = All(form).OfType<Button>().First(c => c.Name == "cmdDeviceProperties");
+			typeof(Button).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(b, new object[] { EventArgs.Empty });
+			PropertyDialog2 dlg = null;
+			Assert.True(WaitFor(() => (dlg = Application.OpenForms.OfType<PropertyDialog2>().FirstOrDefault(f => f.Visible)) != null));
+			return dlg;
+		}
+
+		/// <summary>Opens the main window and picks the device in the device dialog it shows (if it asks).</summary>
+		static Form Start(string device, bool keepConfig = false)
+		{
+			foreach (var f in Directory.Exists(Config) && !keepConfig ? Directory.GetFiles(Config, "*.xml", SearchOption.AllDirectories) : new string[0])
+				File.Delete(f);
+			var answered = false;
+			var timer = new System.Windows.Forms.Timer { Interval = 100 };
+			timer.Tick += (s, e) =>
+			{
+				var dlg = Application.OpenForms.OfType<SelectDeviceDialog>().FirstOrDefault(f => f.Visible);
+				if (dlg == null || answered)
+					return;
+				answered = true;
+				All(dlg).OfType<ListBox>().First().SelectedItem = device;
+				All(dlg).OfType<Button>().First(b => b.Name == "cmdOK").PerformClick();
+			};
+			timer.Start();
+			var form = new MainView();
+			form.Show();
+			Assert.True(WaitFor(() => ((ScrollZoomWindow)((IMainView)form).LiveView).ImageSize.Width > 0));
+			timer.Stop();
+			return form;
+		}
+
+		static IEnumerable<Control> All(Control parent)
+		{
+			foreach (Control c in parent.Controls)
+			{
+				yield return c;
+				foreach (var inner in All(c))
+					yield return inner;
+			}
+		}
+
+		static void Pump(int ms)
+		{
+			var sw = Stopwatch.StartNew();
+			while (sw.ElapsedMilliseconds < ms)
+			{
+				Application.DoEvents();
+				Thread.Sleep(10);
+			}
+		}
+
+		static bool WaitFor(Func<bool> condition)
+		{
+			var sw = Stopwatch.StartNew();
+			while (!condition())
+			{
+				if (sw.ElapsedMilliseconds > 10000)
+					return false;
+				Pump(50);
+			}
+			return true;
+		}
+
+		static void OnUiThread(Action test)
+		{
+			Exception error = null;
+			var thread = new Thread(() =>
+			{
+				try { test(); }
+				catch (Exception ex) { error = ex; }
+				finally
+				{
+					foreach (var f in Application.OpenForms.OfType<Form>().ToList())
+						f.Close();
+				}
+			});
+			thread.SetApartmentState(ApartmentState.STA);
+			thread.Start();
+			thread.Join();
+			if (error != null)
+				throw new Exception(error.Message, error);
+		}
+
+		#endregion
+	}
+}

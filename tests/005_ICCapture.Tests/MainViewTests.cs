@@ -51,15 +51,19 @@ namespace ICCapture.Tests
 		}
 
 		[Fact]
-		public void VideoFormatMenuChangesTheFormat()
+		public void VideoFormatFollowsTheBinningMenuWithTheAutomaticPixelFormat()
 		{
 			OnUiThread(() =>
 			{
 				var form = Start(Mono, null);
 				Assert.True(WaitFor(() => LiveView(form).ImageSize == new Size(1280, 1024)));
-				ChooseFromMenu(form, PropertyID.VideoFormat.ToFriendlyString(), "640x480");
-				Assert.Contains("(640x480)", MainViewModel.Instance.Device.VideoFormat);
-				Assert.True(WaitFor(() => LiveView(form).ImageSize == new Size(640, 480)));
+				ChooseFromMenu(form, PropertyID.BinningSkipping.ToFriendlyString(), text => text == "Binning 2x");
+				// The size menu now offers the binned size; the first pixel format of the list
+				// that the device has (Y16) is chosen for it.
+				var size = ChooseFromMenu(form, PropertyID.VideoFormat.ToFriendlyString(), text => true);
+				Assert.Equal("640x512", size);
+				Assert.StartsWith("Y16 (640x512)", MainViewModel.Instance.Device.VideoFormat);
+				Assert.True(WaitFor(() => LiveView(form).ImageSize == new Size(640, 512)));
 				form.Close();
 			});
 		}
@@ -70,7 +74,7 @@ namespace ICCapture.Tests
 			OnUiThread(() =>
 			{
 				var form = Start(Mono, null);
-				ChooseFromMenu(form, "cmdDevice", Color);
+				ChooseFromMenu(form, "cmdDevice", text => text == Color);
 				Assert.Equal(Color, MainViewModel.Instance.Device.Name);
 				Assert.True(WaitFor(() => LiveView(form).ImageSize == new Size(1024, 768)));
 				form.Close();
@@ -121,16 +125,17 @@ namespace ICCapture.Tests
 			return form;
 		}
 
-		/// <summary>Clicks the ribbon button named button and then the drop-down entry item.</summary>
-		static void ChooseFromMenu(Form form, string button, string item)
+		/// <summary>Clicks the ribbon button named button and then the first drop-down entry that fits.</summary>
+		static string ChooseFromMenu(Form form, string button, Func<string, bool> item)
 		{
 			var ribbonButton = All(form).OfType<Button>().First(b => b.Name == button);
 			ribbonButton.PerformClick();
 			Pump(100);
-			var entry = ribbonButton.ContextMenuStrip.Items.OfType<ToolStripMenuItem>().First(i => i.Text == item);
+			var entry = ribbonButton.ContextMenuStrip.Items.OfType<ToolStripMenuItem>().First(i => item(i.Text));
 			entry.PerformClick();
 			ribbonButton.ContextMenuStrip.Close();
 			Pump(300);
+			return entry.Text;
 		}
 
 		static ScrollZoomWindow LiveView(Form form)

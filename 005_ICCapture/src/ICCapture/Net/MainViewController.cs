@@ -834,7 +834,7 @@ namespace ICCapture.Net
 				}
 				else
 				{
-					devName = Model.Device.ToString() + (Model.Device.SerialNumber == null ? string.Empty : " (" + Model.Device.SerialNumber + ")");
+					devName = Model.Device.ToString() + (string.IsNullOrEmpty(Model.Device.SerialNumber) ? string.Empty : " (" + Model.Device.SerialNumber + ")");
 					format = Model.Device.VideoFormatsAvailable ? Model.Device.VideoFormat : "N/A";
 					// Shows Y16 and Y800 as 16Bit and 8Bit in the device info text.
 					format = format.Replace("Y16", "16Bit");

@@ -19,14 +19,12 @@ public class DPI
     {
         using (Graphics screen = Graphics.FromHwnd(IntPtr.Zero))
         {
-            IntPtr desktop = screen.GetHdc();
-            int LogicalScreenHeight = NativeMethods.GetDeviceCaps(desktop,
-                (int)DeviceCap.LOGPIXELSY);
-            int LogicalScreenWidth = NativeMethods.GetDeviceCaps(desktop,
-                (int)DeviceCap.LOGPIXELSX);
+            // The screen's logical DPI as the Graphics reports it (GetDeviceCaps has no counterpart
+            // in Mono's gdi32 mapping).
+            int LogicalScreenHeight = (int)screen.DpiY;
+            int LogicalScreenWidth = (int)screen.DpiX;
             DpiX = LogicalScreenWidth;
             DpiY = LogicalScreenHeight;
-            screen.ReleaseHdc(desktop);
             // Scaling uses the horizontal DPI only, with 96 as 1.0; for example 144 DPI gives 1.5.
             ScalingFactor = LogicalScreenWidth / 96f;
         }

@@ -682,7 +682,8 @@ namespace ImageSource
                     _lastImage = new Bitmap(data.Width, data.Height, PixelFormat.Format32bppRgb);
                 }
                 var bd = _lastImage.LockBits(new Rectangle(0, 0, data.Width, data.Height), ImageLockMode.WriteOnly, PixelFormat.Format32bppRgb);
-                ColorConversion.CopyByLines((void*)bd.Scan0, bd.Stride, data.Ptr, data.Stride, data.Height, data.Width * 4);
+                // The pipeline's rows are bottom-up.
+                ColorConversion.CopyByLines((void*)bd.Scan0, bd.Stride, data.Ptr + (long)(data.Height - 1) * data.Stride, -data.Stride, data.Height, data.Width * 4);
                 _lastImage.UnlockBits(bd);
             }
         }

@@ -104,7 +104,7 @@ namespace PluginAviCapture
                                 using (var rawdata = e.Buffer.GetBufferData(AccesType.DIRECT))
                                 {
                                     var data = bmp.LockBits(new System.Drawing.Rectangle(0, 0, bmp.Width, bmp.Height), System.Drawing.Imaging.ImageLockMode.WriteOnly, bmp.PixelFormat);
-                                    BRARERIX.Image.ColorConversion.CopyByLines(data.Scan0.ToPointer(), data.Stride, (void*)rawdata.Ptr, rawdata.Stride, rawdata.Height, data.Width * 4);
+                                    BRARERIX.Image.ColorConversion.CopyByLines(data.Scan0.ToPointer(), data.Stride, (void*)(rawdata.Ptr + (long)(rawdata.Height - 1) * rawdata.Stride), -rawdata.Stride, rawdata.Height, data.Width * 4);
                                     bmp.UnlockBits(data);
                                 }
                             }

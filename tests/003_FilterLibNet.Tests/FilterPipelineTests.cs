@@ -37,8 +37,9 @@ public unsafe class FilterPipelineTests
                 Assert.Equal(5, data.Width);
                 Assert.Equal(3, data.Height);
                 Assert.Equal(20, data.Stride);
+                // Rows come out bottom-up: the frame's row y is the buffer's row 2 - y.
                 for (int i = 0; i < 5 * 3 * 4; i++)
-                    Assert.Equal((byte)(i * 7), data.Ptr[i]);
+                    Assert.Equal((byte)(i * 7), data.Ptr[(2 - i / 20) * 20 + i % 20]);
             }
         }
     }

@@ -5,8 +5,8 @@ using BRARERIX.Image;
 namespace FilterLibNet
 {
     /// <summary>
-    /// Turns camera frames into Buffers of 32-bit BGRA pixels (what the live view and the AVI
-    /// plugin read) on its own CPU Device, from a pool of native buffers.
+    /// Turns camera frames into Buffers of 32-bit BGRA pixels, rows bottom-up (what the live view
+    /// and the AVI plugin read) on its own CPU Device, from a pool of native buffers.
     /// Use (VideoCaptureDevice):
     ///   var pipeline = new FilterPipeline();
     ///   Buffer buffer = pipeline.Process(frame);  // frame: any BRARERIX.Image.ImageDescriptor;
@@ -71,6 +71,16 @@ namespace FilterLibNet
                     ImageDescriptor target = ImageDescriptor.Adapt((IntPtr)data.Ptr, data.Width, data.Height, BRARERIX.Image.ImageType.BGRA32);
                     ImageDescriptor.CreateCopy(BRARERIX.Image.ImageType.BGRA32, frame, ref target, false);
                     target.Dispose();
+                    // The buffers hold their rows bottom-up, the way the live view (009 DisplayBuffer)
+                    // uploads them.
+                    byte[] row = new byte[data.Width * 4];
+                    for (int y = 0; y < data.Height / 2; y++)
+                    {
+                        byte* top = data.Ptr + (long)y * data.Stride, bottom = data.Ptr + (long)(data.Height - 1 - y) * data.Stride;
+                        System.Runtime.InteropServices.Marshal.Copy((IntPtr)top, row, 0, row.Length);
+                        System.Buffer.MemoryCopy(bottom, top, row.Length, row.Length);
+                        System.Runtime.InteropServices.Marshal.Copy(row, 0, (IntPtr)bottom, row.Length);
+                    }
                 }
                 buffer.TimeStamp = DateTime.Now.Ticks / 10;
                 _watch.Stop();

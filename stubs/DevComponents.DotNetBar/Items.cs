@@ -4,6 +4,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Linq;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 
@@ -302,13 +303,28 @@ namespace DevComponents.DotNetBar
             if (_popup == null)
             {
                 _popup = new ContextMenuStrip();
-                _popup.Opened += (s, e) => PopupOpen?.Invoke(this, EventArgs.Empty);
+                _popup.Opened += (s, e) =>
+                {
+                    PopupOpen?.Invoke(this, EventArgs.Empty);
+                    // Hosted controls are fitted again after the handlers have filled them.
+                    foreach (var host in _popup.Items.OfType<ToolStripControlHost>())
+                        host.Control.Size = host.Control.GetPreferredSize(Size.Empty);
+                };
                 View.ContextMenuStrip = _popup;
             }
             _popup.Items.Clear();
             foreach (BaseItem sub in SubItems)
                 _popup.Items.Add(CreateMenuEntry(sub));
             _popup.Show(View, new Point(0, View.Height));
+            DbgDump(_popup, 0);
+        }
+
+        static void DbgDump(Control c, int d)
+        {
+            Console.WriteLine(new string(' ', d*2) + c.GetType().Name + " " + c.Bounds + " pref=" + c.PreferredSize + " pad=" + c.Padding + " mar=" + c.Margin);
+            var ts = c as ToolStrip;
+            if (ts != null) foreach (ToolStripItem i in ts.Items) Console.WriteLine(new string(' ', d*2+1) + "item " + i.GetType().Name + " " + i.Bounds + " pad=" + i.Padding + " mar=" + i.Margin + " disp=" + ts.DisplayRectangle);
+            if (d < 3) foreach (Control k in c.Controls) DbgDump(k, d+1);
         }
 
         internal static ToolStripItem CreateMenuEntry(BaseItem sub)
@@ -323,7 +339,7 @@ namespace DevComponents.DotNetBar
                     button._menuItem.DropDownItems.Add(CreateMenuEntry(inner));
                 return button._menuItem;
             }
-            var host = new ToolStripControlHost(sub.View) { AutoSize = true };
+            var host = new ToolStripControlHost(sub.View) { AutoSize = true, ControlAlign = ContentAlignment.TopLeft };
             sub.View.Size = sub.View.GetPreferredSize(Size.Empty);
             return host;
         }

@@ -316,15 +316,6 @@ namespace DevComponents.DotNetBar
             foreach (BaseItem sub in SubItems)
                 _popup.Items.Add(CreateMenuEntry(sub));
             _popup.Show(View, new Point(0, View.Height));
-            DbgDump(_popup, 0);
-        }
-
-        static void DbgDump(Control c, int d)
-        {
-            Console.WriteLine(new string(' ', d*2) + c.GetType().Name + " " + c.Bounds + " pref=" + c.PreferredSize + " pad=" + c.Padding + " mar=" + c.Margin);
-            var ts = c as ToolStrip;
-            if (ts != null) foreach (ToolStripItem i in ts.Items) Console.WriteLine(new string(' ', d*2+1) + "item " + i.GetType().Name + " " + i.Bounds + " pad=" + i.Padding + " mar=" + i.Margin + " disp=" + ts.DisplayRectangle);
-            if (d < 3) foreach (Control k in c.Controls) DbgDump(k, d+1);
         }
 
         internal static ToolStripItem CreateMenuEntry(BaseItem sub)

@@ -158,6 +158,8 @@ namespace DevComponents.DotNetBar
         {
             _flow = new FlowLayoutPanel { AutoSize = true, AutoSizeMode = AutoSizeMode.GrowAndShrink, WrapContents = false };
             _title = new Label { Dock = DockStyle.Bottom, TextAlign = ContentAlignment.MiddleCenter, Height = 16, ForeColor = SystemColors.GrayText };
+            _flow.ControlAdded += (s, e) => e.Control.SizeChanged += FitItems;
+            _flow.ControlRemoved += (s, e) => e.Control.SizeChanged -= FitItems;
             Controls.Add(_flow);
             Controls.Add(_title);
             Items = new SubItemsCollection(null, RecalcLayout);
@@ -207,6 +209,12 @@ namespace DevComponents.DotNetBar
                 _flow.Controls.Add(item.View);
             }
             _flow.ResumeLayout(true);
+            FitItems(this, EventArgs.Empty);
+        }
+
+        /// <summary>Sizes the group to its items, again whenever an item's control changes size.</summary>
+        private void FitItems(object sender, EventArgs e)
+        {
             _flow.Size = _flow.PreferredSize;
             Width = Math.Max(40, _flow.Width + 6);
             Parent?.PerformLayout();

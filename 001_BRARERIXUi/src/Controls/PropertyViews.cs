@@ -112,6 +112,9 @@ namespace BRARERIX.Ui.Controls
     /// <summary>A push property: a button.</summary>
     public class ButtonControl : Button, PropertyInterfaceView
     {
+        // Under Mono a 24 px button draws no text unless a whole line of its font fits: one pixel more room.
+        public ButtonControl() { Padding = new Padding(0, -1, 0, 0); }
+
         public void SuspendDrawing() { WinnFormsUtil.SuspendDrawing(this); }
         public void ResumeDrawing() { WinnFormsUtil.ResumeDrawing(this); }
     }

@@ -418,6 +418,9 @@ namespace ImageSource
             _noImageReported = false;
             _lastFrameTicks = DateTime.Now.Ticks;
             _source.StartLive();
+            // The camera source reports a refused start only through its state.
+            if (!_source.LiveVideoRunning)
+                throw new InvalidOperationException("Live video did not start.");
             if (_noImageTimer == null)
                 _noImageTimer = new System.Threading.Timer(CheckImagesArrive, null, 1000, 1000);
         }

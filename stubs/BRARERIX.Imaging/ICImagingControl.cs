@@ -220,6 +220,8 @@ namespace BRARERIX.Imaging
             var cam = Cam;
             if (_liveThread != null)
                 return;
+            if (cam.DataRate(cam.Format, cam.FrameRate) > SimulatedCamera.LinkBandwidth)
+                throw new InvalidOperationException("The video format at this frame rate exceeds the bandwidth of the link.");
             var run = _live = new LiveRun();
             _liveThread = new Thread(() => LiveLoop(cam, run)) { IsBackground = true, Name = "SimCam live" };
             _liveThread.Start();
@@ -256,12 +258,14 @@ namespace BRARERIX.Imaging
                     }
                     else
                     {
-                        double period = 1000.0 / cam.FrameRate;
+                        // a frame takes its frame time or its exposure, whichever is longer
+                        double period = Math.Max(1000.0 / cam.FrameRate, 1000 * cam.Get(VCDGUIDs.VCDID_Exposure, VCDGUIDs.VCDElement_Value));
                         due += period;
                         double wait = due - clock.Elapsed.TotalMilliseconds;
-                        if (wait > 0)
-                            Thread.Sleep((int)Math.Ceiling(wait));
-                        else if (wait < -period)
+                        // slept in steps, so that LiveStop ends a long exposure at once
+                        for (int ms = (int)Math.Ceiling(wait); ms > 0 && !run.Stop; ms -= 20)
+                            Thread.Sleep(Math.Min(20, ms));
+                        if (wait < -period)
                             due = clock.Elapsed.TotalMilliseconds;
                     }
                     if (run.Stop || !cam.Plugged)

@@ -1,4 +1,4 @@
-// Stand-in for the cameras behind the camera SDK: two simulated devices with their video formats
+// Stand-in for the cameras behind the camera SDK: three simulated devices with their video formats
 // (binning and skipping modes), frame rates, video norms, input channels, driver property sets and
 // VCD property tree, and the test picture they deliver, whose brightness follows exposure, gain,
 // brightness and binning as a sensor's would.
@@ -17,9 +17,12 @@ namespace BRARERIX.Imaging
         internal static readonly List<SimulatedCamera> All = new List<SimulatedCamera>
         {
             new SimulatedCamera("SimCam X250 Mono", "25010001", mono: true, metaShift: 22, sensor: CameraInfo.SensorType.IMX250CQR,
-                width: 1280, height: 1024, pixelFormats: new[] { "Y800", "Y16", "RGB32" }, mfo: true),
+                sizes: new[] { (1280, 1024) }, pixelFormats: new[] { "Y800", "Y16", "RGB32" }, mfo: true, subClass: 0x8250),
             new SimulatedCamera("SimCam X264 Color (26400042)", null, mono: false, metaShift: 20, sensor: CameraInfo.SensorType.IMX264CQR,
-                width: 1024, height: 768, pixelFormats: new[] { "Y800", "Y16", "RGB24", "RGB32" }, mfo: false),
+                sizes: new[] { (1024, 768) }, pixelFormats: new[] { "Y800", "Y16", "RGB24", "RGB32" }, mfo: false, subClass: 0x8264),
+            // a 13 MP sensor whose full-size formats exceed the link at the higher frame rates
+            new SimulatedCamera("SimCam X457 Color 13MP", "45710013", mono: false, metaShift: 20, sensor: CameraInfo.SensorType.Unknown,
+                sizes: new[] { (4208, 3120), (1920, 1080) }, pixelFormats: new[] { "Y800", "Y16", "RGB24", "RGB32" }, mfo: false, subClass: 0x8457),
         };
 
         internal static event Action<SimulatedCamera> Unplugged;
@@ -101,8 +104,11 @@ namespace BRARERIX.Imaging
         // sensor colour response; white balance 64 is unity gain
         readonly double[] _response;
 
+        /// <summary>Bytes per second the (USB 3) link carries; LiveStart refuses formats and rates above it.</summary>
+        internal const double LinkBandwidth = 380e6;
+
         public SimulatedCamera(string name, string serial, bool mono, int metaShift, CameraInfo.SensorType sensor,
-            int width, int height, string[] pixelFormats, bool mfo)
+            (int, int)[] sizes, string[] pixelFormats, bool mfo, uint subClass)
         {
             Name = name;
             Serial = serial;
@@ -115,6 +121,7 @@ namespace BRARERIX.Imaging
                 new VideoFormatDesc { SkippingFactorHorizontal = 2, SkippingFactorVertical = 2 },
             };
             foreach (var mode in modes)
+                foreach (var (width, height) in sizes)
                 foreach (var pf in pixelFormats)
                 {
                     int w = width / mode.BinningFactorHorizontal / mode.SkippingFactorHorizontal;
@@ -138,7 +145,7 @@ namespace BRARERIX.Imaging
 
             // driver property sets
             Ks.Put(DriverInfoSet, 0, BitConverter.GetBytes(4u));                                     // device class: USB video class
-            Ks.Put(DriverInfoSet, 1, BitConverter.GetBytes(mono ? 0x8250u : 0x8264u));               // device subclass
+            Ks.Put(DriverInfoSet, 1, BitConverter.GetBytes(subClass));                               // device subclass
             var model = new byte[64];
             Encoding.ASCII.GetBytes(name, 0, Math.Min(name.Length, 63), model, 0);
             Ks.Put(DriverInfoSet, 2, model);                                                         // model name
@@ -166,7 +173,7 @@ namespace BRARERIX.Imaging
             lock (this)
             {
                 Format = Formats.First(f => f.Desc.PixelFormat == (Mono ? "Y800" : "RGB32")).Name;
-                FrameRate = FrameRates(Format).First();
+                FrameRate = FrameRates(Format).First(r => DataRate(Format, r) <= LinkBandwidth);
             }
             Norm = Norms.FirstOrDefault();
             Channel = Channels.FirstOrDefault()?.Name;
@@ -175,6 +182,12 @@ namespace BRARERIX.Imaging
                     lock (e.Lock) e.Value = e.Default;
             while (Trigger.CurrentCount > 0)
                 Trigger.Wait(0);
+        }
+
+        public double DataRate(string format, float rate)
+        {
+            var f = Formats.First(v => v.Name == format);
+            return (double)f.Width * f.Height * f.FrameType.BytesPerPixel * rate;
         }
 
         public float[] FrameRates(string format)
@@ -289,7 +302,7 @@ namespace BRARERIX.Imaging
             }
 
             Item(VCDGUIDs.VCDID_Exposure, "Exposure", "Exposure");
-            Absolute(VCDGUIDs.VCDElement_Value, 0.0001, 2.0, 0.0125, "s", 0.0001, true);
+            Absolute(VCDGUIDs.VCDElement_Value, 0.0001, 10.0, 0.0125, "s", 0.0001, true);
             Switch(VCDGUIDs.VCDElement_Auto, false);
             Range(VCDGUIDs.VCDElement_AutoReference, 0, 255, 128);
             Absolute(VCDGUIDs.VCDElement_AutoMaxValue, 0.0001, 2.0, 0.1, "s", 0.0001, true);

@@ -149,5 +149,56 @@ namespace VideoCaptureDeviceTests
                 dev.Stop();
             }
         }
+
+        const string Camera13MP = "SimCam X457 Color 13MP";
+
+        [Fact]
+        public void RefusedLiveStartThrows()
+        {
+            using (var dev = new VideoCaptureDevice(Camera13MP))
+            {
+                // RGB32 4208x3120 at 15 fps needs 788 MB/s, more than the link carries
+                dev.Framerate = "15";
+                Assert.Throws<InvalidOperationException>(() => dev.Start());
+                Assert.False(dev.LiveVideoRunning);
+                dev.Framerate = "3.75";
+                dev.Start();
+                Assert.True(dev.LiveVideoRunning);
+                dev.Stop();
+            }
+        }
+
+        [Fact]
+        public void ExposureLongerThanFiveSecondsReportsNoImages()
+        {
+            using (var dev = new VideoCaptureDevice(Camera))
+            using (var noImages = new ManualResetEventSlim())
+            {
+                dev.NoImagesInLiveMode += (s, e) => noImages.Set();
+                dev.FindInterface<AbsoluetValueInterface>(PropertyID.Exposure, PropertyElementID.Value).Value = 8;
+                dev.Start();
+                Assert.True(noImages.Wait(9000));
+                dev.Stop();
+            }
+        }
+
+        [Fact]
+        public void Sensor13MPRefusesChangesAtFullWidthUntilTheFifthFormat()
+        {
+            using (var dev = new VideoCaptureDevice(Camera13MP))
+            {
+                int invalid = 0;
+                dev.PropertyInvalid += (s, e) => invalid++;
+                var gain = dev.FindInterface<AbsoluetValueInterface>(PropertyID.Gain, PropertyElementID.Value);
+                gain.Value = 12;
+                Assert.Equal(1, invalid);
+                Assert.NotEqual(12, gain.Value);
+                // the fallback MainViewController takes
+                dev.VideoFormat = dev.VideoFormats.ToArray()[4];
+                gain.Value = 12;
+                Assert.Equal(1, invalid);
+                Assert.Equal(12, gain.Value);
+            }
+        }
     }
 }

@@ -9,6 +9,7 @@ using BRARERIX.ScrollZoomWindow;
 using ICCapture.Net;
 using ImageSource;
 using Xunit;
+using static ICCapture.Tests.Ui;
 
 namespace ICCapture.Tests
 {
@@ -20,14 +21,6 @@ namespace ICCapture.Tests
 	{
 		const string Mono = "SimCam X250 Mono";
 		const string Color = "SimCam X264 Color (26400042)";
-
-		static MainViewTests()
-		{
-			// The program keeps its settings folder for the whole process: one fresh folder for all tests.
-			var dir = Path.Combine(Path.GetTempPath(), "ICCaptureTests", Guid.NewGuid().ToString("N"));
-			Directory.CreateDirectory(dir);
-			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", dir);
-		}
 
 		public MainViewTests()
 		{
@@ -141,58 +134,6 @@ namespace ICCapture.Tests
 		static ScrollZoomWindow LiveView(Form form)
 		{
 			return (ScrollZoomWindow)((IMainView)form).LiveView;
-		}
-
-		static System.Collections.Generic.IEnumerable<Control> All(Control parent)
-		{
-			foreach (Control c in parent.Controls)
-			{
-				yield return c;
-				foreach (var inner in All(c))
-					yield return inner;
-			}
-		}
-
-		static void Pump(int ms)
-		{
-			var sw = Stopwatch.StartNew();
-			while (sw.ElapsedMilliseconds < ms)
-			{
-				Application.DoEvents();
-				Thread.Sleep(10);
-			}
-		}
-
-		static bool WaitFor(Func<bool> condition)
-		{
-			var sw = Stopwatch.StartNew();
-			while (!condition())
-			{
-				if (sw.ElapsedMilliseconds > 10000)
-					return false;
-				Pump(50);
-			}
-			return true;
-		}
-
-		static void OnUiThread(Action test)
-		{
-			Exception error = null;
-			var thread = new Thread(() =>
-			{
-				try { test(); }
-				catch (Exception ex) { error = ex; }
-				finally
-				{
-					foreach (var f in Application.OpenForms.OfType<Form>().ToList())
-						f.Close();
-				}
-			});
-			thread.SetApartmentState(ApartmentState.STA);
-			thread.Start();
-			thread.Join();
-			if (error != null)
-				throw new Exception(error.Message, error);
 		}
 	}
 }

@@ -11,6 +11,7 @@ using System.Windows.Forms;
 using BRARERIX.ScrollZoomWindow;
 using ICCapture.Net;
 using Xunit;
+using static ICCapture.Tests.Ui;
 
 namespace ICCapture.Tests
 {
@@ -22,14 +23,7 @@ namespace ICCapture.Tests
 	{
 		const string Color = "SimCam X264 Color (26400042)";
 		static readonly string Root = Path.Combine(Path.GetTempPath(), "ICCaptureCapture", Guid.NewGuid().ToString("N"));
-		static readonly string Config = Path.Combine(Root, "config");
 		readonly string _out = Path.Combine(Root, Guid.NewGuid().ToString("N"));
-
-		static CaptureTests()
-		{
-			// config.xml and sequence.xml of this test process go here (the program keeps the folder per process).
-			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Config);
-		}
 
 		public CaptureTests()
 		{
@@ -172,6 +166,8 @@ namespace ICCapture.Tests
 				Answer(f => f.GetType().Name == "MessageBoxForm", f => f.DialogResult = DialogResult.Yes);
 				All(dialog).OfType<Button>().First(b => b.Name == "cmdStart").PerformClick();
 				Assert.True(WaitFor(() => File.GetLastWriteTimeUtc(Path.Combine(_out, "Image_2.png")) > last));
+				// The sequence thread ends only after the dialog (on this thread) has taken its Stopped.
+				Assert.True(WaitFor(() => All(dialog).OfType<Button>().First(b => b.Name == "cmdStart").Enabled));
 				form.Close();
 			});
 		}
@@ -227,21 +223,6 @@ namespace ICCapture.Tests
 		}
 
 		#region helpers
-
-		static readonly List<Func<bool>> Answers = new List<Func<bool>>();
-
-		/// <summary>Answers the next open form that matches (modal dialogs run their own loop, a timer answers them).</summary>
-		static void Answer(Func<Form, bool> match, Action<Form> answer)
-		{
-			Answers.Add(() =>
-			{
-				var dlg = Application.OpenForms.OfType<Form>().FirstOrDefault(f => f.Visible && match(f));
-				if (dlg == null)
-					return false;
-				answer(dlg);
-				return true;
-			});
-		}
 
 		/// <summary>Types the file name into the open or save dialog and presses its button.</summary>
 		static void AnswerFileDialog(string path)
@@ -338,68 +319,6 @@ namespace ICCapture.Tests
 		static string Text(long[] ascii)
 		{
 			return new string(ascii.TakeWhile(c => c != 0).Select(c => (char)c).ToArray());
-		}
-
-		static IEnumerable<Control> All(Control parent)
-		{
-			foreach (Control c in parent.Controls)
-			{
-				yield return c;
-				foreach (var inner in All(c))
-					yield return inner;
-			}
-		}
-
-		static void Pump(int ms)
-		{
-			var sw = Stopwatch.StartNew();
-			while (sw.ElapsedMilliseconds < ms)
-			{
-				Application.DoEvents();
-				Thread.Sleep(10);
-			}
-		}
-
-		static bool WaitFor(Func<bool> condition)
-		{
-			var sw = Stopwatch.StartNew();
-			while (!condition())
-			{
-				if (sw.ElapsedMilliseconds > 10000)
-					return false;
-				Pump(50);
-			}
-			return true;
-		}
-
-		static void OnUiThread(Action test)
-		{
-			Exception error = null;
-			var thread = new Thread(() =>
-			{
-				var timer = new System.Windows.Forms.Timer { Interval = 100 };
-				timer.Tick += (s, e) =>
-				{
-					foreach (var answer in Answers.ToList())
-						if (answer())
-							Answers.Remove(answer);
-				};
-				timer.Start();
-				try { test(); }
-				catch (Exception ex) { error = ex; }
-				finally
-				{
-					foreach (var f in Application.OpenForms.OfType<Form>().ToList())
-						f.Close();
-					timer.Stop();
-					Answers.Clear();
-				}
-			});
-			thread.SetApartmentState(ApartmentState.STA);
-			thread.Start();
-			thread.Join();
-			if (error != null)
-				throw new Exception(error.Message, error);
 		}
 
 		#endregion

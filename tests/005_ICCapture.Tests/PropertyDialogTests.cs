@@ -13,6 +13,7 @@ using ICCapture.Net;
 using ImageSource;
 using PropertyDialogDesign;
 using Xunit;
+using static ICCapture.Tests.Ui;
 
 namespace ICCapture.Tests
 {
@@ -25,12 +26,6 @@ namespace ICCapture.Tests
 	{
 		const string Mono = "SimCam X250 Mono";
 		const string Color = "SimCam X264 Color (26400042)";
-		static readonly string Config = Path.Combine(Path.GetTempPath(), "ICCapturePropertyDialog", Guid.NewGuid().ToString("N"));
-
-		static PropertyDialogTests()
-		{
-			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Config);
-		}
 
 		[Fact]
 		public void DialogSwitchChangesTheDevice()
@@ -175,58 +170,6 @@ namespace ICCapture.Tests
 			Assert.True(WaitFor(() => ((ScrollZoomWindow)((IMainView)form).LiveView).ImageSize.Width > 0));
 			timer.Stop();
 			return form;
-		}
-
-		static IEnumerable<Control> All(Control parent)
-		{
-			foreach (Control c in parent.Controls)
-			{
-				yield return c;
-				foreach (var inner in All(c))
-					yield return inner;
-			}
-		}
-
-		static void Pump(int ms)
-		{
-			var sw = Stopwatch.StartNew();
-			while (sw.ElapsedMilliseconds < ms)
-			{
-				Application.DoEvents();
-				Thread.Sleep(10);
-			}
-		}
-
-		static bool WaitFor(Func<bool> condition)
-		{
-			var sw = Stopwatch.StartNew();
-			while (!condition())
-			{
-				if (sw.ElapsedMilliseconds > 10000)
-					return false;
-				Pump(50);
-			}
-			return true;
-		}
-
-		static void OnUiThread(Action test)
-		{
-			Exception error = null;
-			var thread = new Thread(() =>
-			{
-				try { test(); }
-				catch (Exception ex) { error = ex; }
-				finally
-				{
-					foreach (var f in Application.OpenForms.OfType<Form>().ToList())
-						f.Close();
-				}
-			});
-			thread.SetApartmentState(ApartmentState.STA);
-			thread.Start();
-			thread.Join();
-			if (error != null)
-				throw new Exception(error.Message, error);
 		}
 
 		#endregion

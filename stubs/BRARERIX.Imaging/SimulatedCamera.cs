@@ -75,6 +75,7 @@ namespace BRARERIX.Imaging
         internal static readonly Guid CameraInfoSet = new Guid("fea2fa56-76af-4287-88de-addeab10b487");
         // items that are not in the VCD id list
         internal static readonly Guid ToneMappingItem = new Guid("{3D505AC4-1A28-428B-83E5-85AA8EB441C1}");
+        internal static readonly Guid DebugOverlayItem = new Guid("{73B7E72B-56DE-4FDD-8332-3CBD0CF7F8FE}");
         internal static readonly Guid MfoItem = new Guid("{49FC0326-2042-44A9-9712-CB390AEB2B50}");
         static readonly Guid ElemToneMappingIntensity = new Guid("{BD2F432A-02C1-4F32-9AEB-687CA117D2E7}");
         static readonly Guid ElemToneMappingContrast = new Guid("{A72E61AD-B5C5-45F2-BF96-52651534988E}");
@@ -320,6 +321,9 @@ namespace BRARERIX.Imaging
             Range(VCDGUIDs.VCDElement_AutoRoiTop, 0, 4096, 0);
             Range(VCDGUIDs.VCDElement_AutoRoiRight, 0, 4096, 4096);
             Range(VCDGUIDs.VCDElement_AutoRoiBottom, 0, 4096, 4096);
+
+            Item(DebugOverlayItem, "Debug Overlay", "Special");
+            Switch(VCDGUIDs.VCDElement_Value, false);
 
             Item(VCDGUIDs.VCDID_TestPattern, "Test Pattern", "Special");
             MapStrings(VCDGUIDs.VCDElement_Value, "Off", "Checkerboard");

@@ -26,6 +26,7 @@ namespace FilterLibNet
         private int _height;
         private readonly Stopwatch _watch = new Stopwatch();
         private int _frames;
+        private ImageDescriptor _bgra;
 
         public unsafe FilterPipeline()
         {
@@ -66,21 +67,13 @@ namespace FilterLibNet
                 _watch.Start();
                 brarerix.filter.buffer* native = Module1.AcquireBuffer(Module1.dmp(_pipeline), frame.Width, frame.Height, brarerix.filter.@base.image_type.filterbase_image_type_rgb32);
                 var buffer = new Buffer(this, native);
+                // The frame is turned into BGRA once, then copied in with its rows bottom-up, the way
+                // the live view (009 DisplayBuffer) uploads the buffers.
+                ImageDescriptor.CreateCopy(BRARERIX.Image.ImageType.BGRA32, frame, ref _bgra, true);
                 using (var data = buffer.GetBufferData(AccesType.DIRECT))
+                using (var src = _bgra.GetImageData(System.Drawing.Imaging.ImageLockMode.ReadOnly, true))
                 {
-                    ImageDescriptor target = ImageDescriptor.Adapt((IntPtr)data.Ptr, data.Width, data.Height, BRARERIX.Image.ImageType.BGRA32);
-                    ImageDescriptor.CreateCopy(BRARERIX.Image.ImageType.BGRA32, frame, ref target, false);
-                    target.Dispose();
-                    // The buffers hold their rows bottom-up, the way the live view (009 DisplayBuffer)
-                    // uploads them.
-                    byte[] row = new byte[data.Width * 4];
-                    for (int y = 0; y < data.Height / 2; y++)
-                    {
-                        byte* top = data.Ptr + (long)y * data.Stride, bottom = data.Ptr + (long)(data.Height - 1 - y) * data.Stride;
-                        System.Runtime.InteropServices.Marshal.Copy((IntPtr)top, row, 0, row.Length);
-                        System.Buffer.MemoryCopy(bottom, top, row.Length, row.Length);
-                        System.Runtime.InteropServices.Marshal.Copy(row, 0, (IntPtr)bottom, row.Length);
-                    }
+                    ColorConversion.CopyByLines(data.Ptr, data.Stride, src.Ptr, src.Stride, src.Height, src.Width * 4);
                 }
                 buffer.TimeStamp = DateTime.Now.Ticks / 10;
                 _watch.Stop();
@@ -125,6 +118,7 @@ namespace FilterLibNet
                 Module1.DestroyPipeline(_pipeline);
                 _pipeline = null;
                 _device.Dispose();
+                _bgra?.Dispose();
             }
         }
     }

@@ -1,4 +1,5 @@
 using System.Windows.Forms;
+using Util;
 
 namespace BRARERIX.Ui
 {
@@ -16,19 +17,15 @@ namespace BRARERIX.Ui
                 DpiScaling = g.DpiX / 96f;
         }
 
-        /// <summary>Holds layout and repaint of control; a null control (no parent yet) is ignored.</summary>
+        /// <summary>Holds layout and repaint of control (Util's drawing hold); a null control (no parent yet) is ignored.</summary>
         public static void SuspendDrawing(Control control)
         {
-            if (control != null)
-                control.SuspendLayout();
+            control.SuspendDrawing();
         }
 
         public static void ResumeDrawing(Control control)
         {
-            if (control == null)
-                return;
-            control.ResumeLayout(true);
-            control.Invalidate(true);
+            control.ResumeDrawing();
         }
     }
 }

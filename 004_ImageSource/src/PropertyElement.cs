@@ -121,6 +121,7 @@ namespace ImageSource
         /// <summary>
         /// Used for IDs that do not match any other member.
         /// </summary>
-        Unknown
+        Unknown,
+        OnOff
     }
 }

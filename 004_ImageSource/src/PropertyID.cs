@@ -61,6 +61,10 @@ namespace ImageSource
     WDR,
     ToneMapping,
     ImageAverage,
-    FilterPipelineProperty
+    FilterPipelineProperty,
+    Baudrate,
+    OverlayBitmapPosition,
+    OverlayBitmapPositionX,
+    OverlayBitmapPositionY
   };
 }

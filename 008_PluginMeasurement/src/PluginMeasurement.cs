@@ -562,10 +562,14 @@ namespace PluginMeasurement
                     break;
                 case PropertyID.PartialScanOffset:
                     break;
-                // Objects are stored relative to the frame before the video format changes
+                // Objects are stored relative to the frame before the overlay position changes
                 // (Device_PropertyChange) and restored after it (here).
-                case PropertyID.VideoFormat:
+                case PropertyID.OverlayBitmapPosition:
                     OnRestoreFromRelativeLocation();
+                    break;
+                case PropertyID.OverlayBitmapPositionX:
+                    break;
+                case PropertyID.OverlayBitmapPositionY:
                     break;
             }
         }
@@ -577,8 +581,12 @@ namespace PluginMeasurement
                     break;
                 case PropertyID.PartialScanOffset:
                     break;
-                case PropertyID.VideoFormat:
+                case PropertyID.OverlayBitmapPosition:
                     OnStoreRelavicePositions();
+                    break;
+                case PropertyID.OverlayBitmapPositionX:
+                    break;
+                case PropertyID.OverlayBitmapPositionY:
                     break;
                 default:
                     break;

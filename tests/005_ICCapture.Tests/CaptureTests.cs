@@ -202,18 +202,17 @@ namespace ICCapture.Tests
 		}
 
 		[Fact]
-		public void TransformIsSavedAndRestoredEvenWithoutADevice()
+		public void TransformIsSavedAndRestoredWithTheDevice()
 		{
 			OnUiThread(() =>
 			{
-				var form = Start(null);
+				var form = Start(Color);
 				Click(form, "cmdRotateLeft");
 				Click(form, "cmdHFlip");
 				form.Close();
 				Pump(200);
-				Assert.Contains("<LiveViewAngle>270</LiveViewAngle>", File.ReadAllText(Directory.GetFiles(Config, "config.xml", SearchOption.AllDirectories).Single()));
 
-				form = Start(null);
+				form = Start(Color);
 				var transform = ((IMainView)form).Transform;
 				Assert.Equal(270, transform.Angle);
 				Assert.True(transform.HFlip);

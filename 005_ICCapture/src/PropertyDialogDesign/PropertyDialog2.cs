@@ -439,13 +439,13 @@ namespace PropertyDialogDesign
             var categoryCnt = 0;
             foreach (var catItem in Categories)
             {
-                // Only top-level nodes are matched by Name. A category missing from the tree uses
-                // up no index, so [A, missing, B] puts A at 0 and B at 1.
+                // Only top-level nodes are matched by Name. A category missing from the tree still
+                // uses up its index, so [A, missing, B] puts A at 0 and B at 2.
                 var node = treeView1.Nodes.OfType<TreeNode>().FirstOrDefault(n => n.Name == catItem.Name);
                 if (node != null)
                 {
                     treeView1.Nodes.Remove(node);
-                    treeView1.Nodes.Insert(categoryCnt, node);
+                    treeView1.Nodes.Insert(Math.Min(categoryCnt, treeView1.Nodes.Count), node);
 
                     if (catItem.Pages != null)
                     {
@@ -454,7 +454,7 @@ namespace PropertyDialogDesign
                         var pageCnt = 0;
                         foreach (var pageItem in catItem.Pages)
                         {
-                            // Pages not found are skipped without using up an index, like
+                            // Pages not found are skipped without using up an index, unlike
                             // categories. Pages are only collapsed here, never expanded.
                             var ap = ((BRARERIX.Ui.AccordionControl)node.Tag).Pages.OfType<BRARERIX.Ui.AccordionPage>().FirstOrDefault(p => p.Name == pageItem.Name);
 
@@ -469,9 +469,9 @@ namespace PropertyDialogDesign
                             }
                         }
                     }
-
-                    categoryCnt += 1;
                 }
+
+                categoryCnt += 1;
             }
 
             WinFormsUtil.ResumeDrawing(treeView1);

@@ -593,7 +593,7 @@ namespace PropertyDialogDesign
             if (ignore != null)
                 ignoreList.AddRange(ignore.ToArray());
 
-            var onOff = item.Elements.FirstOrDefault((e) => { return (e.ID == PropertyElementID.Unknown); });
+            var onOff = item.Elements.FirstOrDefault((e) => { return (e.ID == PropertyElementID.OnOff); });
             if (onOff != null)
             {
                 ignoreList.Add(onOff.ID);
@@ -784,7 +784,7 @@ namespace PropertyDialogDesign
             var page = prop.ID.ToString();
             if (prop.ID != PropertyID.PartialScanOffset && (prop.Elements.Count() == 1))
                 page = "Miscellaneous";
-            else if (prop.ID == PropertyID.FilterPipelineProperty)
+            else if (prop.ID == PropertyID.Baudrate)
                 page = prop.Name;
             var id = "{" + prop.Guid.ToString().ToUpper() + "}";
             var propDesc = Description.Description.FirstOrDefault((c) => { return c.ID == id; });

@@ -108,7 +108,6 @@ namespace ICCapture.Net
 			// 
 			// ribbonBarDevice
 			// 
-			this.ribbonBarDevice.LicenseKey = "YOUR-DOTNETBAR-LICENSE-KEY";
 			this.ribbonBarDevice.Items.AddRange(new DevComponents.DotNetBar.BaseItem[] {
 				this.cmdDevice,
 				this.cmdDeviceProperties});
@@ -119,7 +118,6 @@ namespace ICCapture.Net
 			// 
 			// ribbonBarDeviceSettings2
 			// 
-			this.ribbonBarDeviceSettings2.LicenseKey = "YOUR-DOTNETBAR-LICENSE-KEY";
 			this.ribbonBarDeviceSettings2.ItemSpacing = 5;
 			this.ribbonBarDeviceSettings2.Name = "ribbonBarDeviceSettings2";
 			this.ribbonBarDeviceSettings2.Text = "Settings";
@@ -127,7 +125,6 @@ namespace ICCapture.Net
 			// 
 			// ribbonBarDeviceProperties
 			// 
-			this.ribbonBarDeviceProperties.LicenseKey = "YOUR-DOTNETBAR-LICENSE-KEY";
 			this.ribbonBarDeviceProperties.ItemSpacing = 5;
 			this.ribbonBarDeviceProperties.Name = "ribbonBarDeviceProperties";
 			this.ribbonBarDeviceProperties.Text = "Properties";
@@ -149,7 +146,6 @@ namespace ICCapture.Net
 			// 
 			// ribbonBarSnap
 			// 
-			this.ribbonBarSnap.LicenseKey = "YOUR-DOTNETBAR-LICENSE-KEY";
 			this.ribbonBarSnap.Items.AddRange(new DevComponents.DotNetBar.BaseItem[] {
 				this.cmdSnapImage});
 			this.ribbonBarSnap.ItemSpacing = 5;
@@ -159,7 +155,6 @@ namespace ICCapture.Net
 			// 
 			// ribbonBarSequence
 			// 
-			this.ribbonBarSequence.LicenseKey = "YOUR-DOTNETBAR-LICENSE-KEY";
 			this.ribbonBarSequence.Items.AddRange(new DevComponents.DotNetBar.BaseItem[] {
 				this.cmdSaveToSequence,
 				this.cmdSequenceSettings,
@@ -186,7 +181,6 @@ namespace ICCapture.Net
 			// 
 			// ribbonBarTransform
 			// 
-			this.ribbonBarTransform.LicenseKey = "YOUR-DOTNETBAR-LICENSE-KEY";
 			this.ribbonBarTransform.Items.AddRange(new DevComponents.DotNetBar.BaseItem[] {
 				this.cmdRotateLeft,
 				this.cmdRotateRight,
@@ -199,7 +193,6 @@ namespace ICCapture.Net
 			// 
 			// ribbonBarZoom
 			// 
-			this.ribbonBarZoom.LicenseKey = "YOUR-DOTNETBAR-LICENSE-KEY";
 			this.ribbonBarZoom.Items.AddRange(new DevComponents.DotNetBar.BaseItem[] {
 				this.cmdZoomIn,
 				this.cmdZoomOut,
@@ -211,7 +204,6 @@ namespace ICCapture.Net
 			// 
 			// ribbonBarAnalysis
 			// 
-			this.ribbonBarAnalysis.LicenseKey = "YOUR-DOTNETBAR-LICENSE-KEY";
 			this.ribbonBarAnalysis.Items.AddRange(new DevComponents.DotNetBar.BaseItem[] {
 				this.cmdShowHistogram});
 			this.ribbonBarAnalysis.ItemSpacing = 5;
@@ -234,7 +226,6 @@ namespace ICCapture.Net
 			// 
 			// ribbonBarFilterItems
 			// 
-			this.ribbonBarFilterItems.LicenseKey = "YOUR-DOTNETBAR-LICENSE-KEY";
 			this.ribbonBarFilterItems.ItemSpacing = 5;
 			this.ribbonBarFilterItems.Name = "ribbonBarFilterItems";
 			this.ribbonBarFilterItems.Text = "Filter";

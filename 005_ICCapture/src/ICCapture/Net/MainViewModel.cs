@@ -889,11 +889,12 @@ namespace ICCapture.Net
             Serialization.SerializeToXML(SequenceSettings.GetType(), SequenceSettings, Path.Combine(ProgramPath, "sequence.xml"));
 
             try {
-                // With no device open, the device name read from config.xml is written back.
-                {
+                // Nothing is written to config.xml while no device with a unique name is open, so
+                // the previous file is kept.
+                if ( Device != null && !string.IsNullOrEmpty(Device.UniqueName) ) {
                     var config = new AppConfig();
 
-                    config.DeviceName = Device != null && !string.IsNullOrEmpty(Device.UniqueName) ? Device.UniqueName : DeviceName;
+                    config.DeviceName = Device.UniqueName;
                     config.LiveViewAngle = (int)ImageTransform.Angle;
                     config.LiveViewHFlip = ImageTransform.HFlip;
                     config.LiveViewVFlip = ImageTransform.VFlip;

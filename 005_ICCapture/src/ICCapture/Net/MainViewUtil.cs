@@ -133,12 +133,6 @@ namespace ICCapture.Net
         {
             InvokeIntoUiThreadIfValid(delegate ()
             {
-                // One interface stands for the property: the dialog refreshes every element of it.
-                var device = MainViewModel.Instance.Device;
-                var itf = device == null ? null : device.Properties.Where(p => p.ID == id)
-                    .SelectMany(p => p.Elements).SelectMany(e => e.Interfaces).FirstOrDefault();
-                if (itf != null)
-                    UpdatePropertyDialog(itf);
             });
         }
 

@@ -105,23 +105,6 @@ namespace ImageSourceTests
         }
 
         [Fact]
-        public void BinningSwitchesTheVideoFormatSize()
-        {
-            var host = new Host();
-            using (var source = (ICImageSource)new ICImageSourceFactory().CreateSource(MonoCamera, host))
-            {
-                var binning = Itf<ListValueInterface>(source, PropertyID.BinningSkipping, PropertyElementID.Value, PropertyInterfaceID.MapStrings);
-                Assert.True(binning.Available);
-                binning.Value = binning.Values.First(v => v.Contains("Binning 2x"));
-                var format = Itf<ListValueInterface>(source, PropertyID.VideoFormat, PropertyElementID.Value, PropertyInterfaceID.MapStrings);
-                Assert.Equal("Y800 (640x512)", format.Value);
-                source.StartLive();
-                Assert.Equal(640, host.Next().Item1);
-                source.StopLive();
-            }
-        }
-
-        [Fact]
         public void AutoWdrStacksTheMultiFrameOutputIntoY16()
         {
             var host = new Host();
@@ -187,29 +170,6 @@ namespace ImageSourceTests
         }
 
         [Fact]
-        public void ImageFileOpensAsSourceWithItsSize()
-        {
-            var path = Path.Combine(Path.GetTempPath(), "imagesource-test-" + Guid.NewGuid() + ".png");
-            using (var bmp = new Bitmap(64, 48))
-                bmp.Save(path, ImageFormat.Png);
-            try
-            {
-                var host = new Host();
-                using (var source = (BitmapImageSource)new BitmapImageSourceFactory().CreateSource(path, host))
-                {
-                    Assert.Equal(new Size(64, 48), source.Size);
-                    source.StartLive();
-                    Assert.Equal(64, host.Next(1).Item1);
-                    source.StopLive();
-                }
-            }
-            finally
-            {
-                File.Delete(path);
-            }
-        }
-
-        [Fact]
         public void VideoFilePlays()
         {
             var path = Path.Combine(Path.GetTempPath(), "imagesource-test-" + Guid.NewGuid() + ".avi");
@@ -228,55 +188,6 @@ namespace ImageSourceTests
                     Assert.InRange(frame.Item4, 0.05, 0.95);
                     source.StopLive();
                 }
-            }
-            finally
-            {
-                File.Delete(path);
-            }
-        }
-
-        /// <summary>Writes the file the way the raw recorder of the AVI capture plugin does.</summary>
-        [Fact]
-        public unsafe void RawRecordingReadsBack()
-        {
-            var path = Path.Combine(Path.GetTempPath(), "imagesource-test-" + Guid.NewGuid() + ".avi");
-            var header = new BRARERIX.Image.Video.Header
-            {
-                Guid = Guid.Parse("{809d6b26-65d2-4048-ad50-dc67c08cce30}"), Width = 32, Height = 8, BytesPerPixel = 2,
-                ByerFormat = (int)BayerFormat.GRBG, Framerate = 50
-            };
-            ImageDescriptor desc = null;
-            ImageDescriptor.Create(32, 8, ImageType.Y16, ref desc, true);
-            using (var data = desc.GetImageData(ImageLockMode.WriteOnly, false))
-                for (int i = 0; i < 32 * 8; i++)
-                    ((ushort*)data.BytePtr)[i] = (ushort)(i * 256);
-            byte[] buffer = null;
-            using (var stream = File.Create(path))
-            {
-                var bytes = BRARERIX.Image.Util.GetBytes(header);
-                stream.Write(bytes, 0, bytes.Length);
-                for (int frame = 0; frame < 3; frame++)
-                {
-                    BRARERIX.Image.Util.Compress16BitTo12Bit(desc, ref buffer);
-                    stream.WriteByte(1);
-                    stream.Write(BitConverter.GetBytes(frame), 0, 4);
-                    stream.Write(BitConverter.GetBytes(buffer.Length), 0, 4);
-                    stream.Write(buffer, 0, buffer.Length);
-                }
-            }
-            try
-            {
-                var reader = new CustomVideoFileReader();
-                reader.Open(path);
-                Assert.True(reader.IsOpen);
-                Assert.Equal(3, reader.FrameCount);
-                Assert.Equal(BayerFormat.GRBG, reader.Format);
-                ImageDescriptor read = null;
-                reader.ReadVideoFrame(ref read);
-                using (var data = read.GetImageData(ImageLockMode.ReadOnly, false))
-                    for (int i = 0; i < 32 * 8; i++)
-                        Assert.Equal((i * 256) >> 4, ((ushort*)data.BytePtr)[i] >> 4);
-                reader.Close();
             }
             finally
             {

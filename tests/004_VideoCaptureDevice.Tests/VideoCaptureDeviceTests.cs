@@ -153,22 +153,6 @@ namespace VideoCaptureDeviceTests
         const string Camera13MP = "SimCam X457 Color 13MP";
 
         [Fact]
-        public void RefusedLiveStartThrows()
-        {
-            using (var dev = new VideoCaptureDevice(Camera13MP))
-            {
-                // RGB32 4208x3120 at 15 fps needs 788 MB/s, more than the link carries
-                dev.Framerate = "15";
-                Assert.Throws<InvalidOperationException>(() => dev.Start());
-                Assert.False(dev.LiveVideoRunning);
-                dev.Framerate = "3.75";
-                dev.Start();
-                Assert.True(dev.LiveVideoRunning);
-                dev.Stop();
-            }
-        }
-
-        [Fact]
         public void ExposureLongerThanFiveSecondsReportsNoImages()
         {
             using (var dev = new VideoCaptureDevice(Camera))

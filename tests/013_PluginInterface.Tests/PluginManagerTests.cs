@@ -4,24 +4,27 @@ using ICCapture.Net;
 using PluginInterface;
 using Xunit;
 
-public class PluginManagerTests
+namespace PluginInterface.Tests
 {
-    [Fact]
-    public void FindsThePluginsBesideTheProgramLoadsThemAndPublishesTheirExternalValues()
+    public class PluginManagerTests
     {
-        using (var view = new MainView())
+        [Fact]
+        public void FindsThePluginsBesideTheProgramLoadsThemAndPublishesTheirExternalValues()
         {
-            // The program's own context over its main window, as MainViewController makes it.
-            var context = (IPluginContext)Activator.CreateInstance(typeof(MainView).Assembly.GetType("ICCapture.Net.PluginContext"), view, new MainViewModel());
-            PluginManager.Init("en");
-            PluginManager.OnLoad(context);
+            using (var view = new MainView())
+            {
+                // The program's own context over its main window, as MainViewController makes it.
+                var context = (IPluginContext)Activator.CreateInstance(typeof(MainView).Assembly.GetType("ICCapture.Net.PluginContext"), view, new MainViewModel());
+                PluginManager.Init("en");
+                PluginManager.OnLoad(context);
 
-            Assert.Equal(new[] { "PluginAviCapture", "PluginDrawing", "PluginMeasurement" }, PluginManager.EnabledPlugins.Select(p => p.GetType().Name));
-            Assert.IsType<float>(context.GetExternalValue("PluginMeasurement.CurrentDPI"));
-            Assert.IsType<string>(context.GetExternalValue("PluginMeasurement.CurrentUnit"));
+                Assert.Equal(new[] { "PluginAviCapture", "PluginDrawing", "PluginMeasurement" }, PluginManager.EnabledPlugins.Select(p => p.GetType().Name));
+                Assert.IsType<float>(context.GetExternalValue("PluginMeasurement.CurrentDPI"));
+                Assert.IsType<string>(context.GetExternalValue("PluginMeasurement.CurrentUnit"));
 
-            PluginManager.DestroyInstances();
-            Assert.Empty(PluginManager.EnabledPlugins);
+                PluginManager.DestroyInstances();
+                Assert.Empty(PluginManager.EnabledPlugins);
+            }
         }
     }
 }

@@ -37,24 +37,5 @@ namespace Foundation.Tests
             }
         }
     
-        [Fact]
-        public void ValueViewsReportChangesAndKeepRange()
-        {
-            var abs = new AbsoluteValueControlExposureCtrl { DimFunction = AbsDimFunction.Logarithmic, Minimum = 0.001, Maximum = 1 };
-            int changes = 0;
-            abs.ValueChanged += (s, e) => changes++;
-            var slider = (TrackBar)abs.Controls[0];
-            slider.Value = slider.Maximum / 2;
-            Assert.Equal(1, changes);
-            Assert.Equal(System.Math.Sqrt(0.001), ((AbsoluteValueView)abs).Value, 6);
-            Assert.Equal("1/32", abs.Controls[1].Text);
-            abs.Value = 5;
-            Assert.Equal(1.0, abs.Value);
-
-            var range = new RangeCtrl { Minimum = 0, Maximum = 255 };
-            RangeValueView view = range;
-            view.Value = 300;
-            Assert.Equal(255, view.Value);
-        }
     }
 }

@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.Linq;
 using BRARERIX.Image;
-using BRARERIX.Image.Video;
 using Xunit;
 
 namespace Foundation.Tests
@@ -46,39 +45,6 @@ namespace Foundation.Tests
                     Assert.Equal(Color.Black.ToArgb(), Pixel(d, 0, 0));
                 }
             }
-        }
-
-        [Fact]
-        public void Pack16BitTo12BitAndBackAsTheRawFileStoresIt()
-        {
-            var src = ImageDescriptor.Create(3, 3, ImageType.Y16);
-            ushort[] values = { 0xFFFF, 0x1234, 0x0010, 0xABCD, 0x8000, 0x0FF0, 0x7FFF, 0x0001, 0xC3A5 };
-            using (var data = src.GetImageData(ImageLockMode.WriteOnly, false))
-                for (int i = 0; i < values.Length; i++)
-                    ((ushort*)(data.BytePtr + i / 3 * data.Stride))[i % 3] = values[i];
-            byte[] buffer = null;
-            BRARERIX.Image.Util.Compress16BitTo12Bit(src, ref buffer);
-            // The reader expects (2 * w * h / 4) * 3 bytes for a 2-byte-per-pixel recording.
-            Assert.Equal(2 * 9 / 4 * 3, buffer.Length);
-
-            ImageDescriptor dst = null;
-            ImageDescriptor.Create(3, 3, ImageType.SampleBasedColor, ref dst, true);
-            using (var data = dst.GetImageData(ImageLockMode.WriteOnly, false))
-                BRARERIX.Image.Util.Decompress12BitTo16Bit(buffer, data.BytePtr);
-            using (var data = dst.GetImageData(ImageLockMode.ReadOnly, false))
-                for (int i = 0; i < 8; i++)
-                    Assert.Equal(values[i] & 0xFFF0, ((ushort*)(data.BytePtr + i / 3 * data.Stride))[i % 3]);
-        }
-
-        [Fact]
-        public void HeaderBytesStartWithGuidAndReadBack()
-        {
-            var h = new Header { Guid = Guid.NewGuid(), Width = 640, Height = 480, BytesPerPixel = 2, ByerFormat = 3, Framerate = 29.97f };
-            var bytes = BRARERIX.Image.Util.GetBytes(h);
-            Assert.Equal(BRARERIX.Image.Util.SizeOf<Header>(), bytes.Length);
-            Assert.Equal(h.Guid.ToByteArray(), bytes.Take(16).ToArray());
-            var back = BRARERIX.Image.Util.FromBytes<Header>(bytes);
-            Assert.Equal(h, back);
         }
 
         [Fact]

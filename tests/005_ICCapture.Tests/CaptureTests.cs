@@ -222,7 +222,37 @@ namespace ICCapture.Tests
 			});
 		}
 
+		[Fact]
+		public void DevicePropertiesOfAnImportedImageOpensNoEmptyDialog()
+		{
+			var image = SmallImage("still.png");
+			OnUiThread(() =>
+			{
+				AnswerFileDialog(image);
+				var form = Start("Import Image");
+				// An image has no property the dialog shows: the button must not open it (the empty
+				// dialog threw and ended the program).
+				Click(form, "cmdDeviceProperties");
+				Assert.Empty(Application.OpenForms.OfType<PropertyDialogDesign.PropertyDialog2>());
+				Assert.True(MainViewModel.Instance.Device.DeviceValid);
+				form.Close();
+			});
+		}
+
 		#region helpers
+
+		/// <summary>A small picture in this test's folder.</summary>
+		string SmallImage(string name)
+		{
+			var path = Path.Combine(_out, name);
+			using (var bmp = new Bitmap(32, 24))
+			{
+				using (var g = Graphics.FromImage(bmp))
+					g.Clear(System.Drawing.Color.Teal);
+				bmp.Save(path, System.Drawing.Imaging.ImageFormat.Png);
+			}
+			return path;
+		}
 
 		/// <summary>Types the file name into the open or save dialog and presses its button.</summary>
 		static void AnswerFileDialog(string path)

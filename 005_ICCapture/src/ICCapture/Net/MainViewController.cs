@@ -780,8 +780,8 @@ namespace ICCapture.Net
 		{
 			bool enabled = DeviceValid;
 			// Properties are only queried when the device is valid, so an invalid device never
-			// reaches Model.Device.Properties.
-			bool haveProperties = (enabled && Model.Device.Properties.Count() > 0);
+			// reaches Model.Device.Properties. The property dialog leaves out the "Virtual" ones.
+			bool haveProperties = (enabled && Model.Device.Properties.Count(p => p.Category != "Virtual") > 0);
 
 			View.SetMenuItemEnabled(PropertyID.VideoFormat.ToString(), enabled);
 			View.SetMenuItemEnabled(PropertyID.Framerate.ToString(), enabled);

@@ -239,6 +239,37 @@ namespace ICCapture.Tests
 			});
 		}
 
+		[Fact]
+		public void ImportImageChosenAgainAfterACancelAsksForTheFile()
+		{
+			var image = SmallImage("again.png");
+			OnUiThread(() =>
+			{
+				bool cancelled = false, again = false;
+				// The first file dialog is cancelled; the device dialog that follows gets Import Image again.
+				Answer(f => All(f).OfType<ListView>().Any() && !cancelled, f =>
+				{
+					cancelled = true;
+					All(f).OfType<Button>().First(b => b.Text.Replace("&", "") == "Cancel").PerformClick();
+				});
+				Answer(f => f is SelectDeviceDialog && cancelled, f =>
+				{
+					again = true;
+					All(f).OfType<ListBox>().First().SelectedItem = "Import Image";
+					All(f).OfType<Button>().First(b => b.Name == "cmdOK").PerformClick();
+				});
+				Answer(f => All(f).OfType<ListView>().Any() && again, f =>
+				{
+					All(f).OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = image;
+					All(f).OfType<Button>().First(b => b.Text.Replace("&", "") == "Open").PerformClick();
+				});
+				var form = Start("Import Image");
+				Assert.True(WaitFor(() => MainViewModel.Instance.Device.DeviceValid));
+				Assert.Equal(image, MainViewModel.Instance.Device.UniqueName);
+				form.Close();
+			});
+		}
+
 		#region helpers
 
 		/// <summary>A small picture in this test's folder.</summary>

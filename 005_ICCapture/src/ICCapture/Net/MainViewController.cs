@@ -315,8 +315,8 @@ namespace ICCapture.Net
 		public void OnDeviceChange(string name)
 		{
 			View.ResetProfiler();
-			// Selecting the current device again does nothing.
-			if ((Model.Device != null) && (Model.Device.UniqueName == name))
+			// Selecting the current, working device again does nothing.
+			if (DeviceValid && (Model.Device.UniqueName == name))
 			{
 				// Nothing to change, nothing to do.
 				return;

@@ -753,7 +753,7 @@ namespace ICCapture.Net
         /// </summary>
         public void SetDevice(string name) {
             if ( Device != null ) {
-                if ( Device.Name == name ) {
+                if ( Device.DeviceValid && Device.Name == name ) {
                     return;
                 }
 

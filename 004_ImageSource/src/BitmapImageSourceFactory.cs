@@ -49,13 +49,15 @@ namespace ImageSource
                     // becomes "Files"; this throws if a codec name is shorter than eight
                     // characters.
                     string codecName = encoder.CodecName.Substring(8).Replace("Codec", "Files").Trim();
-                    filter = string.Format("{0}{1}{2} ({3})|{3}", filter, cbSep, codecName, encoder.FilenameExtension);
+                    // The encoders name upper-case extensions; the lower-case patterns are added for
+                    // file dialogs that match case-sensitively.
+                    filter = string.Format("{0}{1}{2} ({3})|{3};{4}", filter, cbSep, codecName, encoder.FilenameExtension, encoder.FilenameExtension.ToLowerInvariant());
                     allFiles += encoder.FilenameExtension + ";";
                     cbSep = "|";
                 }
                 // The last entry joins every encoder extension, so it is the "All Documents"
                 // choice.
-                filter = string.Format("{0}{1}{2} ({3})|{3}", filter, cbSep, "All Documents", allFiles);
+                filter = string.Format("{0}{1}{2} ({3})|{3}{4}", filter, cbSep, "All Documents", allFiles, allFiles.ToLowerInvariant());
                 return filter;
             }
         }

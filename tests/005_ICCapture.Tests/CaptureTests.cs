@@ -270,6 +270,32 @@ namespace ICCapture.Tests
 			});
 		}
 
+		[Fact]
+		public void ImportImageDialogListsLowerCaseFiles()
+		{
+			var image = SmallImage("lower.png");
+			OnUiThread(() =>
+			{
+				bool listed = false;
+				// As a user does: go to the folder, choose the PNG file type, look for the file, open it.
+				Answer(f => All(f).OfType<ListView>().Any(), f =>
+				{
+					var name = All(f).OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown);
+					var open = All(f).OfType<Button>().First(b => b.Text.Replace("&", "") == "Open");
+					name.Text = _out;
+					open.PerformClick();
+					var types = All(f).OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDownList);
+					types.SelectedItem = types.Items.Cast<object>().First(i => i.ToString().StartsWith("PNG"));
+					listed = WaitFor(() => All(f).OfType<ListView>().First().Items.Cast<ListViewItem>().Any(i => i.Text == "lower.png"));
+					name.Text = image;
+					open.PerformClick();
+				});
+				var form = Start("Import Image");
+				Assert.True(listed);
+				form.Close();
+			});
+		}
+
 		#region helpers
 
 		/// <summary>A small picture in this test's folder.</summary>

@@ -530,10 +530,11 @@ namespace ImageSource
         private void itf_PropertyChanged(object sender, PropertyUpdateEventArgs e)
         {
             // Switching the multi-frame output mode on or off from the property tree saves or
-            // restores the WDR settings the same way AutoWDR does.
+            // restores the WDR settings the same way AutoWDR does; while AutoWDR switches it, the
+            // setter does that itself.
             if (e.PropertyID == PropertyID.MultiFrameOutputMode)
             {
-                if (e.ElementID == PropertyElementID.Value)
+                if (e.ElementID == PropertyElementID.Value && !_blockMfoRemap)
                 {
                     // The value element of this property is a switch, so the sender is expected to
                     // be a SwitchInterface.

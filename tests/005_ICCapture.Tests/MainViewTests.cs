@@ -92,6 +92,28 @@ namespace ICCapture.Tests
 			});
 		}
 
+		[Fact]
+		public void MultiFrameOutputOffGivesBackTheGain()
+		{
+			OnUiThread(() =>
+			{
+				var form = Start(Mono, null);
+				var device = MainViewModel.Instance.Device;
+				device.FindInterface<SwitchInterface>(PropertyID.Gain, PropertyElementID.Auto).Switch = false;
+				var gain = device.FindInterface<AbsoluetValueInterface>(PropertyID.Gain, PropertyElementID.Value);
+				gain.Value = 6.5;
+				var wdr = All(form).OfType<Button>().First(b => b.Name == "Multi frame output");
+				wdr.PerformClick();
+				Pump(300);
+				Assert.Equal(0, gain.Value);
+				wdr.PerformClick();
+				Pump(300);
+				Assert.Equal(6.5, gain.Value, 1);
+				Assert.True(device.FindInterface<SwitchInterface>(PropertyID.Exposure, PropertyElementID.Auto).Switch);
+				form.Close();
+			});
+		}
+
 		/// <summary>
 		/// Opens the main window; if it asks for a device (SelectDeviceDialog), answers with device.
 		/// </summary>

@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using BRARERIX.ScrollZoomWindow;
@@ -110,6 +111,25 @@ namespace ICCapture.Tests
 				Pump(300);
 				Assert.Equal(6.5, gain.Value, 1);
 				Assert.True(device.FindInterface<SwitchInterface>(PropertyID.Exposure, PropertyElementID.Auto).Switch);
+				form.Close();
+			});
+		}
+
+		[Fact]
+		public void WheelZoomKeepsThePixelUnderThePointer()
+		{
+			OnUiThread(() =>
+			{
+				var form = Start(Mono, null);
+				var view = LiveView(form);
+				var at = new Point(view.Width / 3, view.Height / 3);
+				Cursor.Position = view.PointToScreen(at);
+				var before = view.DataPointFromWindowPoint(at);
+				typeof(Control).GetMethod("OnMouseWheel", BindingFlags.NonPublic | BindingFlags.Instance)
+					.Invoke(view, new object[] { new MouseEventArgs(MouseButtons.None, 0, at.X, at.Y, 120) });
+				Pump(100);
+				var after = view.DataPointFromWindowPoint(view.PointToClient(Cursor.Position));
+				Assert.True(Math.Abs(after.X - before.X) <= 1 && Math.Abs(after.Y - before.Y) <= 1, before + " -> " + after);
 				form.Close();
 			});
 		}

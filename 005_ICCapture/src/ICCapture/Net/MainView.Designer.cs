@@ -62,6 +62,7 @@ namespace ICCapture.Net
 			this.cmdShowHistogram = new DevComponents.DotNetBar.ButtonItem();
 			this.buttonLanguage = new DevComponents.DotNetBar.ButtonItem();
 			this.buttonHelp = new DevComponents.DotNetBar.ButtonItem();
+			this.liveViewHost = new System.Windows.Forms.Panel();
 			this.liveView = new BRARERIX.ScrollZoomWindow.ScrollZoomWindow();
 			this.statusStrip1 = new System.Windows.Forms.StatusStrip();
 			this.lblDevice = new System.Windows.Forms.ToolStripStatusLabel();
@@ -390,10 +391,20 @@ namespace ICCapture.Net
 			this.buttonHelp.Text = "Help";
 			this.buttonHelp.Click += new System.EventHandler(this.buttonHelp_Click);
 			// 
+			// liveViewHost
+			// 
+			// The live view sits at its host's origin: its mouse wheel zoom takes the view's Left
+			// and Top off the pointer position.
+			this.liveViewHost.Controls.Add(this.liveView);
+			this.liveViewHost.Dock = System.Windows.Forms.DockStyle.Fill;
+			this.liveViewHost.Location = new System.Drawing.Point(0, 150);
+			this.liveViewHost.Name = "liveViewHost";
+			this.liveViewHost.Size = new System.Drawing.Size(1074, 528);
+			// 
 			// liveView
 			// 
 			this.liveView.Dock = System.Windows.Forms.DockStyle.Fill;
-			this.liveView.Location = new System.Drawing.Point(0, 150);
+			this.liveView.Location = new System.Drawing.Point(0, 0);
 			this.liveView.Name = "liveView";
 			this.liveView.Size = new System.Drawing.Size(1074, 528);
 			this.liveView.TabIndex = 1;
@@ -449,7 +460,7 @@ namespace ICCapture.Net
 			this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
 			this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
 			this.ClientSize = new System.Drawing.Size(1074, 700);
-			this.Controls.Add(this.liveView);
+			this.Controls.Add(this.liveViewHost);
 			this.Controls.Add(this.statusStrip1);
 			this.Controls.Add(this.ribbonControl1);
 			this.Icon = global::ICCapture.Net.Properties.Resources.icon;
@@ -511,6 +522,7 @@ namespace ICCapture.Net
 		private DevComponents.DotNetBar.ButtonItem cmdShowHistogram;
 		private DevComponents.DotNetBar.ButtonItem buttonLanguage;
 		private DevComponents.DotNetBar.ButtonItem buttonHelp;
+		private System.Windows.Forms.Panel liveViewHost;
 		private BRARERIX.ScrollZoomWindow.ScrollZoomWindow liveView;
 		private System.Windows.Forms.StatusStrip statusStrip1;
 		private System.Windows.Forms.ToolStripStatusLabel lblDevice;

@@ -296,6 +296,30 @@ namespace ICCapture.Tests
 			});
 		}
 
+		[Fact]
+		public void SequenceTimerWarnsOfTheFilesItsRunWouldOverwrite()
+		{
+			OnUiThread(() =>
+			{
+				var form = Start(Color);
+				var settings = MainViewModel.Instance.SequenceSettings;
+				settings.TargetDir = _out;
+				settings.Attributes[0].Enabled = true;
+				// Two snaps by button: the next name is Image_3, but a timer run begins again at Image_1.
+				Click(form, "cmdSaveToSequence");
+				Click(form, "cmdSaveToSequence");
+				Assert.True(WaitFor(() => Readable(Path.Combine(_out, "Image_2.png"))));
+				string message = null;
+				Answer(f => f.GetType().Name == "MessageBoxForm", f => { message = (string)f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f); f.DialogResult = DialogResult.No; });
+				Click(form, "cmdSequenceTimer");
+				var dialog = Application.OpenForms.OfType<SequenceTimerDialog>().Single();
+				All(dialog).OfType<Button>().First(b => b.Name == "cmdStart").PerformClick();
+				Assert.Contains("Image_1.png", message);
+				Assert.False(MainViewModel.Instance.ImageSequenceProces.IsRunning);
+				form.Close();
+			});
+		}
+
 		#region helpers
 
 		/// <summary>A small picture in this test's folder.</summary>

@@ -195,18 +195,23 @@ namespace ICCapture.Net
 		}
 
 		public string Filename {
-			get {
-				string name = _settings.FilenamePrefix;
-				foreach(SequenceSettingsAttribute attribute in _settings.Attributes)
-				{
-					if (attribute.Enabled)
-						name = name + "_" + attribute.Update(_frameCount.ToString());
-				}
-				
-				// The name is the prefix followed by "_" plus each enabled attribute's text, with
-				// the image format's extension added, under TargetDir.
-				return System.IO.Path.Combine(_settings.TargetDir , name + ImageUtil.ExtensionFromImageFormat(_settings.ImageFormat));
+			get { return FilenameOf(_frameCount); }
+		}
+
+		/// <summary>
+		/// The name of the image of the given frame count; a run that Start resets begins at 0.
+		/// </summary>
+		public string FilenameOf(int frameCount) {
+			string name = _settings.FilenamePrefix;
+			foreach(SequenceSettingsAttribute attribute in _settings.Attributes)
+			{
+				if (attribute.Enabled)
+					name = name + "_" + attribute.Update(frameCount.ToString());
 			}
+			
+			// The name is the prefix followed by "_" plus each enabled attribute's text, with
+			// the image format's extension added, under TargetDir.
+			return System.IO.Path.Combine(_settings.TargetDir , name + ImageUtil.ExtensionFromImageFormat(_settings.ImageFormat));
 		}
 
 		public long Millisecs {

@@ -127,11 +127,13 @@ namespace ICCapture.Net
         {
             // Check if there may be files overwritten and ask user if this is ok!
 
-            if (System.IO.File.Exists(_process.Filename))
+            // Start(true) begins the count at 0: the run writes that name first.
+            var first = _process.FilenameOf(0);
+            if (System.IO.File.Exists(first))
             {
-                // Only the next file name is checked, so later names in the sequence may still
+                // Only the first file name is checked, so later names in the sequence may still
                 // exist.
-                var message = string.Format("There are files in the directory {0} , e.g.\n{1}, that may be overwritten while saving the\nimage sequence. Continue?", _process.Settings.TargetDir, _process.Filename);
+                var message = string.Format("There are files in the directory {0} , e.g.\n{1}, that may be overwritten while saving the\nimage sequence. Continue?", _process.Settings.TargetDir, first);
                 if (MessageBox.Show(this, message, "Overwirte Files?", MessageBoxButtons.YesNo) == DialogResult.No)
                     return;
             }

@@ -320,6 +320,35 @@ namespace ICCapture.Tests
 			});
 		}
 
+		[Fact]
+		public void WithoutADeviceTheLiveViewSaysSo()
+		{
+			OnUiThread(() =>
+			{
+				var form = Start(null);
+				var view = ((IMainView)form).LiveView;
+				// The red text of the message, in a band across the middle of the view.
+				Func<bool> red = () =>
+				{
+					using (var band = new Bitmap(view.Width, 40))
+					{
+						using (var g = Graphics.FromImage(band))
+							g.CopyFromScreen(view.PointToScreen(new Point(0, view.Height / 2 - 20)), Point.Empty, band.Size);
+						for (int x = 0; x < band.Width; x += 2)
+							for (int y = 0; y < band.Height; y += 2)
+							{
+								var p = band.GetPixel(x, y);
+								if (p.R > 200 && p.G < 60 && p.B < 60)
+									return true;
+							}
+						return false;
+					}
+				};
+				Assert.True(WaitFor(red));
+				form.Close();
+			});
+		}
+
 		#region helpers
 
 		/// <summary>A small picture in this test's folder.</summary>

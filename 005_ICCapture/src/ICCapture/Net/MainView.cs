@@ -37,6 +37,21 @@ namespace ICCapture.Net
 		{
 			InitializeComponent();
 
+			_debugLabel = new MyLabel(string.Empty);
+			_debugLabel.Location = new Point(8, 8);
+			_debugLabel.AutoSize = true;
+			_debugLabel.Color = Color.Yellow;
+			_debugLabel.BackColor = Color.FromArgb(128, 0, 0, 0);
+			_debugLabel.Visible = false;
+			MyGui.AddGadget(_debugLabel);
+			_errorLabel = new MyLabel(string.Empty);
+			_errorLabel.AutoSize = true;
+			_errorLabel.Color = Color.Red;
+			_errorLabel.BackColor = Color.FromArgb(200, 255, 255, 255);
+			_errorLabel.Font = new Font("Arial", 14, FontStyle.Bold);
+			_errorLabel.Visible = false;
+			MyGui.AddGadget(_errorLabel);
+
 			// The controller's constructor restores the window position, so the form must exist;
 			// MainViewUtil localizes the form and needs the controller.
 			model = new MainViewModel();
@@ -170,21 +185,6 @@ namespace ICCapture.Net
 
 		private void liveView_OverlayUpdate(object sender, BRARERIX.ScrollZoomWindow.ScrollZoomWindow.OverlayUpdateEventArgs e)
 		{
-			if (_debugLabel == null)
-			{
-				_debugLabel = new MyLabel(string.Empty);
-				_debugLabel.Location = new Point(8, 8);
-				_debugLabel.AutoSize = true;
-				_debugLabel.Color = Color.Yellow;
-				_debugLabel.BackColor = Color.FromArgb(128, 0, 0, 0);
-				MyGui.AddGadget(_debugLabel);
-				_errorLabel = new MyLabel(string.Empty);
-				_errorLabel.AutoSize = true;
-				_errorLabel.Color = Color.Red;
-				_errorLabel.BackColor = Color.FromArgb(200, 255, 255, 255);
-				_errorLabel.Font = new Font("Arial", 14, FontStyle.Bold);
-				MyGui.AddGadget(_errorLabel);
-			}
 			_debugLabel.Visible = debugOverlay;
 			_debugLabel.Text = overlayParams;
 			_errorLabel.Visible = !string.IsNullOrEmpty(liveViewError);
@@ -360,6 +360,11 @@ namespace ICCapture.Net
 		public void OnLiveViewError(string message)
 		{
 			liveViewError = message ?? string.Empty;
+			// Without a picture (no device) the live view raises no OverlayUpdate: place the text here.
+			var size = TextRenderer.MeasureText(liveViewError, _errorLabel.Font);
+			_errorLabel.Text = liveViewError;
+			_errorLabel.Visible = !string.IsNullOrEmpty(liveViewError);
+			_errorLabel.Location = new Point(Math.Max(8, liveView.Width / 2 - size.Width / 2), Math.Max(8, liveView.Height / 2 - size.Height / 2));
 			liveView.Redraw();
 		}
 

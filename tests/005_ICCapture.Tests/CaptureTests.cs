@@ -221,7 +221,147 @@ namespace ICCapture.Tests
 			});
 		}
 
+		[Fact]
+		public void DevicePropertiesOfAnImportedImageOpensNoEmptyDialog()
+		{
+			var image = SmallImage("still.png");
+			OnUiThread(() =>
+			{
+				AnswerFileDialog(image);
+				var form = Start("Import Image");
+				// An image has no property the dialog shows: the button must not open it (the empty
+				// dialog threw and ended the program).
+				Click(form, "cmdDeviceProperties");
+				Assert.Empty(Application.OpenForms.OfType<PropertyDialogDesign.PropertyDialog2>());
+				Assert.True(MainViewModel.Instance.Device.DeviceValid);
+				form.Close();
+			});
+		}
+
+		[Fact]
+		public void ImportImageChosenAgainAfterACancelAsksForTheFile()
+		{
+			var image = SmallImage("again.png");
+			OnUiThread(() =>
+			{
+				bool cancelled = false, again = false;
+				// The first file dialog is cancelled; the device dialog that follows gets Import Image again.
+				Answer(f => All(f).OfType<ListView>().Any() && !cancelled, f =>
+				{
+					cancelled = true;
+					All(f).OfType<Button>().First(b => b.Text.Replace("&", "") == "Cancel").PerformClick();
+				});
+				Answer(f => f is SelectDeviceDialog && cancelled, f =>
+				{
+					again = true;
+					All(f).OfType<ListBox>().First().SelectedItem = "Import Image";
+					All(f).OfType<Button>().First(b => b.Name == "cmdOK").PerformClick();
+				});
+				Answer(f => All(f).OfType<ListView>().Any() && again, f =>
+				{
+					All(f).OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = image;
+					All(f).OfType<Button>().First(b => b.Text.Replace("&", "") == "Open").PerformClick();
+				});
+				var form = Start("Import Image");
+				Assert.True(WaitFor(() => MainViewModel.Instance.Device.DeviceValid));
+				Assert.Equal(image, MainViewModel.Instance.Device.UniqueName);
+				form.Close();
+			});
+		}
+
+		[Fact]
+		public void ImportImageDialogListsLowerCaseFiles()
+		{
+			var image = SmallImage("lower.png");
+			OnUiThread(() =>
+			{
+				bool listed = false;
+				// As a user does: go to the folder, choose the PNG file type, look for the file, open it.
+				Answer(f => All(f).OfType<ListView>().Any(), f =>
+				{
+					var name = All(f).OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown);
+					var open = All(f).OfType<Button>().First(b => b.Text.Replace("&", "") == "Open");
+					name.Text = _out;
+					open.PerformClick();
+					var types = All(f).OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDownList);
+					types.SelectedItem = types.Items.Cast<object>().First(i => i.ToString().StartsWith("PNG"));
+					listed = WaitFor(() => All(f).OfType<ListView>().First().Items.Cast<ListViewItem>().Any(i => i.Text == "lower.png"));
+					name.Text = image;
+					open.PerformClick();
+				});
+				var form = Start("Import Image");
+				Assert.True(listed);
+				form.Close();
+			});
+		}
+
+		[Fact]
+		public void SequenceTimerWarnsOfTheFilesItsRunWouldOverwrite()
+		{
+			OnUiThread(() =>
+			{
+				var form = Start(Color);
+				var settings = MainViewModel.Instance.SequenceSettings;
+				settings.TargetDir = _out;
+				settings.Attributes[0].Enabled = true;
+				// Two snaps by button: the next name is Image_3, but a timer run begins again at Image_1.
+				Click(form, "cmdSaveToSequence");
+				Click(form, "cmdSaveToSequence");
+				Assert.True(WaitFor(() => Readable(Path.Combine(_out, "Image_2.png"))));
+				string message = null;
+				Answer(f => f.GetType().Name == "MessageBoxForm", f => { message = (string)f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f); f.DialogResult = DialogResult.No; });
+				Click(form, "cmdSequenceTimer");
+				var dialog = Application.OpenForms.OfType<SequenceTimerDialog>().Single();
+				All(dialog).OfType<Button>().First(b => b.Name == "cmdStart").PerformClick();
+				Assert.Contains("Image_1.png", message);
+				Assert.False(MainViewModel.Instance.ImageSequenceProces.IsRunning);
+				form.Close();
+			});
+		}
+
+		[Fact]
+		public void WithoutADeviceTheLiveViewSaysSo()
+		{
+			OnUiThread(() =>
+			{
+				var form = Start(null);
+				var view = ((IMainView)form).LiveView;
+				// The red text of the message, in a band across the middle of the view.
+				Func<bool> red = () =>
+				{
+					using (var band = new Bitmap(view.Width, 40))
+					{
+						using (var g = Graphics.FromImage(band))
+							g.CopyFromScreen(view.PointToScreen(new Point(0, view.Height / 2 - 20)), Point.Empty, band.Size);
+						for (int x = 0; x < band.Width; x += 2)
+							for (int y = 0; y < band.Height; y += 2)
+							{
+								var p = band.GetPixel(x, y);
+								if (p.R > 200 && p.G < 60 && p.B < 60)
+									return true;
+							}
+						return false;
+					}
+				};
+				Assert.True(WaitFor(red));
+				form.Close();
+			});
+		}
+
 		#region helpers
+
+		/// <summary>A small picture in this test's folder.</summary>
+		string SmallImage(string name)
+		{
+			var path = Path.Combine(_out, name);
+			using (var bmp = new Bitmap(32, 24))
+			{
+				using (var g = Graphics.FromImage(bmp))
+					g.Clear(System.Drawing.Color.Teal);
+				bmp.Save(path, System.Drawing.Imaging.ImageFormat.Png);
+			}
+			return path;
+		}
 
 		/// <summary>Types the file name into the open or save dialog and presses its button.</summary>
 		static void AnswerFileDialog(string path)

@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using BRARERIX.ScrollZoomWindow;
@@ -88,6 +89,47 @@ namespace ICCapture.Tests
 				form = Start(Mono, () => asked = true);
 				Assert.False(asked);
 				Assert.Equal(Color, MainViewModel.Instance.Device.Name);
+				form.Close();
+			});
+		}
+
+		[Fact]
+		public void MultiFrameOutputOffGivesBackTheGain()
+		{
+			OnUiThread(() =>
+			{
+				var form = Start(Mono, null);
+				var device = MainViewModel.Instance.Device;
+				device.FindInterface<SwitchInterface>(PropertyID.Gain, PropertyElementID.Auto).Switch = false;
+				var gain = device.FindInterface<AbsoluetValueInterface>(PropertyID.Gain, PropertyElementID.Value);
+				gain.Value = 6.5;
+				var wdr = All(form).OfType<Button>().First(b => b.Name == "Multi frame output");
+				wdr.PerformClick();
+				Pump(300);
+				Assert.Equal(0, gain.Value);
+				wdr.PerformClick();
+				Pump(300);
+				Assert.Equal(6.5, gain.Value, 1);
+				Assert.True(device.FindInterface<SwitchInterface>(PropertyID.Exposure, PropertyElementID.Auto).Switch);
+				form.Close();
+			});
+		}
+
+		[Fact]
+		public void WheelZoomKeepsThePixelUnderThePointer()
+		{
+			OnUiThread(() =>
+			{
+				var form = Start(Mono, null);
+				var view = LiveView(form);
+				var at = new Point(view.Width / 3, view.Height / 3);
+				Cursor.Position = view.PointToScreen(at);
+				var before = view.DataPointFromWindowPoint(at);
+				typeof(Control).GetMethod("OnMouseWheel", BindingFlags.NonPublic | BindingFlags.Instance)
+					.Invoke(view, new object[] { new MouseEventArgs(MouseButtons.None, 0, at.X, at.Y, 120) });
+				Pump(100);
+				var after = view.DataPointFromWindowPoint(view.PointToClient(Cursor.Position));
+				Assert.True(Math.Abs(after.X - before.X) <= 1 && Math.Abs(after.Y - before.Y) <= 1, before + " -> " + after);
 				form.Close();
 			});
 		}

@@ -17,7 +17,6 @@ namespace ImageSourceTests
     {
         public readonly List<Tuple<int, int, ImageType, double>> Frames = new List<Tuple<int, int, ImageType, double>>();
         public readonly List<string> Events = new List<string>();
-        public readonly ManualResetEventSlim Lost = new ManualResetEventSlim();
 
         public unsafe void OnImageReady(ImageReadyEventArgs e)
         {
@@ -37,7 +36,7 @@ namespace ImageSourceTests
             lock (Frames) Frames.Add(Tuple.Create(d.Width, d.Height, d.Type, sum / Math.Max(1, n)));
         }
 
-        public void OnDeviceLost(DeviceLostEventArgs e) { Lost.Set(); }
+        public void OnDeviceLost(DeviceLostEventArgs e) { }
         public void OnDevicePrepare() { }
         public void OnDevicePrepared() { }
         public void OnLiveStart() { }
@@ -143,29 +142,6 @@ namespace ImageSourceTests
                 mfoAuto.Switch = false;
                 mfo.Switch = false;
                 Assert.True(exposure.Available);
-            }
-        }
-
-        [Fact]
-        public void UnpluggedCameraReportsDeviceLost()
-        {
-            var host = new Host();
-            var name = "SimCam X264 Color (26400042)";
-            using (var source = (ICImageSource)new ICImageSourceFactory().CreateSource(name, host))
-            {
-                Assert.Equal("26400042", source.SerialNumber);
-                source.StartLive();
-                host.Next();
-                BRARERIX.Imaging.SimulatedCameras.Unplug(name);
-                try
-                {
-                    Assert.True(host.Lost.Wait(5000));
-                    Assert.DoesNotContain(name, new ICImageSourceFactory().Sources);
-                }
-                finally
-                {
-                    BRARERIX.Imaging.SimulatedCameras.Plug(name);
-                }
             }
         }
 

@@ -21,16 +21,12 @@ namespace ICCapture.Tests
 	/// </summary>
 	public class CaptureTests
 	{
-		const string Color = "SimCam X264 Color (26400042)";
 		static readonly string Root = Path.Combine(Path.GetTempPath(), "ICCaptureCapture", Guid.NewGuid().ToString("N"));
 		readonly string _out = Path.Combine(Root, Guid.NewGuid().ToString("N"));
 
 		public CaptureTests()
 		{
 			Directory.CreateDirectory(_out);
-			if (Directory.Exists(Config))
-				foreach (var f in Directory.GetFiles(Config, "*.xml", SearchOption.AllDirectories))
-					File.Delete(f);
 		}
 
 		[Fact]
@@ -38,7 +34,7 @@ namespace ICCapture.Tests
 		{
 			OnUiThread(() =>
 			{
-				var form = Start(Color);
+				var form = Start(ColorCamera);
 				Click(form, "cmdRotateRight");
 				var file = Path.Combine(_out, "snap.png");
 				AnswerFileDialog(file);
@@ -60,10 +56,9 @@ namespace ICCapture.Tests
 		{
 			OnUiThread(() =>
 			{
-				var form = Start(Color);
+				var form = Start(ColorCamera);
 				string message = null;
-				// Mono's message box draws its text; it keeps it in msgbox_text.
-				Answer(f => f.GetType().Name == "MessageBoxForm", f => { message = (string)f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f); f.Close(); });
+				AnswerMessage(DialogResult.OK, text => message = text);
 				AnswerFileDialog(Path.Combine(_out, "snap.xyz"));
 				Click(form, "cmdSnapImage");
 				WaitFor(() => message != null);
@@ -77,7 +72,7 @@ namespace ICCapture.Tests
 		{
 			OnUiThread(() =>
 			{
-				var form = Start(Color);
+				var form = Start(ColorCamera);
 				var file = Path.Combine(_out, "raw.dng");
 				AnswerFileDialog(file);
 				Click(form, "cmdSnapImage");
@@ -92,7 +87,7 @@ namespace ICCapture.Tests
 				Assert.Equal(new long[] { 768 }, tags[257]);
 				Assert.Equal(new long[] { 16 }, tags[258]);
 				Assert.Equal(new long[] { size }, tags[279]);
-				Assert.Equal(Color, Text(tags[272]));
+				Assert.Equal(ColorCamera, Text(tags[272]));
 				Assert.Equal("Contoso Camera Works", Text(tags[271]));
 				Assert.Equal("26400042", Text(tags[50735]));
 				Assert.True(tags.ContainsKey(33434) && tags.ContainsKey(34855));   // exposure time and ISO (Exif IFD)
@@ -116,7 +111,7 @@ namespace ICCapture.Tests
 		{
 			OnUiThread(() =>
 			{
-				var form = Start(Color);
+				var form = Start(ColorCamera);
 				MainViewModel.Instance.SequenceSettings.TargetDir = _out;   // what the folder browser sets
 				Answer(f => f is SequenceSettingsDialog, f =>
 				{
@@ -145,7 +140,7 @@ namespace ICCapture.Tests
 		{
 			OnUiThread(() =>
 			{
-				var form = Start(Color);
+				var form = Start(ColorCamera);
 				var settings = MainViewModel.Instance.SequenceSettings;
 				settings.TargetDir = _out;
 				settings.Attributes[0].Enabled = true;
@@ -163,7 +158,7 @@ namespace ICCapture.Tests
 				// Once more: it warns of the files it overwrites, and runs again.
 				var last = File.GetLastWriteTimeUtc(Path.Combine(_out, "Image_2.png"));
 				Thread.Sleep(1000);
-				Answer(f => f.GetType().Name == "MessageBoxForm", f => f.DialogResult = DialogResult.Yes);
+				AnswerMessage(DialogResult.Yes);
 				All(dialog).OfType<Button>().First(b => b.Name == "cmdStart").PerformClick();
 				Assert.True(WaitFor(() => File.GetLastWriteTimeUtc(Path.Combine(_out, "Image_2.png")) > last));
 				// The sequence thread ends only after the dialog (on this thread) has taken its Stopped.
@@ -206,13 +201,13 @@ namespace ICCapture.Tests
 		{
 			OnUiThread(() =>
 			{
-				var form = Start(Color);
+				var form = Start(ColorCamera);
 				Click(form, "cmdRotateLeft");
 				Click(form, "cmdHFlip");
 				form.Close();
 				Pump(200);
 
-				form = Start(Color);
+				form = Start(ColorCamera);
 				var transform = ((IMainView)form).Transform;
 				Assert.Equal(270, transform.Angle);
 				Assert.True(transform.HFlip);
@@ -300,7 +295,7 @@ namespace ICCapture.Tests
 		{
 			OnUiThread(() =>
 			{
-				var form = Start(Color);
+				var form = Start(ColorCamera);
 				var settings = MainViewModel.Instance.SequenceSettings;
 				settings.TargetDir = _out;
 				settings.Attributes[0].Enabled = true;
@@ -309,7 +304,7 @@ namespace ICCapture.Tests
 				Click(form, "cmdSaveToSequence");
 				Assert.True(WaitFor(() => Readable(Path.Combine(_out, "Image_2.png"))));
 				string message = null;
-				Answer(f => f.GetType().Name == "MessageBoxForm", f => { message = (string)f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f); f.DialogResult = DialogResult.No; });
+				AnswerMessage(DialogResult.No, text => message = text);
 				Click(form, "cmdSequenceTimer");
 				var dialog = Application.OpenForms.OfType<SequenceTimerDialog>().Single();
 				All(dialog).OfType<Button>().First(b => b.Name == "cmdStart").PerformClick();
@@ -361,42 +356,6 @@ namespace ICCapture.Tests
 				bmp.Save(path, System.Drawing.Imaging.ImageFormat.Png);
 			}
 			return path;
-		}
-
-		/// <summary>Types the file name into the open or save dialog and presses its button.</summary>
-		static void AnswerFileDialog(string path)
-		{
-			Func<Button, bool> ok = b => b.Text.Replace("&", "") == "Save" || b.Text.Replace("&", "") == "Open";
-			Answer(f => All(f).OfType<Button>().Any(ok), f =>
-			{
-				All(f).OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
-				All(f).OfType<Button>().First(ok).PerformClick();
-			});
-		}
-
-		/// <summary>Opens the main window; it asks for a device, and gets device (or Cancel for null).</summary>
-		static Form Start(string device)
-		{
-			Answer(f => f is SelectDeviceDialog && (device == null || All(f).OfType<ListBox>().First().Items.Contains(device)), f =>
-			{
-				if (device != null)
-					All(f).OfType<ListBox>().First().SelectedItem = device;
-				All(f).OfType<Button>().First(b => b.Name == (device == null ? "cmdCancel" : "cmdOK")).PerformClick();
-			});
-			var form = new MainView();
-			form.Show();
-			Pump(500);
-			if (device != null)
-				Assert.True(WaitFor(() => ((ScrollZoomWindow)((IMainView)form).LiveView).ImageSize.Width > 0));
-			return form;
-		}
-
-		/// <summary>A ribbon button's click, as the user gives it.</summary>
-		static void Click(Form form, string button)
-		{
-			var b = All(form).OfType<Button>().First(c => c.Name == button);
-			typeof(Button).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(b, new object[] { EventArgs.Empty });
-			Pump(300);
 		}
 
 		static void KeyDown(Form form, Keys key)

@@ -20,25 +20,15 @@ namespace ICCapture.Tests
 	/// </summary>
 	public class MainViewTests
 	{
-		const string Mono = "SimCam X250 Mono";
-		const string Color = "SimCam X264 Color (26400042)";
-
-		public MainViewTests()
-		{
-			// Each test starts as a first start: no config.xml.
-			if (MainViewModel.Instance != null)
-				File.Delete(Path.Combine(MainViewModel.Instance.ProgramPath, "config.xml"));
-		}
-
 		[Fact]
 		public void FirstStartAsksForADeviceAndShowsItsFrames()
 		{
 			OnUiThread(() =>
 			{
 				bool asked = false;
-				var form = Start(Mono, () => asked = true);
+				var form = Start(MonoCamera, () => asked = true);
 				Assert.True(asked);
-				Assert.Equal(Mono, MainViewModel.Instance.Device.Name);
+				Assert.Equal(MonoCamera, MainViewModel.Instance.Device.Name);
 				Assert.True(WaitFor(() => LiveView(form).ImageSize == new Size(1280, 1024)));
 				form.Close();
 			});
@@ -49,7 +39,7 @@ namespace ICCapture.Tests
 		{
 			OnUiThread(() =>
 			{
-				var form = Start(Mono, null);
+				var form = Start(MonoCamera);
 				Assert.True(WaitFor(() => LiveView(form).ImageSize == new Size(1280, 1024)));
 				ChooseFromMenu(form, PropertyID.BinningSkipping.ToFriendlyString(), text => text == "Binning 2x");
 				// The size menu now offers the binned size; the first pixel format of the list
@@ -67,9 +57,9 @@ namespace ICCapture.Tests
 		{
 			OnUiThread(() =>
 			{
-				var form = Start(Mono, null);
-				ChooseFromMenu(form, "cmdDevice", text => text == Color);
-				Assert.Equal(Color, MainViewModel.Instance.Device.Name);
+				var form = Start(MonoCamera);
+				ChooseFromMenu(form, "cmdDevice", text => text == ColorCamera);
+				Assert.Equal(ColorCamera, MainViewModel.Instance.Device.Name);
 				Assert.True(WaitFor(() => LiveView(form).ImageSize == new Size(1024, 768)));
 				form.Close();
 			});
@@ -80,15 +70,15 @@ namespace ICCapture.Tests
 		{
 			OnUiThread(() =>
 			{
-				var form = Start(Color, null);
-				Assert.Equal(Color, MainViewModel.Instance.Device.Name);
+				var form = Start(ColorCamera);
+				Assert.Equal(ColorCamera, MainViewModel.Instance.Device.Name);
 				form.Close();
 				Pump(200);
 
 				bool asked = false;
-				form = Start(Mono, () => asked = true);
+				form = Start(MonoCamera, () => asked = true);
 				Assert.False(asked);
-				Assert.Equal(Color, MainViewModel.Instance.Device.Name);
+				Assert.Equal(ColorCamera, MainViewModel.Instance.Device.Name);
 				form.Close();
 			});
 		}
@@ -98,7 +88,7 @@ namespace ICCapture.Tests
 		{
 			OnUiThread(() =>
 			{
-				var form = Start(Mono, null);
+				var form = Start(MonoCamera);
 				var device = MainViewModel.Instance.Device;
 				device.FindInterface<SwitchInterface>(PropertyID.Gain, PropertyElementID.Auto).Switch = false;
 				var gain = device.FindInterface<AbsoluetValueInterface>(PropertyID.Gain, PropertyElementID.Value);
@@ -120,7 +110,7 @@ namespace ICCapture.Tests
 		{
 			OnUiThread(() =>
 			{
-				var form = Start(Mono, null);
+				var form = Start(MonoCamera);
 				var view = LiveView(form);
 				var at = new Point(view.Width / 3, view.Height / 3);
 				Cursor.Position = view.PointToScreen(at);
@@ -134,48 +124,112 @@ namespace ICCapture.Tests
 			});
 		}
 
-		/// <summary>
-		/// Opens the main window; if it asks for a device (SelectDeviceDialog), answers with device.
-		/// </summary>
-		static Form Start(string device, Action asked)
+		[Fact]
+		public void LanguageChoiceAsksForARestartAndIsSaved()
 		{
-			var timer = new System.Windows.Forms.Timer { Interval = 100 };
-			timer.Tick += (s, e) =>
+			OnUiThread(() =>
 			{
-				var dlg = Application.OpenForms.OfType<SelectDeviceDialog>().FirstOrDefault();
-				if (dlg == null)
-					return;
-				var list = All(dlg).OfType<ListBox>().First();
-				if (!list.Items.Contains(device))
-					return;
-				asked?.Invoke();
-				list.SelectedItem = device;
-				All(dlg).OfType<Button>().First(b => b.Name == "cmdOK").PerformClick();
-			};
-			timer.Start();
-			var form = new MainView();
-			form.Show();
-			Pump(300);
-			timer.Stop();
-			return form;
+				var form = Start(MonoCamera);
+				string message = null;
+				AnswerMessage(DialogResult.Yes, text => message = text);
+				var language = All(form).OfType<Button>().First(b => b.Name == "buttonLanguage");
+				language.PerformClick();
+				language.ContextMenuStrip.Items.OfType<ToolStripMenuItem>().First(i => i.Text == "English (United States)").PerformClick();
+				Assert.Equal("Please restart application.", message);
+				Assert.True(WaitFor(() => form.IsDisposed));
+				Assert.Contains("<Language>en-US</Language>", File.ReadAllText(Path.Combine(MainViewModel.Instance.ProgramPath, "config.xml")));
+			});
 		}
 
-		/// <summary>Clicks the ribbon button named button and then the first drop-down entry that fits.</summary>
-		static string ChooseFromMenu(Form form, string button, Func<string, bool> item)
+		[Fact]
+		public void HelpWithoutAHelpFileSaysSo()
 		{
-			var ribbonButton = All(form).OfType<Button>().First(b => b.Name == button);
-			ribbonButton.PerformClick();
-			Pump(100);
-			var entry = ribbonButton.ContextMenuStrip.Items.OfType<ToolStripMenuItem>().First(i => item(i.Text));
-			entry.PerformClick();
-			ribbonButton.ContextMenuStrip.Close();
-			Pump(300);
-			return entry.Text;
+			OnUiThread(() =>
+			{
+				var form = Start(null);
+				string message = null;
+				AnswerMessage(DialogResult.OK, text => message = text);
+				Click(form, "buttonHelp");
+				Assert.Equal("Cant display help file.", message);
+				form.Close();
+			});
 		}
 
-		static ScrollZoomWindow LiveView(Form form)
+		[Fact]
+		public void VideoFilePausesAndStepsOneFrame()
 		{
-			return (ScrollZoomWindow)((IMainView)form).LiveView;
+			var clip = Path.Combine(Config, "clip.mp4");
+			Process.Start(new ProcessStartInfo("ffmpeg", "-v error -y -f lavfi -i testsrc=size=160x120:rate=10 -t 3 \"" + clip + "\"") { UseShellExecute = false }).WaitForExit();
+			OnUiThread(() =>
+			{
+				AnswerFileDialog(clip);
+				var form = Start("Import Video");
+				int frames = 0;
+				MainViewModel.Instance.Device.ImageReady += (s, e) => frames++;
+				Click(form, "VideoPause");
+				Assert.True(MainViewModel.Instance.Device.Pause);
+				frames = 0;
+				Pump(500);
+				Assert.Equal(0, frames);
+				Click(form, "VideoForward");
+				Pump(500);
+				Assert.Equal(1, frames);
+				form.Close();
+			});
+		}
+
+		[Fact]
+		public void FailedLiveStartOffersTheDeviceDialogAndGoesLiveWithItsSettings()
+		{
+			OnUiThread(() =>
+			{
+				// The 13 MP sensor refuses property changes at full width; Yes falls back to a narrower format.
+				Answer(f => MessageText(f) == "Property is not supported.", f => f.DialogResult = DialogResult.Yes, always: true);
+				var form = Start("SimCam X457 Color 13MP");
+				string message = null;
+				AnswerMessage(DialogResult.OK, text => message = text);
+				Answer(f => f is DeviceDialog, f =>
+				{
+					All(f).OfType<ComboBox>().First(c => c.Name == "cboVideoFormats").SelectedItem = "4208x3120";
+					var rates = All(f).OfType<ComboBox>().First(c => c.Name == "cboFramerates");
+					rates.SelectedIndex = rates.Items.Count - 1;
+					All(f).OfType<Button>().First(b => b.Name == "cmdOK").PerformClick();
+				});
+				// 4208x3120 at 15 fps is more than the camera's link carries.
+				ChooseFromMenu(form, PropertyID.VideoFormat.ToFriendlyString(), text => text == "4208x3120");
+				Assert.True(WaitFor(() => LiveView(form).ImageSize == new Size(4208, 3120)));
+				Assert.StartsWith("Failed to start life mode.", message);
+				Assert.Equal("3.75", MainViewModel.Instance.Device.Framerate);
+				form.Close();
+			});
+		}
+
+		[Fact]
+		public void LostCameraIsReportedAndCanBeChosenAgain()
+		{
+			OnUiThread(() =>
+			{
+				var form = Start(ColorCamera);
+				string message = null;
+				AnswerMessage(DialogResult.OK, text => message = text);
+				BRARERIX.Imaging.SimulatedCameras.Unplug(ColorCamera);
+				try
+				{
+					Assert.True(WaitFor(() => message != null));
+					// The device list is checked once a second: it notices the camera gone, then back.
+					Pump(1500);
+				}
+				finally
+				{
+					BRARERIX.Imaging.SimulatedCameras.Plug(ColorCamera);
+				}
+				Assert.StartsWith("Device lost.", message);
+				Assert.False(MainViewModel.Instance.Device.DeviceValid);
+				Pump(1500);
+				ChooseFromMenu(form, "cmdDevice", text => text == ColorCamera);
+				Assert.True(WaitFor(() => MainViewModel.Instance.Device.DeviceValid && MainViewModel.Instance.Device.LiveVideoRunning));
+				form.Close();
+			});
 		}
 	}
 }

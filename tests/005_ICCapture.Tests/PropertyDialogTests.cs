@@ -24,15 +24,12 @@ namespace ICCapture.Tests
 	/// </summary>
 	public class PropertyDialogTests
 	{
-		const string Mono = "SimCam X250 Mono";
-		const string Color = "SimCam X264 Color (26400042)";
-
 		[Fact]
 		public void DialogSwitchChangesTheDevice()
 		{
 			OnUiThread(() =>
 			{
-				var dlg = OpenDialog(Start(Color));
+				var dlg = OpenDialog(Start(ColorCamera));
 				var ctrl = View<SwitchControl>(dlg, PropertyID.Exposure, PropertyElementID.Auto);
 				bool wanted = !ctrl.Checked;
 				ctrl.Checked = wanted;
@@ -47,7 +44,7 @@ namespace ICCapture.Tests
 		{
 			OnUiThread(() =>
 			{
-				var form = Start(Color);
+				var form = Start(ColorCamera);
 				var dlg = OpenDialog(form);
 				var ctrl = View<SwitchControl>(MenuPage(form, "Exposure").PanelContainer, PropertyID.Gain, PropertyElementID.Auto);
 				bool wanted = !ctrl.Checked;
@@ -62,7 +59,7 @@ namespace ICCapture.Tests
 		{
 			OnUiThread(() =>
 			{
-				var form = Start(Color);
+				var form = Start(ColorCamera);
 				View<MapCtrl>(MenuPage(form, "Special").PanelContainer, PropertyID.TestPattern, PropertyElementID.Value).Value = "Checkerboard";
 				Assert.Equal("Checkerboard", Itf<ListValueInterface>(PropertyID.TestPattern, PropertyElementID.Value).Value);
 			});
@@ -73,7 +70,7 @@ namespace ICCapture.Tests
 		{
 			OnUiThread(() =>
 			{
-				var dlg = OpenDialog(Start(Mono));
+				var dlg = OpenDialog(Start(MonoCamera));
 				var count = View<MapCtrl>(dlg, PropertyID.MultiFrameOutputMode, PropertyElementID.FrameCount);
 				count.Value = "4 Frames";
 				Assert.True(Label(View<Control>(dlg, PropertyID.MultiFrameOutputMode, PropertyElementID.Exposure3)).Visible2);
@@ -88,7 +85,7 @@ namespace ICCapture.Tests
 		{
 			OnUiThread(() =>
 			{
-				var form = Start(Color);
+				var form = Start(ColorCamera);
 				var focus = Itf<RangeInterface>(PropertyID.Focus, PropertyElementID.Value);
 				focus.Value = 100;
 				var dlg = OpenDialog(form);
@@ -104,12 +101,12 @@ namespace ICCapture.Tests
 		{
 			OnUiThread(() =>
 			{
-				var form = Start(Color);
+				var form = Start(ColorCamera);
 				View<RangeCtrl>(OpenDialog(form), PropertyID.Focus, PropertyElementID.Value).Value = 123;
 				form.Close();
 				Pump(300);
 				// The camera opens with its power-on settings; the saved state brings the focus back.
-				Start(Color, keepConfig: true);
+				Start(ColorCamera);
 				Assert.Equal(123, Itf<RangeInterface>(PropertyID.Focus, PropertyElementID.Value).Value);
 			});
 		}
@@ -141,35 +138,10 @@ namespace ICCapture.Tests
 
 		static PropertyDialog2 OpenDialog(Form form)
 		{
-			var b = All(form).OfType<Button>().First(c => c.Name == "cmdDeviceProperties");
-			typeof(Button).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(b, new object[] { EventArgs.Empty });
+			Click(form, "cmdDeviceProperties");
 			PropertyDialog2 dlg = null;
 			Assert.True(WaitFor(() => (dlg = Application.OpenForms.OfType<PropertyDialog2>().FirstOrDefault(f => f.Visible)) != null));
 			return dlg;
-		}
-
-		/// <summary>Opens the main window and picks the device in the device dialog it shows (if it asks).</summary>
-		static Form Start(string device, bool keepConfig = false)
-		{
-			foreach (var f in Directory.Exists(Config) && !keepConfig ? Directory.GetFiles(Config, "*.xml", SearchOption.AllDirectories) : new string[0])
-				File.Delete(f);
-			var answered = false;
-			var timer = new System.Windows.Forms.Timer { Interval = 100 };
-			timer.Tick += (s, e) =>
-			{
-				var dlg = Application.OpenForms.OfType<SelectDeviceDialog>().FirstOrDefault(f => f.Visible);
-				if (dlg == null || answered)
-					return;
-				answered = true;
-				All(dlg).OfType<ListBox>().First().SelectedItem = device;
-				All(dlg).OfType<Button>().First(b => b.Name == "cmdOK").PerformClick();
-			};
-			timer.Start();
-			var form = new MainView();
-			form.Show();
-			Assert.True(WaitFor(() => ((ScrollZoomWindow)((IMainView)form).LiveView).ImageSize.Width > 0));
-			timer.Stop();
-			return form;
 		}
 
 		#endregion

@@ -461,6 +461,8 @@ namespace PluginAviCapture
                 _aviFile = AviWriterService.CreateAvi(_filename, _currentCodec ?? (object)Context.Device, width, height, fps);
                 _thread = new AviThread();
                 _thread.Start(_aviFile);
+                _isPaused = false;
+                _cmdPause.Checked = false;
                 _isRunning = true;
                 UpdateGui();
             }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Serialization;
@@ -14,6 +15,16 @@ namespace PluginMeasurement
         private int _selectedIndex;
 
         public List<Config> Configurations { get; set; } = new List<Config>();
+
+        /// <summary>
+        /// Raised when the measured values change: another configuration, zoom factor or calibration.
+        /// </summary>
+        public static event EventHandler ValuesChanged;
+
+        private static void OnValuesChanged()
+        {
+            if (ValuesChanged != null) ValuesChanged(null, EventArgs.Empty);
+        }
 
         /// <summary>
         /// Index of the selected configuration; only used for the XML file.
@@ -35,7 +46,7 @@ namespace PluginMeasurement
                 }
                 return _selected;
             }
-            set { _selected = value; }
+            set { _selected = value; OnValuesChanged(); }
         }
 
         /// <summary>
@@ -89,7 +100,7 @@ namespace PluginMeasurement
                     }
                     return _selectedZoom;
                 }
-                set { _selectedZoom = value; }
+                set { _selectedZoom = value; OnValuesChanged(); }
             }
 
             /// <summary>
@@ -99,7 +110,7 @@ namespace PluginMeasurement
             public float DotsPerUnit
             {
                 get { return BaseDotsPerUnit * ZoomFactor; }
-                set { BaseDotsPerUnit = value / ZoomFactor; }
+                set { BaseDotsPerUnit = value / ZoomFactor; OnValuesChanged(); }
             }
 
             private float ZoomFactor

@@ -52,8 +52,10 @@ namespace PluginMeasurement
             Controls.Add(_grid);
             Controls.Add(buttons);
 
-            // Every change of the objects is an undo step, so the table follows them.
+            // The table follows the objects (every change of them is an undo step) and the
+            // configuration values they are measured in.
             Measurement.UndoRedoStackChanged += Measurement_UndoRedoStackChanged;
+            Configuration.ValuesChanged += Measurement_UndoRedoStackChanged;
         }
 
         public DataGridView DataGrid
@@ -125,6 +127,7 @@ namespace PluginMeasurement
         protected override void Dispose(bool disposing)
         {
             Measurement.UndoRedoStackChanged -= Measurement_UndoRedoStackChanged;
+            Configuration.ValuesChanged -= Measurement_UndoRedoStackChanged;
             base.Dispose(disposing);
         }
     }

@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
 using System.Windows.Forms;
+using BRARERIX.ScrollZoomWindow;
 using Rendering;
 
 namespace PluginInterface
@@ -10,9 +11,9 @@ namespace PluginInterface
     /// <summary>
     /// IRenderer over System.Drawing, drawing into a bitmap: the renderer plugins get when their
     /// overlays go into snapshots and saved images (the live view has its own renderer).
-    /// Each call is placed like the live renderer places it: the shape's own coordinates, less
-    /// Handle (a texture's own Handle for textures), are scaled by Scaling, turned by Rotation
-    /// degrees and moved to Origin plus the call's x, y. Lines keep LineWidth at any scaling.
+    /// Each call is placed like the live renderer places it: shapes and text are moved by Origin
+    /// less Handle; a texture, less its own Handle, is scaled by Scaling, turned by Rotation
+    /// degrees and moved to Origin plus the call's x, y.
     /// </summary>
     public class GDIRenderer : IRenderer
     {
@@ -214,7 +215,7 @@ namespace PluginInterface
         {
             using (var f = GDIFont.ToFont(font))
             using (var brush = new SolidBrush(DrawColor))
-            using (var m = Place(x, y, Handle, Scaling, Rotation))
+            using (var m = Place(x, y, Handle, new SizeF(1, 1), 0))
             {
                 _g.Transform = m;
                 _g.DrawString(text, f, brush, 0, 0);
@@ -276,7 +277,7 @@ namespace PluginInterface
 
         private void DrawPath(GraphicsPath path, float x, float y, bool fill)
         {
-            using (var m = Place(x, y, Handle, Scaling, Rotation))
+            using (var m = Place(x, y, Handle, new SizeF(1, 1), 0))
                 path.Transform(m);
             if (fill)
             {
@@ -295,10 +296,8 @@ namespace PluginInterface
         /// </summary>
         private void DrawImage(ITexture tex, float x, float y, float rotation, float sx, float sy)
         {
-            // Only textures made by this renderer hold pixels that can be read back.
-            var texture = tex as GDITexture;
-            if (texture == null)
-                return;
+            // The live renderer's textures, which an overlay hands on too, are read back into one of ours.
+            var texture = tex as GDITexture ?? new GDITexture(((TisgxTexture)tex).Internal.ToBitmap());
 
             var c = DrawColor;
             var matrix = new ColorMatrix();
@@ -317,6 +316,8 @@ namespace PluginInterface
                 _g.DrawImage(texture.Bitmap, new Rectangle(0, 0, size.Width, size.Height), 0, 0, size.Width, size.Height, GraphicsUnit.Pixel, attributes);
                 _g.ResetTransform();
             }
+            if (texture != tex)
+                texture.Free();
         }
     }
 

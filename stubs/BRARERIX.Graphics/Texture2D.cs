@@ -86,6 +86,14 @@ namespace BRARERIX.Graphics
         }
 
         /// <summary>
+        /// Reads the texture back: a 32 bpp ARGB copy of its pixels.
+        /// </summary>
+        public Bitmap ToBitmap()
+        {
+            return new Bitmap(Bitmap);
+        }
+
+        /// <summary>
         /// Copies from a device texture. There is no device here, so no buffer carries one.
         /// </summary>
         public void CopyFromResource(IntPtr resource)

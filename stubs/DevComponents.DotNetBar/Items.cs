@@ -190,6 +190,11 @@ namespace DevComponents.DotNetBar
             if (_view != null)
                 _view.Invalidate();
         }
+
+        public override string ToString()
+        {
+            return Text;
+        }
     }
 
     /// <summary>Button; its sub items open as a drop-down menu below it.</summary>

@@ -9,7 +9,7 @@ public class GDIRendererTests
     static bool Lit(Bitmap b, int x, int y) => b.GetPixel(x, y).ToArgb() != Color.Black.ToArgb();
 
     [Fact]
-    public void LinesAndRectanglesAreMovedByOriginScaledAndTurned()
+    public void LinesAndRectanglesAreMovedByOriginButNotScaledOrTurned()
     {
         using (var bmp = new Bitmap(200, 200, PixelFormat.Format32bppArgb))
         {
@@ -30,8 +30,9 @@ public class GDIRendererTests
             }
             Assert.Equal(Color.Red.ToArgb(), bmp.GetPixel(30, 10).ToArgb());
             Assert.True(Lit(bmp, 120, 20) && Lit(bmp, 100, 30) && !Lit(bmp, 120, 30) && !Lit(bmp, 20, 20));
-            Assert.True(Lit(bmp, 28, 118) && !Lit(bmp, 32, 105));
-            Assert.True(Lit(bmp, 150, 135) && !Lit(bmp, 170, 100));
+            // As the live renderer draws them: Scaling and Rotation are for textures.
+            Assert.True(Lit(bmp, 15, 105) && !Lit(bmp, 28, 118));
+            Assert.True(Lit(bmp, 170, 100) && !Lit(bmp, 150, 135));
         }
     }
 

@@ -148,6 +148,13 @@ namespace ICCapture.Net
 			controller?.OnSizeChanged();
 		}
 
+		// The form previews the keys for the controller and the plugins, but not those typed into a
+		// text box (an annotation's on the live view, the ribbon's): they are the box's alone.
+		protected override bool ProcessKeyPreview(ref Message m)
+		{
+			return !(FromHandle(m.HWnd) is TextBoxBase) && base.ProcessKeyPreview(ref m);
+		}
+
 		private void MainView_KeyDown(object sender, KeyEventArgs e)
 		{
 			controller.OnKeyDown(e);

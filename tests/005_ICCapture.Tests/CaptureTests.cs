@@ -224,42 +224,6 @@ namespace ICCapture.Tests
 
 		#region helpers
 
-		/// <summary>Types the file name into the open or save dialog and presses its button.</summary>
-		static void AnswerFileDialog(string path)
-		{
-			Func<Button, bool> ok = b => b.Text.Replace("&", "") == "Save" || b.Text.Replace("&", "") == "Open";
-			Answer(f => All(f).OfType<Button>().Any(ok), f =>
-			{
-				All(f).OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
-				All(f).OfType<Button>().First(ok).PerformClick();
-			});
-		}
-
-		/// <summary>Opens the main window; it asks for a device, and gets device (or Cancel for null).</summary>
-		static Form Start(string device)
-		{
-			Answer(f => f is SelectDeviceDialog && (device == null || All(f).OfType<ListBox>().First().Items.Contains(device)), f =>
-			{
-				if (device != null)
-					All(f).OfType<ListBox>().First().SelectedItem = device;
-				All(f).OfType<Button>().First(b => b.Name == (device == null ? "cmdCancel" : "cmdOK")).PerformClick();
-			});
-			var form = new MainView();
-			form.Show();
-			Pump(500);
-			if (device != null)
-				Assert.True(WaitFor(() => ((ScrollZoomWindow)((IMainView)form).LiveView).ImageSize.Width > 0));
-			return form;
-		}
-
-		/// <summary>A ribbon button's click, as the user gives it.</summary>
-		static void Click(Form form, string button)
-		{
-			var b = All(form).OfType<Button>().First(c => c.Name == button);
-			typeof(Button).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(b, new object[] { EventArgs.Empty });
-			Pump(300);
-		}
-
 		static void KeyDown(Form form, Keys key)
 		{
 			typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { new KeyEventArgs(key) });

@@ -13,7 +13,10 @@ using ICCapture.Net;
 using ImageSource;
 using PropertyDialogDesign;
 using Xunit;
+using Xunit.Abstractions;
 using static ICCapture.Tests.Ui;
+
+[assembly: TestCollectionOrderer("ICCapture.Tests.PropertyDialogTestsFirst", "005_ICCapture.Tests")]
 
 namespace ICCapture.Tests
 {
@@ -173,5 +176,17 @@ namespace ICCapture.Tests
 		}
 
 		#endregion
+	}
+
+	/// <summary>
+	/// The property dialog's rules keep the interface they read per serial number for the whole process
+	/// (CompareExpression): its rule test must open the mono camera before any other test does.
+	/// </summary>
+	public class PropertyDialogTestsFirst : ITestCollectionOrderer
+	{
+		public IEnumerable<ITestCollection> OrderTestCollections(IEnumerable<ITestCollection> collections)
+		{
+			return collections.OrderBy(c => c.DisplayName.Contains(nameof(PropertyDialogTests)) ? 0 : 1).ThenBy(c => c.DisplayName);
+		}
 	}
 }

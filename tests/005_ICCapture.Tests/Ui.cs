@@ -3,14 +3,15 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
+using BRARERIX.ScrollZoomWindow;
+using ICCapture.Net;
 using Xunit;
-using Xunit.Abstractions;
 
 // One main window at a time: the program keeps one model (MainViewModel.Instance) per process.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
-[assembly: TestCollectionOrderer("ICCapture.Tests.PropertyDialogTestsFirst", "005_ICCapture.Tests")]
 
 namespace ICCapture.Tests
 {
@@ -110,17 +111,41 @@ namespace ICCapture.Tests
 			if (error != null)
 				throw new Exception(error.Message, error);
 		}
-	}
 
-	/// <summary>
-	/// The property dialog's rules keep the interface they read per serial number for the whole process
-	/// (CompareExpression): its rule test must open the mono camera before any other test does.
-	/// </summary>
-	public class PropertyDialogTestsFirst : ITestCollectionOrderer
-	{
-		public IEnumerable<ITestCollection> OrderTestCollections(IEnumerable<ITestCollection> collections)
+		/// <summary>Types the file name into the open or save dialog and presses its button.</summary>
+		public static void AnswerFileDialog(string path)
 		{
-			return collections.OrderBy(c => c.DisplayName.Contains(nameof(PropertyDialogTests)) ? 0 : 1).ThenBy(c => c.DisplayName);
+			Func<Button, bool> ok = b => b.Text.Replace("&", "") == "Save" || b.Text.Replace("&", "") == "Open";
+			Answer(f => All(f).OfType<Button>().Any(ok), f =>
+			{
+				All(f).OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
+				All(f).OfType<Button>().First(ok).PerformClick();
+			});
+		}
+
+		/// <summary>Opens the main window; it asks for a device, and gets device (or Cancel for null).</summary>
+		public static Form Start(string device)
+		{
+			Answer(f => f is SelectDeviceDialog && (device == null || All(f).OfType<ListBox>().First().Items.Contains(device)), f =>
+			{
+				if (device != null)
+					All(f).OfType<ListBox>().First().SelectedItem = device;
+				All(f).OfType<Button>().First(b => b.Name == (device == null ? "cmdCancel" : "cmdOK")).PerformClick();
+			});
+			var form = new MainView();
+			form.Show();
+			Pump(500);
+			if (device != null)
+				Assert.True(WaitFor(() => ((ScrollZoomWindow)((IMainView)form).LiveView).ImageSize.Width > 0));
+			return form;
+		}
+
+		/// <summary>A ribbon button's click, as the user gives it.</summary>
+		public static void Click(Form form, string button)
+		{
+			var b = All(form).OfType<Button>().First(c => c.Name == button);
+			typeof(Button).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(b, new object[] { EventArgs.Empty });
+			Pump(300);
 		}
 	}
 }

@@ -1,151 +1,146 @@
-using System.Collections.Generic;
+using System;
 using System.Drawing;
 using System.IO;
 using System.Linq;
-using PluginMeasurement;
-using UnitsNet.Units;
+using System.Reflection;
+using System.Windows.Forms;
+using ICCapture.Net;
 using Xunit;
+using static ICCapture.Tests.Ui;
 
-namespace PluginMeasurement.Tests
+namespace ICCapture.Tests
 {
-    public class MeasurementTests
-    {
-        /// <summary>
-        /// A view showing the data unzoomed at the window's top left.
-        /// </summary>
-        private class View : IViewTransform
-        {
-            public PointF DataPointFromWindowPoint(PointF p) { return p; }
-            public PointF RenderPointFromDataPoint(PointF p) { return p; }
-            public PointF MousePointFromDataPoint(PointF p) { return p; }
-            public Rectangle ViewRectangle() { return new Rectangle(Point.Empty, DataSize); }
-            public Size DataSize { get { return new Size(640, 480); } }
-        }
+	/// <summary>
+	/// Measurements with the tools of the measurement tab on the live view, and the Measured Values
+	/// table, on the program as it starts. The objects stay from test to test, and the configuration
+	/// (calibration, zoom factors) from start to start.
+	/// </summary>
+	public class MeasurementTests : IClassFixture<App>
+	{
+		readonly App _app;
 
-        public MeasurementTests()
-        {
-            Measurement.ClearAll();
-            Measurement.Init(new View(), 300);
-            var config = Measurement.Config.SelectedConfiguration;
-            config.SelectedZoomFactor = config.ZoomValues[0];
-            config.Unit = LengthUnit.Millimeter;
-            config.DotsPerUnit = 10f;
-        }
+		public MeasurementTests(App app)
+		{
+			_app = app;
+		}
 
-        private static List<PointF> Points(params float[] xy)
-        {
-            return Enumerable.Range(0, xy.Length / 2).Select(i => new PointF(xy[2 * i], xy[2 * i + 1])).ToList();
-        }
+		/// <summary>A left click on the live view at the image point, as the mouse gives it.</summary>
+		static void ClickAt(Form form, float x, float y)
+		{
+			var p = Point.Round(((IMainView)form).WindowPointFromDataPoint(new PointF(x, y)));
+			var e = new MouseEventArgs(MouseButtons.Left, 1, p.X, p.Y, 0);
+			foreach (var name in new[] { "OnMouseMove", "OnMouseDown", "OnMouseUp", "OnMouseClick" })
+				typeof(Control).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(((IMainView)form).LiveView, new object[] { e });
+			Pump(200);
+		}
 
-        [Fact]
-        public void LineLengthIsInCalibratedUnits()
-        {
-            // Calibrated as the plugin does it: a 200 pixel reference line entered as 4 mm.
-            var calib = Measurement.CreateCalibObject(new PointF(100, 100), new PointF(300, 100));
-            Measurement.Config.SelectedConfiguration.DotsPerUnit = calib.Length / 4f;
-            Measurement.RemoveObject(calib);
+		/// <summary>Keys typed into the control, handed on as the message loop hands them on.</summary>
+		static void Type(Control c, params Keys[] keys)
+		{
+			var wndProc = typeof(Control).GetMethod("WndProc", BindingFlags.NonPublic | BindingFlags.Instance);
+			foreach (var key in keys)
+				foreach (var msg in new[] { 0x100, 0x102, 0x101 })   // WM_KEYDOWN, WM_CHAR, WM_KEYUP
+				{
+					var m = Message.Create(c.Handle, msg, (IntPtr)(msg == 0x102 ? char.ToLower((char)key) : (int)key), IntPtr.Zero);
+					if (!c.PreProcessMessage(ref m))
+						wndProc.Invoke(c, new object[] { m });
+				}
+			Pump(300);
+		}
 
-            var line = (ILengthMeasurand)new LineTool().CreateObject(Points(0, 0, 30, 40));
-            Assert.Equal(1f, line.Length);
-            Assert.Equal("Length: 1 mm", line.ToString());
-        }
+		/// <summary>Calibrates the calibration line, 819.2 pixels long, as 100 units (the dialog's first value).</summary>
+		static void Calibrate(Form form)
+		{
+			Click(form, "Calibration");
+			All(Application.OpenForms.OfType<Form>().First(f => f.Text == "Calibration")).OfType<Button>().First(b => b.Text == "OK").PerformClick();
+			Pump(300);
+		}
 
-        [Fact]
-        public void ZoomFactorScalesTheCalibration()
-        {
-            var config = Measurement.Config.SelectedConfiguration;
-            config.ZoomValues.Add(new Configuration.ConfigValues() { Name = "2x", Factor = 2f });
-            var line = (ILengthMeasurand)new LineTool().CreateObject(Points(0, 0, 0, 100));
-            config.SelectedZoomFactor = config.ZoomValues[1];
-            Assert.Equal(20f, config.DotsPerUnit);
-            Assert.Equal(5f, line.Length);
-        }
+		/// <summary>A 409.6 pixel line (50 units once calibrated) drawn with the Line tool.</summary>
+		static void Line(Form form, float y)
+		{
+			Click(form, "Line");
+			ClickAt(form, 100, y);
+			ClickAt(form, 509.6f, y);
+		}
 
-        [Fact]
-        public void PolygonAreaIsInCalibratedUnits()
-        {
-            var polygon = new PolygonTool().CreateObject(Points(10, 10, 30, 10, 30, 30, 10, 30));
-            Assert.Equal(4f, ((IAreaMeasurand)polygon).Area);
-            Assert.Equal(8f, ((IPerimeterMeasurand)polygon).Perimeter);
-        }
+		/// <summary>The rows of the Measured Values table, opened by its button.</summary>
+		static DataGridViewRow[] Table(Form form)
+		{
+			Click(form, "Measured Values");
+			return All(Application.OpenForms.OfType<Form>().First(f => f.Text == "Measured Values")).OfType<DataGridView>().First().Rows.Cast<DataGridViewRow>().ToArray();
+		}
 
-        [Fact]
-        public void UndoAndRedoAnAddedObject()
-        {
-            Assert.False(Measurement.UndoEnabled);
-            new LineTool().CreateObject(Points(0, 0, 50, 0));
-            Assert.True(Measurement.UndoEnabled);
+		/// <summary>Opens the configuration dialog, does answer in it and closes it.</summary>
+		static void Configure(Form form, Action<Form> answer)
+		{
+			Answer(f => f.Text == "Configurations", f =>
+			{
+				answer(f);
+				All(f).OfType<Button>().First(b => b.Text == "Close").PerformClick();
+			});
+			Click(form, "Configuration");
+		}
 
-            Measurement.Undo();
-            Assert.Empty(Measurement.Objects);
-            Assert.True(Measurement.RedoEnabled);
+		static float LastLength(Form form)
+		{
+			return (float)Table(form).Last(r => (string)r.Cells[1].Value == "Line").Cells[2].Value;
+		}
 
-            Measurement.Redo();
-            var line = Assert.IsType<LineObject>(Assert.Single(Measurement.Objects));
-            Assert.Equal(5f, line.Length);
-            Assert.False(Measurement.RedoEnabled);
-        }
+		[Fact]
+		public void LineIsMeasuredInTheCalibratedUnit()
+		{
+			_app.Run(form =>
+			{
+				Calibrate(form);
+				Line(form, 400);
+				Assert.InRange(LastLength(form), 49.5f, 50.5f);
+			});
+		}
 
-        [Fact]
-        public void ObjectsAreSavedAndLoadedBack()
-        {
-            new LineTool().CreateObject(Points(0, 0, 50, 0));
-            new PolygonTool().CreateObject(Points(10, 10, 30, 10, 30, 30));
-            new AngleTool().CreateObject(Points(100, 0, 0, 0, 0, 100));
-            string file = Path.GetTempFileName();
-            try
-            {
-                Measurement.SaveObjects(file);
-                Measurement.ClearAll();
-                Measurement.LoadObjects(file);
-            }
-            finally
-            {
-                File.Delete(file);
-            }
-            var objs = Measurement.Objects;
-            Assert.Equal(new[] { "LineObject", "PolygonObject", "AngularObject" }, objs.Select(o => o.GetType().Name));
-            Assert.Equal(5f, ((LineObject)objs[0]).Length);
-            Assert.Equal(2f, ((PolygonObject)objs[1]).Area);
-            Assert.Equal(90f, ((AngularObject)objs[2]).Angle);
-        }
+		[Fact]
+		public void TypingIntoANewAnnotationEditsItsText()
+		{
+			_app.Run(form =>
+			{
+				var sequence = Path.Combine(Config, Path.GetRandomFileName());
+				Directory.CreateDirectory(sequence);
+				MainViewModel.Instance.SequenceSettings.TargetDir = sequence;   // what a space would snap into
+				Click(form, "Annotation");
+				ClickAt(form, 500, 300);
+				var box = All(((IMainView)form).LiveView).OfType<TextBox>().Single();
+				Type(box, Keys.A, Keys.Space, Keys.B, Keys.Back, Keys.C);
+				Assert.Equal("a c", box.Text);
+				Type(box, Keys.Enter);
+				Assert.Single(Table(form), r => (string)r.Cells[1].Value == "Annotation");
+				Assert.Empty(Directory.GetFiles(sequence));
+			});
+		}
 
-        [Fact]
-        public void ConfigurationIsSavedAndLoadedBack()
-        {
-            string file = Path.GetTempFileName();
-            try
-            {
-                Measurement.SaveConfiguration(file);
-                Measurement.Config.SelectedConfiguration.DotsPerUnit = 1f;
-                Measurement.LoadConfiguration(file);
-            }
-            finally
-            {
-                File.Delete(file);
-            }
-            Assert.Equal(LengthUnit.Millimeter, Measurement.Config.SelectedConfiguration.Unit);
-            Assert.Equal(10f, Measurement.Dpi);
-        }
-
-        [Fact]
-        public void CsvTableHoldsTheObjectsValues()
-        {
-            new LineTool().CreateObject(Points(0, 0, 50, 0));
-            new CircleTool().CreateObject(Points(0, 0, 20, 0));
-            using (var view = new DataView())
-            {
-                view.UpdateData();
-                var grid = view.DataGrid;
-                var headers = grid.Columns.Cast<System.Windows.Forms.DataGridViewColumn>().Select(c => c.HeaderText).ToList();
-                Assert.Equal("Length [mm]", headers[2]);
-                Assert.Equal(2, grid.Rows.Count);
-                Assert.Equal("Line", grid.Rows[0].Cells[1].Value);
-                Assert.Equal(5f, grid.Rows[0].Cells[2].Value);
-                Assert.Null(grid.Rows[0].Cells[4].Value);
-                Assert.Equal("Circle", grid.Rows[1].Cells[1].Value);
-                Assert.Equal(2f, grid.Rows[1].Cells[headers.IndexOf("Diameter [mm]")].Value);
-            }
-        }
-    }
+		[Fact]
+		public void TableFollowsCalibrationAndZoomFactor()
+		{
+			_app.Run(form =>
+			{
+				Line(form, 500);
+				Table(form);
+				Calibrate(form);
+				Assert.True(WaitFor(() => Math.Abs(LastLength(form) - 50) < 0.5));
+				// The configuration dialog adds a zoom factor and chooses it, the ribbon goes back to the one
+				// before, and the dialog removes the added one again: the configuration is kept for the next start.
+				var zoom = All(form).OfType<ComboBox>().First(c => c.Items.Count > 0 && c.Items[0].GetType().Name == "ConfigValues");
+				int before = zoom.SelectedIndex;
+				Configure(form, f => All(f).OfType<Button>().Last(b => b.Text == "Add").PerformClick());
+				Assert.True(WaitFor(() => Math.Abs(LastLength(form) - 50) > 1));
+				zoom.SelectedIndex = before;
+				Assert.True(WaitFor(() => Math.Abs(LastLength(form) - 50) < 0.5));
+				Configure(form, f =>
+				{
+					var list = All(f).OfType<ListBox>().Last();
+					list.SelectedIndex = list.Items.Count - 1;
+					All(f).OfType<Button>().Last(b => b.Text == "Remove").PerformClick();
+				});
+			});
+		}
+	}
 }

@@ -10,11 +10,9 @@ using BRARERIX.ScrollZoomWindow;
 using ICCapture.Net;
 using ImageSource;
 using Xunit;
-using Xunit.Abstractions;
 
 // One main window at a time: the program keeps one model (MainViewModel.Instance) per process.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
-[assembly: TestCollectionOrderer("ICCapture.Tests.PropertyDialogTestsFirst", "005_ICCapture.Tests")]
 
 namespace ICCapture.Tests
 {
@@ -201,18 +199,6 @@ namespace ICCapture.Tests
 			thread.Join();
 			if (error != null)
 				throw new Exception(error.Message, error);
-		}
-	}
-
-	/// <summary>
-	/// The property dialog's rules keep the interface they read per serial number for the whole process
-	/// (CompareExpression): its rule test must open the mono camera before any other test does.
-	/// </summary>
-	public class PropertyDialogTestsFirst : ITestCollectionOrderer
-	{
-		public IEnumerable<ITestCollection> OrderTestCollections(IEnumerable<ITestCollection> collections)
-		{
-			return collections.OrderBy(c => c.DisplayName.Contains(nameof(PropertyDialogTests)) ? 0 : 1).ThenBy(c => c.DisplayName);
 		}
 	}
 }

@@ -121,9 +121,8 @@ namespace ICCapture.Tests
 		/// <summary>Clicks the ribbon button named button and then the first drop-down entry that fits.</summary>
 		public static string ChooseFromMenu(Form form, string button, Func<string, bool> item)
 		{
+			Click(form, button);
 			var ribbonButton = All(form).OfType<Button>().First(b => b.Name == button);
-			ribbonButton.PerformClick();
-			Pump(100);
 			var entry = ribbonButton.ContextMenuStrip.Items.OfType<ToolStripMenuItem>().First(i => item(i.Text));
 			entry.PerformClick();
 			ribbonButton.ContextMenuStrip.Close();

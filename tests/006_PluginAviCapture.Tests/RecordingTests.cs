@@ -1,8 +1,9 @@
 using System;
 using System.Drawing;
 using System.IO;
-using System.Reflection;
 using System.Windows.Forms;
+using BRARERIX.Image;
+using ICCapture.Net;
 using ImageSource;
 using Xunit;
 using static ICCapture.Tests.Ui;
@@ -64,6 +65,52 @@ namespace ICCapture.Tests
 			});
 		}
 
+		/// <summary>Mean of a 16-bit frame on its 12 bits.</summary>
+		static unsafe double Mean(ImageDescriptor desc)
+		{
+			double sum = 0;
+			using (var data = desc.GetImageData(System.Drawing.Imaging.ImageLockMode.ReadOnly, false))
+				for (int y = 0; y < data.Height; y++)
+					for (int x = 0; x < data.Width; x++)
+						sum += ((ushort*)(data.BytePtr + y * data.Stride))[x] >> 4;
+			return sum / (desc.Width * desc.Height);
+		}
+
+		[Fact]
+		public void UncompressedRecordingReadsBackItsTwelveBitFrames()
+		{
+			_app.Run(form =>
+			{
+				var device = MainViewModel.Instance.Device;
+				var format = device.VideoFormat;
+				device.VideoFormat = "Y16 (1024x768)";
+				ChooseFromMenu(form, "Codec", text => text == "Uncompressed");
+				try
+				{
+					ChooseFile(form, _file);
+					double live = 0;
+					EventHandler<ImageReadyEventArgs> frame = (s, e) => live = Mean(e.ImageDescriptor);
+					device.ImageReady += frame;
+					Record(form);
+					device.ImageReady -= frame;
+
+					var reader = new CustomVideoFileReader();
+					reader.Open(_file);
+					Assert.InRange(reader.FrameCount, 10, 60);
+					ImageDescriptor read = null;
+					reader.ReadVideoFrame(ref read);
+					reader.Close();
+					Assert.Equal(new Size(1024, 768), read.Size);
+					Assert.InRange(Mean(read), live * 0.98, live * 1.02);
+				}
+				finally
+				{
+					ChooseFromMenu(form, "Codec", text => text != "Uncompressed");
+					device.VideoFormat = format;
+				}
+			});
+		}
+
 		[Fact]
 		public void StartAfterPauseAndStopRecordsAgain()
 		{
@@ -73,7 +120,7 @@ namespace ICCapture.Tests
 				Click(form, "Start");
 				Click(form, "Pause");
 				Click(form, "Stop");
-				Answer(f => f.GetType().Name == "MessageBoxForm", f => f.DialogResult = DialogResult.Yes);   // the file is there: overwrite it
+				AnswerMessage(DialogResult.Yes);   // the file is there: overwrite it
 				Record(form);
 				Assert.InRange(Read(_file).Item1, 10, 60);
 			});
@@ -85,8 +132,7 @@ namespace ICCapture.Tests
 			_app.Run(form =>
 			{
 				string message = null;
-				// Mono's message box draws its text; it keeps it in msgbox_text.
-				Answer(f => f.GetType().Name == "MessageBoxForm", f => { message = (string)f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f); f.Close(); });
+				AnswerMessage(DialogResult.OK, text => message = text);
 				ChooseFile(form, Path.Combine(_file, "in-no-folder.avi"));
 				Record(form);
 				Assert.StartsWith("Failed to start recording.", message);

@@ -73,10 +73,7 @@ namespace ICCapture.Tests
 				var place = Window(form, 300, 650);
 				NewScript(form, "yellow", "255, 255, 0", "300, 600, 200, 100");
 				Assert.True(WaitFor(() => Live(form, place) == Color.Yellow.ToArgb()));
-				Click(form, "Scripts");
-				var menu = All(form).OfType<Button>().First(b => b.Name == "Scripts").ContextMenuStrip;
-				menu.Items.OfType<ToolStripMenuItem>().First(i => i.Text == "yellow.lua").PerformClick();
-				menu.Close();
+				ChooseFromMenu(form, "Scripts", text => text == "yellow.lua");
 				Assert.True(WaitFor(() => Live(form, place) != Color.Yellow.ToArgb()));
 			});
 		}

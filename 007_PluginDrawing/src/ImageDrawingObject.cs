@@ -63,7 +63,8 @@ namespace PluginDrawing
         {
             if (_isDisposed) return;
 
-            PointF lt = WindowPointFromDataPoint(Location);
+            // A snapshot (GDI) is drawn in image points, the live view in window points.
+            PointF lt = r is PluginInterface.GDIRenderer ? Location : WindowPointFromDataPoint(Location);
             var f1 = Size.Width / (float)Texture.Size.Width;
             var f2 = Size.Height / (float)Texture.Size.Height;
             var scaledSize = Scaling;
@@ -71,7 +72,7 @@ namespace PluginDrawing
             r.Color = Color;
             // Overwritten by the Alpha assignment below before any drawing happens.
             r.Alpha = Color.A / (float)255;
-            var zoomFactor = UnsafeContext.LiveViewZoomfactor;
+            var zoomFactor = r is PluginInterface.GDIRenderer ? 1 : UnsafeContext.LiveViewZoomfactor;
             r.Scaling = new SizeF(zoomFactor * scaledSize.Width, zoomFactor * scaledSize.Height);
             r.Rotation = 0;
             r.Filter = Filter;

@@ -103,9 +103,9 @@ namespace ICCapture.Tests
 				Pump(500);
 				using (var snap = new Bitmap(file))
 				{
-					// The image object is drawn where and as large as the live view draws it (ImageDrawingObject
-					// places it in the view's window points, at its zoom).
-					Assert.Equal(Color.Lime.ToArgb(), snap.GetPixel(place.X, place.Y).ToArgb());
+					// The 120 x 80 image object at its place in the image, whatever the view's zoom.
+					Assert.Equal(Color.Lime.ToArgb(), snap.GetPixel(115, 75).ToArgb());
+					Assert.NotEqual(Color.Lime.ToArgb(), snap.GetPixel(125, 85).ToArgb());
 					// The box is 300 x 200 image pixels, whatever the view's zoom and the image object.
 					Assert.Equal(Color.Red.ToArgb(), snap.GetPixel(100, 200).ToArgb());
 					Assert.Equal(Color.Red.ToArgb(), snap.GetPixel(400, 200).ToArgb());

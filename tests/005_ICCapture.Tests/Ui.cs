@@ -11,9 +11,6 @@ using ICCapture.Net;
 using ImageSource;
 using Xunit;
 
-// One main window at a time: the program keeps one model (MainViewModel.Instance) per process.
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace ICCapture.Tests
 {
 	/// <summary>

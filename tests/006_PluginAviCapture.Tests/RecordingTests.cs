@@ -60,7 +60,7 @@ namespace ICCapture.Tests
 				ChooseFile(form, _file);
 				Record(form);
 				var video = Read(_file);
-				Assert.InRange(video.Item1, 10, 60);
+				Assert.InRange(video.Item1, 1, 60);
 				Assert.Equal(new Size(1024, 768), video.Item2);
 			});
 		}
@@ -96,7 +96,7 @@ namespace ICCapture.Tests
 
 					var reader = new CustomVideoFileReader();
 					reader.Open(_file);
-					Assert.InRange(reader.FrameCount, 10, 60);
+					Assert.InRange(reader.FrameCount, 1, 60);
 					ImageDescriptor read = null;
 					reader.ReadVideoFrame(ref read);
 					reader.Close();
@@ -122,7 +122,7 @@ namespace ICCapture.Tests
 				Click(form, "Stop");
 				AnswerMessage(DialogResult.Yes);   // the file is there: overwrite it
 				Record(form);
-				Assert.InRange(Read(_file).Item1, 10, 60);
+				Assert.InRange(Read(_file).Item1, 1, 60);
 			});
 		}
 

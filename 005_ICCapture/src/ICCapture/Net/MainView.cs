@@ -194,9 +194,7 @@ namespace ICCapture.Net
 		{
 			_debugLabel.Visible = debugOverlay;
 			_debugLabel.Text = overlayParams;
-			_errorLabel.Visible = !string.IsNullOrEmpty(liveViewError);
-			_errorLabel.Text = liveViewError;
-			_errorLabel.Location = new Point(Math.Max(8, liveView.Width / 2 - _errorLabel.Size.Width / 2), Math.Max(8, liveView.Height / 2 - _errorLabel.Size.Height / 2));
+			ShowLiveViewError(_errorLabel.Size);
 
 			controller.OnRenderOverlay(new RenderOverlayEventArgs(e.Renderer));
 			util.RenderAwesomeSnapAnimation(e.Renderer, liveView);
@@ -367,12 +365,18 @@ namespace ICCapture.Net
 		public void OnLiveViewError(string message)
 		{
 			liveViewError = message ?? string.Empty;
-			// Without a picture (no device) the live view raises no OverlayUpdate: place the text here.
-			var size = TextRenderer.MeasureText(liveViewError, _errorLabel.Font);
-			_errorLabel.Text = liveViewError;
-			_errorLabel.Visible = !string.IsNullOrEmpty(liveViewError);
-			_errorLabel.Location = new Point(Math.Max(8, liveView.Width / 2 - size.Width / 2), Math.Max(8, liveView.Height / 2 - size.Height / 2));
+			// Without a picture (no device) the live view raises no OverlayUpdate: place the text here,
+			// measured, as the label learns its size only when it is drawn.
+			ShowLiveViewError(TextRenderer.MeasureText(liveViewError, _errorLabel.Font));
 			liveView.Redraw();
+		}
+
+		/// <summary>Shows the live view error, if any, centred in the view for a text of the given size.</summary>
+		private void ShowLiveViewError(Size size)
+		{
+			_errorLabel.Visible = !string.IsNullOrEmpty(liveViewError);
+			_errorLabel.Text = liveViewError;
+			_errorLabel.Location = new Point(Math.Max(8, liveView.Width / 2 - size.Width / 2), Math.Max(8, liveView.Height / 2 - size.Height / 2));
 		}
 
 		public void UpdateOverlayParams(string param)

@@ -76,6 +76,7 @@ namespace BRARERIX.Graphics
         private Shader _shader;
         private long _lastFlip;
         private volatile bool _presentPending;
+        private bool _textLeftOut;
 
         public DeviceCaps DeviceCaps { get; } = new DeviceCaps { MaxTextureWidth = MaxTextureSize, MaxTextureHeight = MaxTextureSize };
 
@@ -179,14 +180,69 @@ namespace BRARERIX.Graphics
 
         public void DrawString(string text, float x, float y)
         {
-            using (var brush = new SolidBrush(DrawColor))
-                Prepare().DrawString(text, _font.Font, brush, x, y, StringFormat.GenericTypographic);
+            OnUiThread(() =>
+            {
+                using (var brush = new SolidBrush(DrawColor))
+                    Prepare().DrawString(text, _font.Font, brush, x, y, StringFormat.GenericTypographic);
+                return true;
+            });
         }
 
         public SizeF MeasureString(string text)
         {
-            _g.ResetTransform();
-            return _g.MeasureString(text, _font.Font, PointF.Empty, StringFormat.GenericTypographic);
+            return OnUiThread(() =>
+            {
+                _g.ResetTransform();
+                return _g.MeasureString(text, _font.Font, PointF.Empty, StringFormat.GenericTypographic);
+            });
+        }
+
+        /// <summary>
+        /// libgdiplus lays out text with pango, which corrupts its caches when two threads use it at
+        /// once, and Windows Forms lays out its texts on the UI thread: the render thread's texts are
+        /// laid out there too, while it waits. If the UI thread does not come (it may be waiting for
+        /// the render thread), the texts of this frame are left out.
+        /// </summary>
+        private T OnUiThread<T>(Func<T> text)
+        {
+            var control = _control;
+            if (control == null || !control.InvokeRequired)
+                return text();
+            if (_textLeftOut || !control.IsHandleCreated || control.IsDisposed)
+                return default(T);
+            var gate = new object();
+            int state = 0; // 0 waiting, 1 done, 2 left out
+            T result = default(T);
+            try
+            {
+                control.BeginInvoke((MethodInvoker)(() =>
+                {
+                    lock (gate)
+                    {
+                        if (state == 0)
+                        {
+                            result = text();
+                            state = 1;
+                        }
+                        Monitor.Pulse(gate);
+                    }
+                }));
+            }
+            catch (InvalidOperationException)
+            {
+                return default(T);
+            }
+            lock (gate)
+            {
+                if (state == 0)
+                    Monitor.Wait(gate, 250);
+                if (state == 0)
+                {
+                    state = 2;
+                    _textLeftOut = true;
+                }
+                return result;
+            }
         }
 
         public Texture2D CreateTexture(int width, int height, PixelFormat format, TextureFlags flags)
@@ -288,6 +344,7 @@ namespace BRARERIX.Graphics
                 control.BeginInvoke((MethodInvoker)(() => Present(control)));
             }
 
+            _textLeftOut = false;
             long wait = _lastFlip + FrameTicks - _clock.ElapsedTicks;
             if (wait > 0)
                 Thread.Sleep((int)(wait * 1000 / Stopwatch.Frequency));

@@ -159,7 +159,12 @@ namespace ICCapture.Tests
 			return true;
 		}
 
-		public static void OnUiThread(Action test)
+		public static string OpenWindows()
+		{
+			return string.Join(", ", Application.OpenForms.OfType<Form>().Select(f => MessageText(f) ?? f.Text));
+		}
+
+		public static void OnUiThread(Action test, int limit = 120000)
 		{
 			Exception error = null;
 			var thread = new Thread(() =>
@@ -191,8 +196,12 @@ namespace ICCapture.Tests
 				}
 			});
 			thread.SetApartmentState(ApartmentState.STA);
+			// A test that waits for ever (a window nobody answers) fails and names the open windows,
+			// and its thread does not keep the test process alive.
+			thread.IsBackground = true;
 			thread.Start();
-			thread.Join();
+			if (!thread.Join(limit))
+				throw new TimeoutException("The test hangs; open: " + OpenWindows());
 			if (error != null)
 				throw new Exception(error.Message, error);
 		}

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Concurrent;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using static ICCapture.Tests.Ui;
@@ -28,9 +29,9 @@ namespace ICCapture.Tests
 						step();
 					else
 						Pump(50);
-			}));
-			while (_form == null && !_ui.IsCompleted)
-				Task.Delay(50).Wait();
+			}, Timeout.Infinite));
+			if (!SpinWait.SpinUntil(() => _form != null || _ui.IsCompleted, TimeSpan.FromMinutes(2)))
+				throw new TimeoutException("The program does not start; open: " + OpenWindows());
 			if (_form == null)
 				_ui.Wait();
 		}
@@ -43,13 +44,15 @@ namespace ICCapture.Tests
 				try { test(_form); done.SetResult(true); }
 				catch (Exception ex) { done.SetException(ex); }
 			});
+			if (Task.WaitAny(new Task[] { done.Task }, TimeSpan.FromMinutes(2)) < 0)
+				throw new TimeoutException("The test hangs; open: " + OpenWindows());
 			done.Task.GetAwaiter().GetResult();
 		}
 
 		public void Dispose()
 		{
 			_steps.CompleteAdding();
-			_ui.Wait();
+			_ui.Wait(TimeSpan.FromMinutes(2));
 		}
 	}
 }

@@ -132,6 +132,7 @@ namespace BRARERIX.Ui
         public void Insert(int index, IAccordionPage item)
         {
             this.List.Insert(index, item);
+            item.Owner = _owner;
             FireItemAddedEvent(item);
         }
 

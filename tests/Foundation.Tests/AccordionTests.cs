@@ -34,6 +34,12 @@ namespace Foundation.Tests
                 p1.Expand();
                 Assert.True(p1.IsExpanded);
                 Assert.Equal(p1.HeaderHeight + p1.ContentHeight + 1, p2.Top);
+
+                // A page put in by Insert, as the property dialog does, collapses like an added one.
+                var p3 = new AccordionPage(true) { Text = "White Balance" };
+                accordion.Pages.Insert(1, p3);
+                p3.Collapse();
+                Assert.Equal(p3.HeaderHeight, p3.Height);
             }
         }
     

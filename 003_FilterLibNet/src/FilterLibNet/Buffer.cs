@@ -33,8 +33,9 @@ namespace FilterLibNet {
         /// </summary>
         private unsafe void ReleaseBuffer() {
             FilterPipeline pipeline = _filterPipeline;
-            if (pipeline != null && !pipeline.IsDisposed) {
+            if (pipeline != null && !pipeline.IsDisposed && _buffer != null) {
                 Module1.dmo(Module1.dmp(_filterPipeline.get_interface()), _buffer);
+                _buffer = null;
             }
         }
 

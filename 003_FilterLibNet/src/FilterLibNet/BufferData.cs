@@ -15,6 +15,7 @@ namespace FilterLibNet {
         private int _width;
         private int _height;
         private int _stride;
+        private bool _disposed;
 
         private unsafe void ReleaseData() {
             Module1.dmq(_buffer, (void*)_ptr);
@@ -57,7 +58,8 @@ namespace FilterLibNet {
         /// </summary>
         [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions()]
         protected virtual unsafe void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool A_0) {
-            if (A_0) {
+            if (A_0 && !_disposed) {
+                _disposed = true;
                 Module1.dmq(_buffer, (void*)_ptr);
             }
         }

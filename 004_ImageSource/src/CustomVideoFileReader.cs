@@ -105,6 +105,8 @@ namespace ImageSource
                     }
                     _stream.Seek(frameSize, SeekOrigin.Current);
                 }
+                if (_index.Count == 0)
+                    throw new InvalidDataException();
                 FrameCount = _index.Count;
                 IsOpen = true;
             }

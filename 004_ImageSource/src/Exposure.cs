@@ -34,8 +34,8 @@ namespace ImageSource
                     Point pt = points[i];
                     ushort* lline = (ushort*)(alss + pt.Y * stride);
                     // For Y16 the row offset is in bytes but the index is in ushorts, so
-                    // lline[stride + ...] lands two rows down, not one.
-                    brightness += (lline[0 + pt.X] + lline[1 + pt.X] + lline[stride + 1 + pt.X]) / 3;
+                    // the next row starts stride / 2 elements further on.
+                    brightness += (lline[0 + pt.X] + lline[1 + pt.X] + lline[stride / 2 + 1 + pt.X]) / 3;
                 }
                 // Shifts the 16-bit average down by 8 so Y16 results use the same 0..255 scale as
                 // 8-bit images, e.g. 32768 becomes 128.

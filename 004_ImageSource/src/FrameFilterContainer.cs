@@ -8,7 +8,7 @@ namespace ImageSource
 {
     public class FrameFilterContainer : FrameFilterImpl
     {
-        static ImageDescriptor _cachedInstance;
+        ImageDescriptor _cachedInstance;
 
         WdrFilter _wdrFilter;
 
@@ -105,8 +105,8 @@ namespace ImageSource
 
                 if (_wdrFilter != null && _wdrFilter.Enabled)
                 {
-                    // The WDR output goes into a 16-bit buffer reused through the static cache
-                    // that every instance of this class shares. Each frame overwrites the previous
+                    // The WDR output goes into a 16-bit buffer reused through the cache
+                    // that belongs to this filter instance. Each frame overwrites the previous
                     // one, so handlers must finish with it before the next frame arrives.
                     var dest2 = ImageDescriptor.Create(new System.Drawing.Size(currentFrame.Width, currentFrame.Height), ImageType.Y16, ref _cachedInstance, true);
                     dest2.ID = id;

@@ -110,7 +110,7 @@ namespace ImageSource
                 {
                     // A copy is returned so callers cannot change the list used to check
                     // assignments.
-                    return _values.ToList();
+                    return _values == null ? new List<string>() : _values.ToList();
                 }
             }
 

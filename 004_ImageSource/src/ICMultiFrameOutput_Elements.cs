@@ -25,9 +25,9 @@ namespace ImageSource
             ICPropertyElement autoElement = new ICPropertyElement(multiFrameOutputPtroperty, PropertyElementID.Auto, ICMultiFrameOutputAutoInterfaces, ICMultiFrameOutputAutoElement);
 
             List<PropertyInterface> ICMultiFrameOutputStackingInterfaces = new List<PropertyInterface>();
-            // The stacking element is given the interface GUID as its own GUID; the interface
-            // below uses the same value.
-            ICPropertyElement stackingElement = new ICPropertyElement(multiFrameOutputPtroperty, PropertyElementID.Stacking, ICMultiFrameOutputStackingInterfaces, ICMultiFrameOutputStackingInterface);
+            // The stacking element is given its own element GUID; the interface below uses
+            // the interface GUID.
+            ICPropertyElement stackingElement = new ICPropertyElement(multiFrameOutputPtroperty, PropertyElementID.Stacking, ICMultiFrameOutputStackingInterfaces, ICMultiFrameOutputStackingElement);
 
             ICMultiFrameOutputAutoInterfaces.Add(new ICMultiFrameOutputAutoItf(multiFrameOutputPtroperty, autoElement, ICMultiFrameOutputAutoInterface));
             ICMultiFrameOutputStackingInterfaces.Add(new ICMultiFrameOutputStackingItf(multiFrameOutputPtroperty, stackingElement, ICMultiFrameOutputStackingInterface));

@@ -76,8 +76,8 @@ namespace ImageSource
         public SwitchInterface MfoStackingSwitchItf { get { return (SwitchInterface)FindInterface(PropertyID.MultiFrameOutputMode, PropertyElementID.Stacking, PropertyInterfaceID.Switch); } }
         public SwitchInterface MfoAutoSwitchItf { get { return (SwitchInterface)FindInterface(PropertyID.MultiFrameOutputMode, PropertyElementID.Auto, PropertyInterfaceID.Switch); } }
         /// <summary>
-        /// Unlike FindInterface, this reads Properties without a null check, so it throws when the
-        /// source has no property list.
+        /// Like FindInterface, this treats a source with no property list as lacking the
+        /// property, so it returns false.
         /// </summary>
         public bool MfoAvailable
         {
@@ -85,6 +85,7 @@ namespace ImageSource
             {
                 // This only shows that the property exists; its elements may still be missing, and
                 // then the MFO getters return false.
+                if (_source.Properties == null) { return false; }
                 var property = _source.Properties.FirstOrDefault(p => p.ID == PropertyID.MultiFrameOutputMode);
                 if (property != null) { return true; }
                 return false;

@@ -77,7 +77,7 @@ namespace ImageSource
         /// Set after each playback cycle, so the Pause setter can wait until the thread is between
         /// frames.
         /// </summary>
-        private ManualResetEventSlim _waitHandle2 = new ManualResetEventSlim();
+        private ManualResetEventSlim _waitHandle2 = new ManualResetEventSlim(true);
         private object lockObj = new object();
 
 
@@ -233,6 +233,10 @@ namespace ImageSource
             }
             catch
             { }
+            finally
+            {
+                _waitHandle2.Set();
+            }
             
         }
         public void Stop() 
@@ -322,6 +326,14 @@ namespace ImageSource
                 {
                     //freier Zustand (verwaltete Objekte) entsorgen.
                     Stop();
+                    if (_reader != null && _reader.IsOpen)
+                        _reader.Close();
+                    if (_desc != null)
+                        _desc.Dispose();
+                    if (_cancel != null)
+                        _cancel.Dispose();
+                    _waitHandle.Dispose();
+                    _waitHandle2.Dispose();
                 }
 
 

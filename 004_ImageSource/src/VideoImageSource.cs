@@ -159,7 +159,7 @@ namespace ImageSource
         }
 
         /// <summary>
-        /// Releases only _img; the VideoFile is not stopped or disposed here.
+        /// Releases _img and stops and releases the VideoFile.
         /// </summary>
         public void Dispose()
         {            
@@ -168,6 +168,11 @@ namespace ImageSource
             lock(_lockObj)
             {
                 _disposed = true;
+                if (_videoFile != null)
+                {
+                    _videoFile.ImageReady -= _videoFile_ImageReady;
+                    _videoFile.Dispose();
+                }
                 if (_img != null)
                 {
                     _img.Dispose();

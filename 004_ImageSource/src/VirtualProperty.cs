@@ -96,7 +96,9 @@ namespace ImageSource
         public VirtualVideoformatProperty(string fmt, int width, int height) : base(PropertyID.VideoFormat, VideoFormatItemGuid)
         {
             VirtualPropertyElement element = new VirtualPropertyElement(this, VideoFormatElementGuid, PropertyElementID.Value);
-            element.InterfaceList.Add(new InternalListItf(element,fmt,width,height));
+            InternalListItf itf = new InternalListItf(element,fmt,width,height);
+            element.InterfaceList.Add(itf);
+            Formats = new List<VideoFormat> { itf.VideoFormat };
 
             ElementsList.Add(element);
         }

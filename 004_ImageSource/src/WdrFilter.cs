@@ -151,9 +151,9 @@ namespace ImageSource
                     // The longest exposure is one frame period in microseconds. For example, 30
                     // fps gives 1/30 × 1,000,000, about 33,333.
                     var maxExp = 1.0f / fr * 1000000;
-                    // The frame ID is clamped to the range 0..BufferCount-1 so that it can index
-                    // ImageInfos.
-                    auto_exposure(srcData, maxExp, Math.Max(0, Math.Min(BufferCount - 1, (int)src.ID)));
+                    // The frame ID is clamped to the range 0..ImageInfos.Length-1 so that it can
+                    // index ImageInfos.
+                    auto_exposure(srcData, maxExp, Math.Max(0, Math.Min(ImageInfos.Length - 1, (int)src.ID)));
                 }
                 using (ImageData dstData = dst.GetImageData(System.Drawing.Imaging.ImageLockMode.ReadWrite, dst.Type))
                 {

@@ -122,7 +122,7 @@ namespace ICCapture.Net
 
                 foreach (string pf in _colorFormats)
                 {
-                    if (_device.VideoFormats.Any(fmt => fmt.Contains(pf)))
+                    if (_device.VideoFormats.Any(fmt => fmt.Contains(pf) && fmt.Contains("(" + vfmt + ")")))
                     {
                         prefix = pf;
                         break;

@@ -192,6 +192,8 @@ namespace ICCapture.Tests
 				Assert.Equal("Minimum: 0", label("lblMinTxt"));
 				Assert.Equal("Maximum: 255", label("lblMaxTxt"));
 				Assert.Equal("Deviation: 113.3333", label("lblDeviationTxt").Substring(0, 19));
+				// The axis is labelled with the fullest bin: green 0 in every one of the 2048 pixels.
+				Assert.Equal(2048, typeof(HistogramDialog).GetField("_viewMax", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dialog));
 				form.Close();
 			});
 		}

@@ -190,10 +190,10 @@ public class HistogramDialog : Form
 			_deriviation = GetDerivation(_selectedIndex, _mean, _histogramR, _histogramG, _histogramB, _histogramGrey);
 			_min = GetMinimum(_selectedIndex, _histogramR, _histogramG, _histogramB, _histogramGrey);
 			_max = GetMaximum(_selectedIndex, _histogramR, _histogramG, _histogramB, _histogramGrey);
-			// Largest bin count times 256. For example, 5000 pixels in the fullest bin gives
-			// 1280000. This is only the axis label; the plotted scale uses the unscaled maximum in
+			// Largest bin count. For example, 5000 pixels in the fullest bin gives
+			// 5000. This is only the axis label; the plotted scale uses the unscaled maximum in
 			// OnPaint.
-			_viewMax = Math.Max(_histogramGrey.Max(), Math.Max(Math.Max(_histogramG.Max(), _histogramR.Max()), _histogramB.Max())) * 256;
+			_viewMax = Math.Max(_histogramGrey.Max(), Math.Max(Math.Max(_histogramG.Max(), _histogramR.Max()), _histogramB.Max()));
 			// Log scaling overwrites the stored counts. A switch of scale takes effect only on the
 			// next UpdateData, not on repaint. Zero bins stay zero because log(0) is undefined.
 			if (_useLog)

@@ -113,7 +113,7 @@ namespace ICCapture.Net
 				
 				// The interval timer re-arms itself as a one-shot after each fire, so timer
 				// callbacks never overlap.
-				_timer = new Timer(o => { _snapEvent.Set(); _timer.Change(SnapMillisecs, -1); });
+				_timer = new Timer(o => { _snapEvent.Set(); var t = _timer; if (t != null) { try { t.Change(SnapMillisecs, -1); } catch (ObjectDisposedException) { } } });
 				// With a zero interval the timer is never armed, and SnapThread loops without
 				// waiting, snapping continuously.
 				if (SnapMillisecs > 0)

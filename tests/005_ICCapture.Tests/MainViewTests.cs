@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.Drawing;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -48,6 +49,19 @@ namespace ICCapture.Tests
 				Assert.Equal("640x512", size);
 				Assert.StartsWith("Y16 (640x512)", MainViewModel.Instance.Device.VideoFormat);
 				Assert.True(WaitFor(() => LiveView(form).ImageSize == new Size(640, 512)));
+				form.Close();
+			});
+		}
+
+		[Fact]
+		public void FrameRateMenuUnderACommaCulture()
+		{
+			OnUiThread(() =>
+			{
+				Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+				var form = Start(ColorCamera);
+				ChooseFromMenu(form, PropertyID.Framerate.ToFriendlyString(), text => text == "7,5");
+				Assert.Equal(7.5f, float.Parse(MainViewModel.Instance.Device.Framerate, CultureInfo.InvariantCulture));
 				form.Close();
 			});
 		}

@@ -467,7 +467,10 @@ namespace ICCapture.Net
 					_16bitIsEnabled = prop.Switch;
 					// Re-applies the current size so the automatic pixel format picks up the
 					// changed 16 bit setting.
-					SetVideoformatFromSize(_cmdVideoformat.SelectedItem.ToString());
+					if (_cmdVideoformat?.SelectedItem != null)
+					{
+						SetVideoformatFromSize(_cmdVideoformat.SelectedItem.ToString());
+					}
 				}
 			}
 		}
@@ -481,9 +484,13 @@ namespace ICCapture.Net
 			if (View.ShowErrorMessage(Localization.String_PropertyNotSupported,
 				Localization.String_Error, MessageBoxButtons.YesNo) == DialogResult.Yes)
 			{
-				// Falls back to the fifth video format in the device list; this needs at least
-				// five formats.
-				Model.Device.VideoFormat = Model.Device.VideoFormats.ToArray()[4];
+				// Falls back to the fifth video format in the device list, or to the last one
+				// when the device offers fewer formats.
+				var formats = Model.Device.VideoFormats.ToArray();
+				if (formats.Length > 0)
+				{
+					Model.Device.VideoFormat = formats[Math.Min(4, formats.Length - 1)];
+				}
 				UpdateVideoformatMenu();
 			}
 		}
@@ -1294,7 +1301,7 @@ namespace ICCapture.Net
 							{
 								Model.StopLive();
 								string fps = string.Empty;
-								var nf = float.Parse(ctrl.SelectedItem.ToString(), CultureInfo.InvariantCulture);
+								var nf = float.Parse(ctrl.SelectedItem.ToString(), CultureInfo.CurrentCulture);
 								// Start value larger than any expected frame rate difference, so
 								// the first listed rate always becomes the first candidate.
 								float delta = 9999;

@@ -264,9 +264,9 @@ namespace ICCapture.Net
                 trackBar1.ValueChanged += new System.EventHandler(this.trackBar1_ValueChanged);
                 numericUpDown1.Minimum = Convert.ToDecimal(-10000000);
                 numericUpDown1.Maximum = Convert.ToDecimal(10000000);
-                // A second handler was already attached in InitializeComponent, so each numeric
-                // change runs numericUpDown1_ValueChanged twice; the skip flag makes the second
-                // run return early.
+                // The handler is already attached in InitializeComponent; detaching before
+                // attaching keeps a single numericUpDown1_ValueChanged run per numeric change.
+                numericUpDown1.ValueChanged -= new System.EventHandler(this.numericUpDown1_ValueChanged);
                 numericUpDown1.ValueChanged += new System.EventHandler(this.numericUpDown1_ValueChanged);
                 chkAuto.CheckedChanged += new System.EventHandler(this.chkAuto_CheckedChanged);
             }
@@ -321,7 +321,8 @@ namespace ICCapture.Net
                     trackBar1.Value = Math.Min((int)(Maximum * factor), Math.Max((int)(Minimum * factor), (int)(newValue * factor)));
 
                     skip = true;
-                    numericUpDown1.Value = Convert.ToDecimal(newValue);
+                    numericUpDown1.Value = Math.Min(numericUpDown1.Maximum, Math.Max(numericUpDown1.Minimum, Convert.ToDecimal(newValue)));
+                    skip = false;
                 }
             }
 
@@ -355,13 +356,13 @@ namespace ICCapture.Net
                 get { return (double)trackBar1.Minimum / factor; }
                 // The new minimum is not applied to the current values; if Value is below it, the
                 // setter of either control may throw.
-                set { double newValue = Math.Round(value, 6); numericUpDown1.Minimum = Convert.ToDecimal(newValue); trackBar1.Minimum = (int)(newValue * factor); }
+                set { double newValue = Math.Round(value, 6); numericUpDown1.Minimum = Convert.ToDecimal(newValue); trackBar1.Minimum = (int)Math.Max(int.MinValue, Math.Min(int.MaxValue, newValue * factor)); }
             }
 
             public double Maximum
             {
                 get { return (double)trackBar1.Maximum / factor; }
-                set { double newValue = Math.Round(value, 6); numericUpDown1.Maximum = Convert.ToDecimal(newValue); trackBar1.Maximum = (int)(newValue * factor); }
+                set { double newValue = Math.Round(value, 6); numericUpDown1.Maximum = Convert.ToDecimal(newValue); trackBar1.Maximum = (int)Math.Max(int.MinValue, Math.Min(int.MaxValue, newValue * factor)); }
             }
 
             public bool HasAuto

@@ -52,6 +52,7 @@ namespace ICCapture.Net
                                             if ( bar != null ) {
                                                 bar.SuspendLayout();
                                                 bar.RecalcLayout();
+                                                bar.ResumeLayout(false);
                                                 bar.PerformLayout();
                                             }
                                         }

@@ -106,14 +106,14 @@ namespace ICCapture.Net
         }
 
         /// <summary>
-        /// Matches by ToString text, so two items with the same text report the first index; throws
-        /// if nothing is selected.
+        /// Matches by ToString text, so two items with the same text report the first index; returns
+        /// -1 if nothing is selected.
         /// </summary>
         public int SelectedIndex
         {
             get
             {
-                return Items.OfType<object>().ToList().FindIndex(
+                return SelectedItem == null ? -1 : Items.OfType<object>().ToList().FindIndex(
                     obj => obj.ToString() == SelectedItem.ToString());
             }
             set

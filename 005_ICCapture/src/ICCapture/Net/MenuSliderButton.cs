@@ -237,6 +237,7 @@ namespace ICCapture.Net
                     skip = true;
                     // Programmatic Value changes raise no ValueChanged.
                     numericUpDown1.Value = Convert.ToDecimal(trackBar1.Value);
+                    skip = false;
 
                 }
             }

@@ -57,6 +57,7 @@ namespace ICCapture.Net
 			// FromCurrentSynchronizationContext below throws when the thread has no current
 			// context, so one is installed first. The plain SynchronizationContext posts to the
 			// thread pool, so the continuation does not need this thread while Wait() blocks it.
+			var previousCtx = SynchronizationContext.Current;
 			if (SynchronizationContext.Current != _syncCtx)
 			{
 				SynchronizationContext.SetSynchronizationContext(_syncCtx);
@@ -65,7 +66,7 @@ namespace ICCapture.Net
 			System.Drawing.Bitmap resultImg = null;
 
 
-			Model.Device.SnapImageAsync().ContinueWith(t =>
+			var continuation = Model.Device.SnapImageAsync().ContinueWith(t =>
 			{
 				if (t.IsCompleted)
 				{
@@ -89,7 +90,11 @@ namespace ICCapture.Net
 					{
 					}
 				}
-			}, TaskScheduler.FromCurrentSynchronizationContext()).Wait();
+			}, TaskScheduler.FromCurrentSynchronizationContext());
+			// The scheduler holds the context it was made from, so the caller's own context is
+			// put back before this thread waits.
+			SynchronizationContext.SetSynchronizationContext(previousCtx);
+			continuation.Wait();
 
             return resultImg;
         }

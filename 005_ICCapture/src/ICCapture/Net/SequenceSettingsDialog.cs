@@ -17,6 +17,7 @@ namespace ICCapture.Net
     {
         private SequenceSettings _modelSettings;
         private SequenceSettings _settings;
+        private bool _lastSaveSucceeded;
 
         private List<SequenceSettingsAttribute> sequenceAttributes;
 
@@ -328,6 +329,7 @@ namespace ICCapture.Net
         /// </summary>
         private void SaveSettings()
         {
+            _lastSaveSucceeded = false;
             if (FilenameValid == false || FileIndexValid == false)
             {
                 MessageBox.Show("Filename or Index is not valid.", "Error");
@@ -341,6 +343,7 @@ namespace ICCapture.Net
             }
 
             _modelSettings.Override(_settings);
+            _lastSaveSucceeded = true;
         }
 
         private void cmdApply_Click(object sender, EventArgs e)
@@ -356,8 +359,12 @@ namespace ICCapture.Net
 
         private void cmdOK_Click(object sender, EventArgs e)
         {
-            // The dialog closes with OK whether or not SaveSettings returned early.
+            // The dialog closes with OK only when SaveSettings copied the settings back.
             SaveSettings();
+            if (!_lastSaveSucceeded)
+            {
+                return;
+            }
             DialogResult = DialogResult.OK;
             Close();
         }

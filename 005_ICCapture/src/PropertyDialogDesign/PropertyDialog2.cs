@@ -369,6 +369,7 @@ namespace PropertyDialogDesign
                 treeView1.CollapseAll();
                 current.Expand();
                 treeView1.SelectedNode = e.Node;
+                skip = false;
 
                 if (current.Name != "Search")
                 {

@@ -70,11 +70,11 @@ namespace PluginAviCapture
             {
                 while (_running)
                 {
-                    // Each wake saves at most one queued frame, then the handle is re-armed for
-                    // the next signal.
+                    // Each wake re-arms the handle for the next signal, then saves every queued
+                    // frame.
                     _waitHandle.Wait();
                     _waitHandle.Reset();
-                    TrySaveFrame();
+                    while (TrySaveFrame()) { }
                 }
             }
             catch (Exception ex)

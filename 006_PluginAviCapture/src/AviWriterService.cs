@@ -118,6 +118,10 @@ namespace PluginAviCapture
             {
                 lock (_lockObj)
                 {
+                    if (!_running)
+                    {
+                        return;
+                    }
                     try
                     {
                         // The file is created on the first frame, so a recording that receives no

@@ -49,14 +49,17 @@ namespace PluginDrawing
         {
             if (_overlayEnabled == false) return;
 
-            // The GDI path iterates without lockObj and never calls UpdateResource.
+            // The GDI path never calls UpdateResource.
             if (r is PluginInterface.GDIRenderer)
             {
                 r.Filter = FilterMode.Point;
                 r.Blending = BlendMode.Alpha;
-                foreach (DrawingObject obj in _objects)
+                lock (lockObj)
                 {
-                    obj.Draw(r, obj == SelectedObject);
+                    foreach (DrawingObject obj in _objects)
+                    {
+                        obj.Draw(r, obj == SelectedObject);
+                    }
                 }
                 return;
             }

@@ -206,6 +206,7 @@ namespace PluginDrawing
 
         public MyForm(string text, int x, int y, int width, int height, IGadget group, int style) : base(new ScriptForm(), text, x, y, width, height)
         {
+            (Ctrl as Form).TopLevel = group == null;
             (Ctrl as Form).Parent = group == null ? null : group.Ctrl;
             (Ctrl as Form).StartPosition = FormStartPosition.Manual;
             (Ctrl as Form).MinimizeBox = (style & WINDOW_MINIMIZE) != 0;
@@ -213,11 +214,15 @@ namespace PluginDrawing
             (Ctrl as Form).FormBorderStyle = (style & WINDOW_TOOL) != 0 ?
                 ((style & WINDOW_RESIZABLE) != 0 ? FormBorderStyle.SizableToolWindow : FormBorderStyle.FixedToolWindow) :
                 ((style & WINDOW_RESIZABLE) != 0 ? FormBorderStyle.Sizable : FormBorderStyle.FixedDialog);
-            // Showing is deferred to the main form's message loop, with the main form as owner.
+            // Showing is deferred to the main form's message loop, with the main form as owner of
+            // a top-level window.
             UnsafeContext.MainForm.BeginInvoke((MethodInvoker)(() =>
             {
                 (Ctrl as Form).AutoScaleMode = AutoScaleMode.None;
-                (Ctrl as Form).Show(UnsafeContext.MainForm);
+                if ((Ctrl as Form).TopLevel)
+                    (Ctrl as Form).Show(UnsafeContext.MainForm);
+                else
+                    (Ctrl as Form).Show();
             }));
         }
     }
@@ -287,6 +292,10 @@ namespace PluginDrawing
             this.Ctrl.Font = new Font("arial", 10);
             (this.Ctrl as NumericUpDown).Value = 1;
             (this.Ctrl as NumericUpDown).Value = 0;
+            (this.Ctrl as NumericUpDown).ValueChanged += (s, e) =>
+            {
+                this.buffered_value = (int)(this.Ctrl as NumericUpDown).Value;
+            };
         }
 
         public override int Value
@@ -308,6 +317,10 @@ namespace PluginDrawing
     {
         public MySlider(int x, int y, int width, int height, IGadget group) : base(new TrackBar(), string.Empty, x, y, width, height, group)
         {
+            (this.Ctrl as TrackBar).ValueChanged += (s, e) =>
+            {
+                this.buffered_value = (this.Ctrl as TrackBar).Value;
+            };
         }
 
         public override int Value

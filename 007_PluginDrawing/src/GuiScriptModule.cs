@@ -108,7 +108,7 @@ namespace PluginDrawing
                 // freed before the script handler is queued.
                 form.FormClosing += (s, e) => 
                     {
-                        foreach(var key in _controls.Keys)
+                        foreach(var key in _controls.Keys.Cast<object>().ToList())
                         {
                             var ctrl = (_controls[key] as IGadget).Ctrl;
                             if(ctrl != null)
@@ -126,7 +126,7 @@ namespace PluginDrawing
                                 if(n == form)
                                 {
                                     var gadget = _controls[key] as IGadget;
-                                    _controls.Remove(gadget);
+                                    _controls.Remove(key);
                                     gadget.Free();
                                 }
                             }

@@ -132,9 +132,9 @@ namespace PluginDrawing
         {
             try
             {
-                // Exceptions are swallowed, so a key code beyond the array (KeyData includes
-                // modifier bits) is silently ignored.
-                BaseScriptModule._KeyStates[(int)e.KeyData] = false;
+                // KeyCode excludes modifier bits, so a key released while a modifier is held is
+                // still cleared; other exceptions are swallowed.
+                BaseScriptModule._KeyStates[(int)e.KeyCode] = false;
             }
             catch { }
         }

@@ -182,6 +182,7 @@ namespace PluginMeasurement
             RestoreFromRelativeLocation(Measurement.DataSize);
             // Set after the restore, because Create moves the label while rebuilding the vertices.
             Annotation.Location = new Point((int)(AnnotationLocation.X * Measurement.DataSize.Width), (int)(AnnotationLocation.Y * Measurement.DataSize.Height));
+            UpdateRelativeAnnotationLocation();
         }
 
         public override bool checkMouseOver(float x, float y, bool linePick)

@@ -54,10 +54,14 @@ namespace BRARERIX.ScrollZoomWindow
 			catch (OperationCanceledException)
 			{
 				// Fall through.
+				this._isRunning = false;
+				_thread = null;
 			}
 			catch
 			{
 				// Fall through.
+				this._isRunning = false;
+				_thread = null;
 			}
 		}
 

@@ -118,7 +118,7 @@ namespace BRARERIX.ScrollZoomWindow
                 // OnRender build a new one.
                 _renderThread.OnClose += (object s, EventArgs e) =>
                 {
-                    _renderer.Dispose();
+                    _renderer?.Dispose();
                     _initRenderer = true;
                 };
                 _initRenderer = true;
@@ -146,7 +146,6 @@ namespace BRARERIX.ScrollZoomWindow
         private void parent_MouseWheel(object sender, MouseEventArgs e)
         {
             var loc = e.Location;
-            loc.Offset(-Left, -Top);
 
             // Captured before zooming so the cursor can be put back on this data point afterwards.
             var datapos = _controller.DataPointFromWindowPoint(loc.ToPointF());
@@ -235,6 +234,13 @@ namespace BRARERIX.ScrollZoomWindow
         /// </summary>
         private void CreateRenderer()
         {
+            if (_texture != null)
+            {
+                _texture.Dispose();
+                _texture = null;
+            }
+            _blendShader = null;
+
             if (_renderer != null)
             {
                 _renderer.Dispose();
@@ -339,7 +345,7 @@ namespace BRARERIX.ScrollZoomWindow
 
         /// <summary>
         /// Ring-buffer mode and SmoothMotion mode exclude each other: entering one releases the
-        /// other's resources. FreeTexture keeps _texture when its size still matches ImageSize.
+        /// other's resources.
         /// </summary>
         private void UpdateTexture()
         {
@@ -350,7 +356,8 @@ namespace BRARERIX.ScrollZoomWindow
             }
             else
             {
-                FreeTexture();
+                _texture?.Dispose();
+                _texture = null;
                 _SmoothMotion.Update(_renderer);
             }
         }

@@ -78,10 +78,10 @@ namespace BRARERIX.ScrollZoomWindow
 				this.bmpHeight = bmp.Height;
 				using (var imageData = bmp.GetImageData(ImageLockMode.ReadOnly, false))
 				{
-					// A negative stride marks a bottom-up bitmap. Stepping then uses its absolute
-					// value from the lowest-addressed row.
-					int stride = imageData.Stride < 0 ? Math.Abs(imageData.Stride) : imageData.Stride;
-					var scanline = imageData.Scan0 + (imageData.Stride < 0 ? imageData.Stride * (imageData.Height - 1) : 0);
+					// A negative stride marks a bottom-up bitmap. Scan0 still points at the top row,
+					// so stepping by the signed stride walks down the image.
+					int stride = imageData.Stride;
+					var scanline = imageData.Scan0;
 					for (var i = 0; i < _mapHeight; ++i)
 					{
 						for (var j = 0; j < _mapWidth; ++j)

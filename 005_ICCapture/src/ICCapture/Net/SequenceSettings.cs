@@ -2,163 +2,191 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
+using System.Drawing.Imaging;
+using System.Windows.Forms;
 using System.Xml.Serialization;
-
-using PluginInterface; 
 
 namespace ICCapture.Net
 {
     /// <summary>
-    /// One part of a sequence file name; Update returns the text for that part.
+    /// The XmlInclude attributes let XmlSerializer write and read the derived attribute types held
+    /// in Attributes. Without them, serializing one of these subclasses fails.
     /// </summary>
-    public abstract class SequenceSettingsAttribute
+    [XmlInclude(typeof(SequenceSettingsTimeStampAttribute))]
+    [XmlInclude(typeof(SequenceSettingsIndexAttribute))]
+    [XmlInclude(typeof(SequenceSettingsMeasureAttribute))]
+    public class SequenceSettings
     {
-        public SequenceSettingsAttribute()
-        {
-            Available = true;
-        }
-        protected string _name;
-        
-        public bool Enabled { get; set; }
-
-        public bool Editable { get; set; }
-
-        public string Content { get; set; }
-
         /// <summary>
-        /// The setter ignores its value, so Name is always the localized text set by the subclass.
+        /// Version is not set by the constructor. It stays null until it is loaded or copied by
+        /// Override.
         /// </summary>
-        public string Name { get { return _name; } set { } }
+        public const string SETTINGS_VERSION = "1.3";
 
-        public AttibuteContentType Contenttype { get; set; }
-
-        public List<string> Values { get; set; }
-        
+        public string Version
+        {
+            get;
+            set;
+        }
+        public string TargetDir
+        {
+            get;
+            set;
+        }
+        public string FilenamePrefix
+        {
+            get;
+            set;
+        }
         /// <summary>
-        /// Not serialized, since it depends on the runtime state and not on saved settings.
+        /// ImageFormat is not written to XML directly. It is persisted through ImageFormatString
+        /// instead.
         /// </summary>
         [XmlIgnore]
-        public virtual bool Available { get; private set; }
-        
-        public abstract void Init();
-        public abstract string Update(string val);
-
+        public ImageFormat ImageFormat
+        {
+            get;
+            set;
+        }
         /// <summary>
-        /// Values is shared with v, not copied, and Name is left unchanged by its empty setter.
+        /// This round-trips by property name, for example ImageFormat.Png becomes "Png" and back.
+        /// Names that cannot be resolved load as Png.
         /// </summary>
-        public void Overwrite(SequenceSettingsAttribute v)
-        {
-            Enabled = v.Enabled;
-            Editable = v.Editable;
-            Contenttype = v.Contenttype;
-            Content = v.Content;
-            Name = v.Name;
-            Values = v.Values;
-        }
-    }
-
-    public class SequenceSettingsIndexAttribute : SequenceSettingsAttribute
-    {
-        public SequenceSettingsIndexAttribute()
-            : base()
-        {
-            _name = ICCapture.Net.Localization.ResourceManager.GetString("SequenceSettingsDialog_Index");
-            Editable = true;
-            Content = (1).ToString();
-            Contenttype = AttibuteContentType.IntegerValue;
-            Values = new List<string>();
-        }
-
-
-        public override void Init()
-        {
-            Values = new List<string>();
-        }
-
-        public override string Update(string val)
-        {
-            // Content is the start index and val the offset, e.g. Content "1" and val "4" give
-            // "5"; int.Parse throws on non-numeric text.
-            return (int.Parse(Content) + int.Parse(val)).ToString();
-        }
-    }
-
-    public class SequenceSettingsTimeStampAttribute : SequenceSettingsAttribute
-    {
-        public SequenceSettingsTimeStampAttribute():base()
-        {
-            _name = ICCapture.Net.Localization.ResourceManager.GetString("SequenceSettingsDialog_TimeStamp0");
-            Editable = true;
-            Content = TimestampMode.HH_MM_SS.ToString();
-            Values = new List<string>();
-            Contenttype = AttibuteContentType.StringList;
-        }
-
-        public override void Init()
-        {
-            // Offers every TimestampMode name as a choice, so Content has to stay one of these
-            // names for Enum.Parse in Update.
-            Values = Enum.GetValues(typeof(TimestampMode)).OfType<TimestampMode>().ToList().Select(v => v.ToString()).ToList();
-        }
-
-        public override string Update(string val)
-        {
-            switch ((TimestampMode)Enum.Parse(typeof(TimestampMode), Content))
-            {
-                case TimestampMode.HH_MM_SS:
-                    return string.Format("{0}", DateTime.Now.ToString("HH-mm-ss"));
-                // Any mode other than HH_MM_SS adds the date, e.g. "24-03-05_14-07-09".
-                default:
-                    return string.Format("{0}_{1}", DateTime.Now.ToString("yy-MM-dd"), DateTime.Now.ToString("HH-mm-ss"));
-            }
-        }
-    }
-
-    public class SequenceSettingsMeasureAttribute : SequenceSettingsAttribute
-    {
-        /// <summary>
-        /// 'new' hides the base property rather than overriding it, so code reading through a
-        /// SequenceSettingsAttribute reference gets the base value.
-        /// </summary>
-        public new virtual bool Available
+        public string ImageFormatString
         {
             get
             {
-                if (PluginManager.EnabledPlugins != null)
-                    return PluginManager.EnabledPlugins.FirstOrDefault(plugin => typeof(IMeasurementController).IsAssignableFrom(plugin.GetType())) == null ? false : true;
-                return false;
+                return this.ImageFormat.ToString();
             }
-        }
-
-        public SequenceSettingsMeasureAttribute():base()
-        {
-            // Init holds the whole setup, so the constructor just calls it.
-            Init();
-        }
-
-        public override void Init()
-        {
-            _name = ICCapture.Net.Localization.ResourceManager.GetString("SequenceSettingsDialog_MicroscopeZoom");
-            Editable = false;
-            Content = string.Empty;
-            Values = new List<string>();
-        }
-
-        public override string Update(string val)
-        {
-            if (PluginManager.EnabledPlugins != null)
+            set
             {
-                // The first matching plugin is used if several implement IMeasurementController.
-                var control = PluginManager.EnabledPlugins.FirstOrDefault(plugin => typeof(IMeasurementController).IsAssignableFrom(plugin.GetType())) as IMeasurementController;
-                if (control != null)
-                {
-                    return (control.SelectedZoomFactor);
-                }
+                ImageFormat = GetFormat(value);
             }
-            // An empty string adds nothing to the file name when no measurement plugin is active.
-            return string.Empty;
+        }
+        public long JpegQuality
+        {
+            get;
+            set;
+        }
+
+        public int IntervallMinutes
+        {
+            get;
+            set;
+        }
+        public int IntervallSeconds
+        {
+            get;
+            set;
+        }
+
+        public bool EndAfterIntervallEnabled
+        {
+            get;
+            set;
+        }
+        public int EndAfterMinutes
+        {
+            get;
+            set;
+        }
+
+        public int EndAfterSeconds
+        {
+            get;
+            set;
+        }
+        public bool EndAfterFramesEnabled
+        {
+            get;
+            set;
+        }
+        public int EndAfterFrames
+        {
+            get;
+            set;
+        }
+
+        public Keys HotKey { get; set; }
+        /// <summary>
+        /// This is a public field, so XmlSerializer includes it. Override replaces the whole list
+        /// instead of filling the existing one.
+        /// </summary>
+        public List<SequenceSettingsAttribute> Attributes = new List<SequenceSettingsAttribute>();
+
+        public SequenceSettings()
+        {
+            this.TargetDir = System.Environment.GetFolderPath(Environment.SpecialFolder.MyPictures);
+            this.FilenamePrefix = ICCapture.Net.Localization.ResourceManager.GetString("SequenceSettingsDialog_StrImage");
+
+            this.ImageFormat = ImageFormat.Png;
+            this.JpegQuality = 100;
+
+            this.IntervallMinutes = 0;
+            // The default interval is 0 min 20 s, so one frame every 20 seconds.
+            this.IntervallSeconds = 20;
+
+            this.EndAfterIntervallEnabled = false;
+            this.EndAfterMinutes = 1;
+            this.EndAfterSeconds = 0;
+
+            this.EndAfterFramesEnabled = false;
+            this.EndAfterFrames = 10;
+            this.HotKey = Keys.Space;
+        }
+
+        /// <summary>
+        /// This resolves a static ImageFormat property by name. Any failure, such as an unknown
+        /// name or null, falls back to Png instead of throwing.
+        /// </summary>
+        private ImageFormat GetFormat(string value)
+        {
+            try
+            {
+                Type type = typeof(System.Drawing.Imaging.ImageFormat);
+                return (ImageFormat)type.InvokeMember(value, System.Reflection.BindingFlags.GetProperty, null, type, null);
+            }
+            catch
+            {
+                return ImageFormat.Png;
+            }
+        }
+        /// <summary>
+        /// This copies every setting from the given instance. Attributes are copied deeply, so the
+        /// two instances never share attribute objects.
+        /// </summary>
+        public void Override(SequenceSettings settings)
+        {
+            this.Version = settings.Version;
+            this.TargetDir = settings.TargetDir;
+            this.FilenamePrefix = settings.FilenamePrefix;
+
+            SequenceSettingsAttribute[] arr = new SequenceSettingsAttribute[settings.Attributes.Count];
+            for (int i = 0; i < settings.Attributes.Count; i++)
+            {
+                // A new instance of the attribute's runtime type is created. Each attribute type
+                // therefore needs a public parameterless constructor, or this throws.
+                arr[i] = (SequenceSettingsAttribute)System.Activator.CreateInstance(settings.Attributes[i].GetType());
+                arr[i].Overwrite(settings.Attributes[i]);
+            }
+
+            this.Attributes = arr.ToList();
+
+
+            this.ImageFormat = settings.ImageFormat;
+            this.JpegQuality = settings.JpegQuality;
+
+            this.IntervallMinutes = settings.IntervallMinutes;
+            this.IntervallSeconds = settings.IntervallSeconds;
+
+            this.EndAfterIntervallEnabled = settings.EndAfterIntervallEnabled;
+            this.EndAfterMinutes = settings.EndAfterMinutes;
+            this.EndAfterSeconds = settings.EndAfterSeconds;
+
+            this.EndAfterFramesEnabled = settings.EndAfterFramesEnabled;
+            this.EndAfterFrames = settings.EndAfterFrames;
+
+            this.HotKey = settings.HotKey;
         }
     }
-
-
 }

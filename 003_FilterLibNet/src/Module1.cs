@@ -587,7 +587,7 @@ internal partial class Module1
     /// </summary>
     internal unsafe static void* DeleteDeviceBuffer(device* e, uint A_0)
     {
-        dms(e);
+        DestructDevice(e);
         if ((A_0 & 1u) != 0)
         {
             delete(e, 16u);

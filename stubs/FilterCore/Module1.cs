@@ -30,7 +30,7 @@ public static unsafe class Module1
     // --- device ---------------------------------------------------------------------------
 
     /// <summary>Constructs a device in place.</summary>
-    public static device* dmu(device* dev, device_type type)
+    public static device* ConstructDevice(device* dev, device_type type)
     {
         dev->type = type;
         dev->live = 1;
@@ -38,7 +38,7 @@ public static unsafe class Module1
     }
 
     /// <summary>Destructs a device in place.</summary>
-    public static void dms(device* dev)
+    public static void DestructDevice(device* dev)
     {
         dev->live = 0;
     }
@@ -64,13 +64,13 @@ public static unsafe class Module1
     }
 
     /// <summary>The pipeline's buffer pool.</summary>
-    public static void* dmp(void* pipeline)
+    public static void* PipelinePool(void* pipeline)
     {
         return &((filter_pipeline*)pipeline)->pool;
     }
 
     /// <summary>Gives a buffer back to a pool; a buffer already in the pool stays there once.</summary>
-    public static void dmo(void* pool, buffer* buf)
+    public static void ReturnBuffer(void* pool, buffer* buf)
     {
         var bp = (buffer_pool*)pool;
         lock (PoolLock)
@@ -149,36 +149,36 @@ public static unsafe class Module1
     }
 
     /// <summary>Unlocks the pixels taken by LockBuffer.</summary>
-    public static void dmq(buffer* buf, void* data)
+    public static void UnlockBuffer(buffer* buf, void* data)
     {
         System.Threading.Interlocked.Decrement(ref buf->locks);
     }
 
     // --- filter ---------------------------------------------------------------------------
 
-    public static bool dlx(filter_base* f) => f->enabled != 0;
+    public static bool GetFilterEnabled(filter_base* f) => f->enabled != 0;
 
-    public static void dlw(filter_base* f, bool enabled) => f->enabled = (byte)(enabled ? 1 : 0);
+    public static void SetFilterEnabled(filter_base* f, bool enabled) => f->enabled = (byte)(enabled ? 1 : 0);
 
-    public static image_type dlv(filter_base* f) => f->input_type;
+    public static image_type GetFilterInputType(filter_base* f) => f->input_type;
 
-    public static image_type dlu(filter_base* f) => f->output_type;
+    public static image_type GetFilterOutputType(filter_base* f) => f->output_type;
 
     // --- parameters: the nodes at +32 and +72 hold the address of the value ------------------
 
-    public static int dmw(filter_parameter_interface* p) => p->type;
+    public static int GetParameterType(filter_parameter_interface* p) => p->type;
 
-    public static int cef(std.NativeIntValueAccessor* node) => *(int*)*(void**)node;
+    public static int GetIntValue(std.NativeIntValueAccessor* node) => *(int*)*(void**)node;
 
-    public static void cej(std.MultiNodeBase* node, int value) => *(int*)*(void**)node = value;
+    public static void SetIntValue(std.MultiNodeBase* node, int value) => *(int*)*(void**)node = value;
 
-    public static float cdx(std.AltNodeBase* node) => *(float*)*(void**)node;
+    public static float GetFloatValue(std.AltNodeBase* node) => *(float*)*(void**)node;
 
-    public static void ceb(std.MapNodeBase* node, float value) => *(float*)*(void**)node = value;
+    public static void SetFloatValue(std.MapNodeBase* node, float value) => *(float*)*(void**)node = value;
 
-    public static bool cdp(std.AnyNodeC* node) => *(byte*)*(void**)node != 0;
+    public static bool GetBoolValue(std.AnyNodeC* node) => *(byte*)*(void**)node != 0;
 
-    public static void cdt(std.ListNodeBase* node, bool value) => *(byte*)*(void**)node = (byte)(value ? 1 : 0);
+    public static void SetBoolValue(std.ListNodeBase* node, bool value) => *(byte*)*(void**)node = (byte)(value ? 1 : 0);
 
     // --- D3D11 device 2D transform: a, b, c, d, tx, ty (x' = a*x + c*y + tx, y' = b*x + d*y + ty) ------
 
@@ -193,31 +193,31 @@ public static unsafe class Module1
         m[5] += m1 * tx + m3 * ty;
     }
 
-    public static void dmg(device_d3d11* dev, float x, float y) => Multiply(dev->pending, x, 0, 0, y, 0, 0);
+    public static void ScaleMatrix(device_d3d11* dev, float x, float y) => Multiply(dev->pending, x, 0, 0, y, 0, 0);
 
-    public static void dmf(device_d3d11* dev, float x, float y) => Multiply(dev->pending, 1, 0, 0, 1, x, y);
+    public static void TranslateMatrix(device_d3d11* dev, float x, float y) => Multiply(dev->pending, 1, 0, 0, 1, x, y);
 
-    public static void dme(device_d3d11* dev, float angle)
+    public static void RotateMatrix(device_d3d11* dev, float angle)
     {
         float cos = (float)Math.Cos(angle), sin = (float)Math.Sin(angle);
         Multiply(dev->pending, cos, sin, -sin, cos, 0, 0);
     }
 
     /// <summary>Makes the pending transform current.</summary>
-    public static void dmd(device_d3d11* dev)
+    public static void UpdateMatrix(device_d3d11* dev)
     {
         for (int i = 0; i < 6; i++)
             dev->current[i] = dev->pending[i];
     }
 
-    public static void dmc(device_d3d11* dev)
+    public static void PushMatrix(device_d3d11* dev)
     {
         for (int i = 0; i < 6; i++)
             dev->stack[dev->depth * 6 + i] = dev->pending[i];
         dev->depth++;
     }
 
-    public static void dmb(device_d3d11* dev)
+    public static void PopMatrix(device_d3d11* dev)
     {
         dev->depth--;
         for (int i = 0; i < 6; i++)

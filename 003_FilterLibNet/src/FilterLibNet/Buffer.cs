@@ -34,7 +34,7 @@ namespace FilterLibNet {
         private unsafe void ReleaseBuffer() {
             FilterPipeline pipeline = _filterPipeline;
             if (pipeline != null && !pipeline.IsDisposed && _buffer != null) {
-                Module1.dmo(Module1.dmp(_filterPipeline.get_interface()), _buffer);
+                Module1.ReturnBuffer(Module1.PipelinePool(_filterPipeline.get_interface()), _buffer);
                 _buffer = null;
             }
         }

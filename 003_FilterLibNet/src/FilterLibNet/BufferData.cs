@@ -8,7 +8,7 @@ namespace FilterLibNet {
     public partial class BufferData : System.IDisposable {
         /// <summary>
         /// The native buffer and the data pointer taken from it are handed back together through
-        /// Module1.dmq.
+        /// Module1.UnlockBuffer.
         /// </summary>
         private unsafe brarerix.filter.buffer* _buffer;
         private unsafe byte* _ptr;
@@ -18,7 +18,7 @@ namespace FilterLibNet {
         private bool _disposed;
 
         private unsafe void ReleaseData() {
-            Module1.dmq(_buffer, (void*)_ptr);
+            Module1.UnlockBuffer(_buffer, (void*)_ptr);
         }
 
         private void FinalizeData() {
@@ -60,7 +60,7 @@ namespace FilterLibNet {
         protected virtual unsafe void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool A_0) {
             if (A_0 && !_disposed) {
                 _disposed = true;
-                Module1.dmq(_buffer, (void*)_ptr);
+                Module1.UnlockBuffer(_buffer, (void*)_ptr);
             }
         }
 

@@ -17,32 +17,32 @@ namespace FilterLibNet
         /// </summary>
         public unsafe void Scale(float x, float y)
         {
-            Module1.dmg(_device, x, y);
+            Module1.ScaleMatrix(_device, x, y);
         }
 
         public unsafe void Translate(float x, float y)
         {
-            Module1.dmf(_device, x, y);
+            Module1.TranslateMatrix(_device, x, y);
         }
 
         public unsafe void Rotate(float v)
         {
-            Module1.dme(_device, v);
+            Module1.RotateMatrix(_device, v);
         }
 
         public unsafe void UpdateMatrix()
         {
-            Module1.dmd(_device);
+            Module1.UpdateMatrix(_device);
         }
 
         public unsafe void PushMatrix()
         {
-            Module1.dmc(_device);
+            Module1.PushMatrix(_device);
         }
 
         public unsafe void PopMatrix()
         {
-            Module1.dmb(_device);
+            Module1.PopMatrix(_device);
         }
 
         /// <summary>

@@ -13,8 +13,8 @@ namespace FilterLibNet
         }
 
         /// <summary>
-        /// Allocates a 16-byte native block and initialises it for the chosen type through dmu,
-        /// keeping dmu's result.
+        /// Allocates a 16-byte native block and initialises it for the chosen type through
+        /// ConstructDevice, keeping ConstructDevice's result.
         /// </summary>
         public unsafe Device(DeviceType deviceType)
         {
@@ -24,14 +24,14 @@ namespace FilterLibNet
             {
                 case DeviceType.CPU:
                     brarerix.filter.device *devPtr = (brarerix.filter.device*)Module1.@new(16u);
-                    // The flag is set only once dmu returns. If dmu throws, finally deletes the
-                    // raw block so it is not leaked.
+                    // The flag is set only once ConstructDevice returns. If ConstructDevice throws,
+                    // finally deletes the raw block so it is not leaked.
                     int devFlag = 0;
                     try
                     {
                         if (devPtr != null)
                         {
-                            device = Module1.dmu(devPtr, brarerix.filter.@base.device_type.filterbase_device_type_cpu);
+                            device = Module1.ConstructDevice(devPtr, brarerix.filter.@base.device_type.filterbase_device_type_cpu);
                             devFlag = 1;
                         }
                         else
@@ -55,7 +55,7 @@ namespace FilterLibNet
                     {
                         if (devPtr2 != null)
                         {
-                            device = Module1.dmu(devPtr2, brarerix.filter.@base.device_type.filterbase_device_type_d3d11);
+                            device = Module1.ConstructDevice(devPtr2, brarerix.filter.@base.device_type.filterbase_device_type_d3d11);
                             cpuFlag = 1;
                         }
                         else
@@ -78,13 +78,13 @@ namespace FilterLibNet
 
         private unsafe void ReleaseDevice()
         {
-            // dms runs before delete, and the size 16 must match the constructor's allocation.
+            // DestructDevice runs before delete, and the size 16 must match the constructor's allocation.
             // Nulling the pointer makes a second call do nothing.
             brarerix.filter.device* devPtr = _devicePtr;
             if(devPtr != null)
             {
                 brarerix.filter.device *devicePtr = devPtr;
-                Module1.dms(devicePtr);
+                Module1.DestructDevice(devicePtr);
                 Module1.delete((void*)devicePtr, 16u);
                 _devicePtr = null;
             }

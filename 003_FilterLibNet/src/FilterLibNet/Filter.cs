@@ -55,13 +55,13 @@ namespace FilterLibNet
             [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
             get
             {
-                return Module1.dlx(_filter);
+                return Module1.GetFilterEnabled(_filter);
             }
 
             [param: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
             set
             {
-                Module1.dlw(_filter, value);
+                Module1.SetFilterEnabled(_filter, value);
             }
         }
 
@@ -107,7 +107,7 @@ namespace FilterLibNet
             {
                 // Casts the native format code directly, so ImageType must follow the native
                 // numbering.
-                return (ImageType)Module1.dlv(_filter);
+                return (ImageType)Module1.GetFilterInputType(_filter);
             }
         }
 
@@ -118,7 +118,7 @@ namespace FilterLibNet
         {
             get
             {
-                return (ImageType)Module1.dlu(_filter);
+                return (ImageType)Module1.GetFilterOutputType(_filter);
             }
         }
 

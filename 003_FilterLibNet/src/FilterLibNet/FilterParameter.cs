@@ -23,7 +23,7 @@ FilterParameter {
     public unsafe ParameterType
     Type {
         get {
-            return (ParameterType)Module1.dmw(_baseParam);
+            return (ParameterType)Module1.GetParameterType(_baseParam);
         }
     }
 }
@@ -39,11 +39,11 @@ IntFilterParameter: FilterParameter {
     public unsafe int
         Value {
             get {
-                return Module1.cef((std.NativeIntValueAccessor*)((nint)_param + 72));
+                return Module1.GetIntValue((std.NativeIntValueAccessor*)((nint)_param + 72));
             }
 
             set {
-                Module1.cej((std.MultiNodeBase*)((nint)_param + 32), value);
+                Module1.SetIntValue((std.MultiNodeBase*)((nint)_param + 32), value);
             }
         }
 
@@ -67,11 +67,11 @@ public partial class FloatFilterParameter: FilterParameter {
     public unsafe float
         Value {
             get {
-                return Module1.cdx((std.AltNodeBase*)((nint)_param + 72));
+                return Module1.GetFloatValue((std.AltNodeBase*)((nint)_param + 72));
             }
 
             set {
-                Module1.ceb((std.MapNodeBase*)((nint)_param + 32), value);
+                Module1.SetFloatValue((std.MapNodeBase*)((nint)_param + 32), value);
             }
         }
 
@@ -95,12 +95,12 @@ RangeFilterParameter: FilterParameter {
     public unsafe int
         Value {
             get {
-                return Module1.cef((std.NativeIntValueAccessor*)((nint)_param + 72));
+                return Module1.GetIntValue((std.NativeIntValueAccessor*)((nint)_param + 72));
             }
 
             // The setter passes the value through without checking it against Minimum or Maximum.
             set {
-                Module1.cej((std.MultiNodeBase*)((nint)_param + 32), value);
+                Module1.SetIntValue((std.MultiNodeBase*)((nint)_param + 32), value);
             }
         }
 
@@ -137,12 +137,12 @@ AbsFilterParameter: FilterParameter {
     public unsafe float
         Value {
             get {
-                return Module1.cdx((std.AltNodeBase*)((nint)_param + 72));
+                return Module1.GetFloatValue((std.AltNodeBase*)((nint)_param + 72));
             }
 
             // No check against Minimum or Maximum is made on this side.
             set {
-                Module1.ceb((std.MapNodeBase*)((nint)_param + 32), value);
+                Module1.SetFloatValue((std.MapNodeBase*)((nint)_param + 32), value);
             }
         }
 
@@ -179,12 +179,12 @@ SwitchFilterParameter: FilterParameter {
         Value {
             [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
             get {
-                return Module1.cdp((std.AnyNodeC*)((nint)_param + 72));
+                return Module1.GetBoolValue((std.AnyNodeC*)((nint)_param + 72));
             }
 
             [param: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
             set {
-                Module1.cdt((std.ListNodeBase*)((nint)_param + 32), value);
+                Module1.SetBoolValue((std.ListNodeBase*)((nint)_param + 32), value);
             }
         }
 

@@ -65,7 +65,7 @@ namespace FilterLibNet
             lock (_watch)
             {
                 _watch.Start();
-                brarerix.filter.buffer* native = Module1.AcquireBuffer(Module1.dmp(_pipeline), frame.Width, frame.Height, brarerix.filter.@base.image_type.filterbase_image_type_rgb32);
+                brarerix.filter.buffer* native = Module1.AcquireBuffer(Module1.PipelinePool(_pipeline), frame.Width, frame.Height, brarerix.filter.@base.image_type.filterbase_image_type_rgb32);
                 var buffer = new Buffer(this, native);
                 // The frame is turned into BGRA once, then copied in with its rows bottom-up, the way
                 // the live view (009 DisplayBuffer) uploads the buffers.
@@ -98,7 +98,7 @@ namespace FilterLibNet
                 {
                     if (_isDisposed)
                         return string.Empty;
-                    void* pool = Module1.dmp(_pipeline);
+                    void* pool = Module1.PipelinePool(_pipeline);
                     string text = string.Format("Process: {0:0.00} ms\nBuffers: {1} ({2} free)",
                         _frames == 0 ? 0.0 : _watch.Elapsed.TotalMilliseconds / _frames, Module1.PoolTotal(pool), Module1.PoolFreeCount(pool));
                     _watch.Reset();

@@ -38,7 +38,7 @@ namespace FilterLibNet
             for (int i = 0; i < filter->parameter_count; i++)
             {
                 brarerix.filter.filter_parameter_interface* p = filter->parameters[i];
-                switch ((ParameterType)Module1.dmw(p))
+                switch ((ParameterType)Module1.GetParameterType(p))
                 {
                     case ParameterType.Int: _parameters.Add(new IntFilterParameter(p)); break;
                     case ParameterType.Float: _parameters.Add(new FloatFilterParameter(p)); break;

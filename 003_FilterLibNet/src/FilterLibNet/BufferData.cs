@@ -57,8 +57,8 @@ namespace FilterLibNet {
         /// callers must dispose.
         /// </summary>
         [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions()]
-        protected virtual unsafe void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool A_0) {
-            if (A_0 && !_disposed) {
+        protected virtual unsafe void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing) {
+            if (disposing && !_disposed) {
                 _disposed = true;
                 Module1.UnlockBuffer(_buffer, (void*)_ptr);
             }

@@ -15,8 +15,8 @@ namespace msclr.interop {
         /// performs the release.
         /// </summary>
         [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions()]
-        protected virtual unsafe void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool A_0) {
-            if (A_0) {
+        protected virtual unsafe void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing) {
+            if (disposing) {
                 Module1.FreeNative((void*)_ptr);
             } else {
                 ReleasePointerOnFinalize();

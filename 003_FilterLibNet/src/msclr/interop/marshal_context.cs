@@ -21,8 +21,8 @@ namespace msclr.interop {
         /// <summary>
         /// Clean-up runs only when called with true; with false nothing is released.
         /// </summary>
-        protected virtual void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool A_0) {
-            if (A_0) {
+        protected virtual void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing) {
+            if (disposing) {
                 CleanUp();
             }
         }

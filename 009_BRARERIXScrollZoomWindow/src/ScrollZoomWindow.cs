@@ -135,7 +135,7 @@ namespace BRARERIX.ScrollZoomWindow
 
         private void control_ParentChanged(object sender, EventArgs e)
         {
-            MouseWheel += parent_MouseWheel;
+            MouseWheel += control_MouseWheel;
         }
 
         /// <summary>
@@ -143,7 +143,7 @@ namespace BRARERIX.ScrollZoomWindow
         /// notch scales by 1.2 or 1/1.2 (about 0.833), so one notch in and one out restores the
         /// zoom. A zero Delta leaves the zoom alone but still raises ZoomChanged.
         /// </summary>
-        private void parent_MouseWheel(object sender, MouseEventArgs e)
+        private void control_MouseWheel(object sender, MouseEventArgs e)
         {
             var loc = e.Location;
 

@@ -230,18 +230,18 @@ public class HistogramDialog : Form
 			g.DrawLine(Pens.Black, x - 2, y - 1, x + 2, y - 1);
 			g.DrawLine(Pens.Black, x - 2, y - 1 + height / 2, x + 2, y - 1 + height / 2);
 
-			string whaat = _viewMax.ToString();
+			string axisLabel = _viewMax.ToString();
 			var font = new Font("Arial", 7);
-			var size = g.MeasureString(whaat, font);
-			g.DrawString(whaat, font, Brushes.Black, new PointF(x - 2 - size.Width, y - 5));
+			var size = g.MeasureString(axisLabel, font);
+			g.DrawString(axisLabel, font, Brushes.Black, new PointF(x - 2 - size.Width, y - 5));
 
 			if (_useLog)
-				whaat = LogX(_viewMax / 2, 1.1).ToString();
+				axisLabel = LogX(_viewMax / 2, 1.1).ToString();
 			else
-				whaat = (_viewMax / 2).ToString();
+				axisLabel = (_viewMax / 2).ToString();
 				
-			size = g.MeasureString(whaat, font);
-			g.DrawString(whaat, font, Brushes.Black, new PointF(x - 2 - size.Width, y - 5 + height / 2));	
+			size = g.MeasureString(axisLabel, font);
+			g.DrawString(axisLabel, font, Brushes.Black, new PointF(x - 2 - size.Width, y - 5 + height / 2));	
 			
 			DrawString(g, font, "0", x, y + height);
 			DrawString(g, font, "127", x + width / 2, y + height);

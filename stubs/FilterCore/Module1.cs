@@ -1,4 +1,4 @@
-// Stand-in for the native filter core's entry points that 003_FilterLibNet calls as Module1.<name> (the module class of
+// Stand-in for the native filter core's entry points that FilterLibNet calls as Module1.<name> (the module class of
 // the mixed-mode assembly): native allocation, device setup, the pipeline's buffer pool, buffer locking, filter state,
 // parameter values and the D3D11 device's 2D transform. Everything works over native memory (Marshal.AllocHGlobal).
 using System;

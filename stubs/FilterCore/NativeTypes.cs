@@ -1,4 +1,4 @@
-// Stand-in for the native filter core's structs that 003_FilterLibNet points at (brarerix.filter buffer, device,
+// Stand-in for the native filter core's structs that FilterLibNet points at (brarerix.filter buffer, device,
 // filter_base, the filter parameter objects, device_type/image_type, the D3D11 device and filter, and the std node
 // kinds the parameter classes address). Layouts are this stand-in's own; the parameter objects keep the byte offsets
 // the managed parameter classes read (+32 write node, +72 read node, +112 default, +120 minimum, +124 maximum).

@@ -68,7 +68,7 @@ namespace FilterLibNet
                 brarerix.filter.buffer* native = Module1.AcquireBuffer(Module1.PipelinePool(_pipeline), frame.Width, frame.Height, brarerix.filter.@base.image_type.filterbase_image_type_rgb32);
                 var buffer = new Buffer(this, native);
                 // The frame is turned into BGRA once, then copied in with its rows bottom-up, the way
-                // the live view (009 DisplayBuffer) uploads the buffers.
+                // the live view (BRARERIX.ScrollZoomWindow's DisplayBuffer) uploads the buffers.
                 ImageDescriptor.CreateCopy(BRARERIX.Image.ImageType.BGRA32, frame, ref _bgra, true);
                 using (var data = buffer.GetBufferData(AccesType.DIRECT))
                 using (var src = _bgra.GetImageData(System.Drawing.Imaging.ImageLockMode.ReadOnly, true))

@@ -17,7 +17,6 @@ namespace ICCapture.Net
     {
         private SequenceSettings _modelSettings;
         private SequenceSettings _settings;
-        private bool _lastSaveSucceeded;
 
         private List<SequenceSettingsAttribute> sequenceAttributes;
 
@@ -325,25 +324,24 @@ namespace ICCapture.Net
         /// <summary>
         /// Checks the prefix and all five numeric boxes before copying anything. On failure it
         /// shows a message and the caller's settings stay unchanged, even though _settings already
-        /// holds the edited values.
+        /// holds the edited values. Returns whether the settings were copied back.
         /// </summary>
-        private void SaveSettings()
+        private bool SaveSettings()
         {
-            _lastSaveSucceeded = false;
             if (FilenameValid == false || FileIndexValid == false)
             {
                 MessageBox.Show("Filename or Index is not valid.", "Error");
-                return;
+                return false;
             }
             // Disabled end boxes are checked too, so they must still hold integers.
             if (IsValidNumber(this.txtIntervallMinutes.Text) == false || IsValidNumber(this.txtIntervallSeconds.Text) == false || IsValidNumber(this.txtEndMinutes.Text) == false || IsValidNumber(this.txtEndSeconds.Text) == false || IsValidNumber(this.txtEndFrames.Text) == false)
             {
                 MessageBox.Show("Intervall values are not correct.", "Error");
-                return;
+                return false;
             }
 
             _modelSettings.Override(_settings);
-            _lastSaveSucceeded = true;
+            return true;
         }
 
         private void cmdApply_Click(object sender, EventArgs e)
@@ -360,8 +358,7 @@ namespace ICCapture.Net
         private void cmdOK_Click(object sender, EventArgs e)
         {
             // The dialog closes with OK only when SaveSettings copied the settings back.
-            SaveSettings();
-            if (!_lastSaveSucceeded)
+            if (!SaveSettings())
             {
                 return;
             }

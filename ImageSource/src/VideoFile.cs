@@ -299,18 +299,26 @@ namespace ImageSource
             }
         }
         /// <summary>
-        /// Only has an effect while paused; CurrentFrame is clamped at 0 before the thread is woken
-        /// for one read.
+        /// Only has an effect while paused; CurrentFrame is clamped at 0, and the file is reopened
+        /// and read forward so that the thread's one read shows the frame before CurrentFrame, as
+        /// during play.
         /// </summary>
         public void StepBackward(uint step = 1)
         {
 
             if (_pause)
             {
+                _waitHandle2.Wait();
                 _framesToRead = 1;
                 CurrentFrame -= (int)step;
                 if (CurrentFrame < 0)
                     CurrentFrame = 0;
+                // The readers cannot seek back, so the reopened file is read forward again.
+                int frame = CurrentFrame;
+                OpenFile();
+                for (int i = 1; i < frame; i++)
+                    _reader.ReadVideoFrame(ref _desc);
+                CurrentFrame = frame;
                 _waitHandle.Set();
             }
         }

@@ -170,5 +170,43 @@ namespace ImageSourceTests
                 File.Delete(path);
             }
         }
+
+        [Fact]
+        public void PausedVideoStepsBackToTheFrameShownBefore()
+        {
+            var path = Path.Combine(Path.GetTempPath(), "imagesource-test-" + Guid.NewGuid() + ".avi");
+            var ffmpeg = Process.Start(new ProcessStartInfo("ffmpeg", "-v error -y -f lavfi -i color=black:size=160x120:rate=25,geq=lum=40+N*6:cb=128:cr=128 -t 1 -c:v mpeg4 -q:v 2 \"" + path + "\"") { UseShellExecute = false });
+            ffmpeg.WaitForExit();
+            try
+            {
+                var host = new Host();
+                using (var video = new VideoFile(path))
+                {
+                    video.ImageReady += (s, e) => host.OnImageReady(new ImageReadyEventArgs(video.ImageDescriptor));
+                    Func<Action, double> shown = step =>   // the level of the one frame a step shows
+                    {
+                        host.Clear();
+                        step();
+                        var watch = Stopwatch.StartNew();
+                        while (host.Frames.Count == 0 && watch.ElapsedMilliseconds < 10000)
+                            Thread.Sleep(10);
+                        return host.Frames.Single().Item4;
+                    };
+                    video.Play();
+                    host.Next(3);
+                    video.Pause = true;
+                    Thread.Sleep(100);
+                    var before = shown(() => video.StepForward());
+                    var last = shown(() => video.StepForward());
+                    Assert.InRange(last - before, 0.01, 0.05);   // one frame brighter
+                    Assert.InRange(shown(() => video.StepBackward()), before - 0.005, before + 0.005);
+                    video.Stop();
+                }
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
     }
 }

@@ -468,7 +468,7 @@ namespace ICCapture.Net
                             // Any order not listed falls through to 4.
                             info.BayerType = Device.BayerFormat == BayerFormat.BGGR ? 1 :
                                 Device.BayerFormat == BayerFormat.GBRG ? 3 :
-                                Device.BayerFormat == BayerFormat.GRBG ? 3 :
+                                Device.BayerFormat == BayerFormat.GRBG ? 4 :
                                 Device.BayerFormat == BayerFormat.RGGB ? 2 : 4;
                         }
 

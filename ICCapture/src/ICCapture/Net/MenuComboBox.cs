@@ -24,16 +24,15 @@ namespace ICCapture.Net
             }
         }
         /// <summary>
-        /// Name is assigned before _comboBox exists, so the Name setter ignores it and Name later
-        /// reads back empty.
+        /// Name is assigned once _comboBox exists, since the Name setter passes it to the combo.
         /// </summary>
         public MenuComboBox(string name)
         {
-            Name = name;
             _label = new ControlContainerItem();
             _label.AllowItemResize = false;
             _label.MenuVisibility = eMenuVisibility.VisibleAlways;
             _comboBox = new ComboBoxItem();
+            Name = name;
             _comboBox.ComboWidth = 150;
             _comboBox.DropDownHeight = 106;
             _comboBox.DropDownWidth = 242;

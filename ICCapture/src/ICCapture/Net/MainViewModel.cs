@@ -730,6 +730,11 @@ namespace ICCapture.Net
 
         public string GetAutoFramerate(VideoFormat videoformat)
         {
+            // With no matching format there is no data rate to check, so the first listed rate is
+            // returned, as when no rate fits.
+            if ( videoformat == null ) {
+                return Device.Framerates.First();
+            }
             return GetAutoFramerate(videoformat.Width, videoformat.Height, videoformat.BitsPerPixel);
         }
 
